@@ -1,0 +1,35 @@
+using RMA.OpenNURBS;
+using Weaverbird.Geometry.IPoints;
+using Weaverbird.Geometry.Solids;
+using Weaverbird.DotNetSdkSupport;
+using Weaverbird.Properties;
+using System;
+using Weaverbird.Interchange;
+
+namespace Weaverbird.Commands.Platonic
+{
+    public class AntiprismCommand : CircleSolidCommandBase
+    {
+        public AntiprismCommand() : base() { }
+
+        public override Guid CommandUUID()
+        {
+            return new Guid("{3b9606d2-2ba2-4860-8653-8e40c71fcc8c}");
+        }
+
+        /// <summary>
+        /// SolidMethod equal to 1 is passed as the flag; any other value gives false. The radius is
+        /// narrowed to float.
+        /// </summary>
+        protected override ISolid CreateSolid(OnCircle circle, On3dPoint bottom)
+        {
+          return
+            WbStatic.WbAntiprism(
+              Support.Import(circle.plane),
+              (float)circle.radius,
+              PluginSettings.Instance.SolidSides,
+              Support.ImportAsFloat(bottom),
+              PluginSettings.Instance.SolidMethod == 1);
+        }
+    }
+};

@@ -1,0 +1,7 @@
+internal enum Alignment : int
+{
+    Left = 0,
+    Center = 1,
+    Right = 2,
+    Justify = 3
+}

@@ -1,0 +1,18 @@
+using Weaverbird.Geometry;
+using Weaverbird.Geometry.IPoints;
+using Weaverbird.Geometry.IWeshes;
+using Weaverbird.Geometry.IWeshes.Topology;
+using Weaverbird.Geometry.Weavers;
+using Weaverbird.Geometry.Worklets.Weavers;
+using Weaverbird.Numbers;
+using Weaverbird.Threading;
+
+/// <summary>
+/// Holds nothing; only the parameterless constructor is shown.
+/// </summary>
+internal class EmptyHolder
+{
+    public EmptyHolder()
+    {
+    }
+}

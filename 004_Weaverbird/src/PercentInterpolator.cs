@@ -1,0 +1,18 @@
+using Weaverbird.Geometry.IWeshes.Topology;
+using Weaverbird.Numbers;
+using Weaverbird.Geometry.IPoints;
+using Weaverbird.Geometry.IWeshes;
+using Weaverbird.Experience.Exceptions;
+
+/// <summary>
+/// Basic algorithm, uses both neighbours and has infinite reach.
+/// </summary>
+internal class PercentInterpolator : Interpolator
+{
+    /// <summary>
+    /// Stateless; it is returned by CreateInsetAlgorithm for EInsetType.Equilateral.
+    /// </summary>
+    internal PercentInterpolator()
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using Weaverbird.Geometry.IPoints;
+using Weaverbird.Numbers;
+
+internal sealed class PointPair<T> where T : struct, ICalculable<T>, IEquatable<T>, IWbPoint<float>
+{
+  public T End;
+  public T Start;
+
+  private PointPair()
+  {
+  }
+
+  private PointPair(T start, T end)
+  {
+    this.Start = start;
+    this.End = end;
+  }
+
+  public PointPair<T> Reverse()
+  {
+    return new PointPair<T>(this.Start, this.End);
+  }
+
+  public override string ToString()
+  {
+    return this.Start.ToString() + "\n" + this.End.ToString() + "\n";
+  }
+}

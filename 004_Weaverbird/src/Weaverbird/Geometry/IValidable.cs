@@ -1,0 +1,7 @@
+namespace Weaverbird.Geometry
+{
+    public interface IValidable
+    {
+        bool IsValid { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Weaverbird.Geometry.Tr
+{
+    public enum TriangulationAlgorithm
+    {
+        Dwyer, Incremental, SweepLine
+    }
+}
