@@ -1,0 +1,305 @@
+// Stand-in for the visual-programming host (assembly Grasshopper): component parameters. A parameter
+// keeps its name, nickname, description, access, optional flag, its default (persistent) data and the
+// data it collected in the last solve (volatile data). Not the host's code; written from the calls.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using GH_IO.Serialization;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+
+namespace Grasshopper.Kernel
+{
+    public enum GH_ParamAccess
+    {
+        item,
+        list,
+    }
+
+    public interface IGH_Param
+    {
+        string Name { get; }
+
+        string NickName { get; }
+
+        string Description { get; set; }
+
+        string TypeName { get; }
+
+        GH_ParamAccess Access { get; set; }
+
+        bool Optional { get; set; }
+
+        void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text);
+
+        /// <summary>The messages of one level added since the last solve, for a host to show.</summary>
+        IList<string> RuntimeMessages(GH_RuntimeMessageLevel level);
+    }
+
+    public abstract class GH_Param : IGH_Param
+    {
+        private readonly List<KeyValuePair<GH_RuntimeMessageLevel, string>> _messages = new List<KeyValuePair<GH_RuntimeMessageLevel, string>>();
+        private string _description = string.Empty;
+
+        public string Name { get; set; }
+
+        public string NickName { get; set; }
+
+        public virtual string Description
+        {
+            get { return _description; }
+            set { _description = value; }
+        }
+
+        public abstract string TypeName { get; }
+
+        public GH_ParamAccess Access { get; set; }
+
+        public bool Optional { get; set; }
+
+        public void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text)
+        {
+            _messages.Add(new KeyValuePair<GH_RuntimeMessageLevel, string>(level, text));
+        }
+
+        public IList<string> RuntimeMessages(GH_RuntimeMessageLevel level)
+        {
+            return _messages.Where(m => m.Key == level).Select(m => m.Value).ToList();
+        }
+
+        internal void ClearRuntimeMessages()
+        {
+            _messages.Clear();
+        }
+
+        /// <summary>The base keeps nothing in a file of its own.</summary>
+        public virtual bool Read(GH_IReader reader)
+        {
+            return true;
+        }
+
+        public virtual bool Write(GH_IWriter writer)
+        {
+            return true;
+        }
+
+        protected virtual string HtmlHelp_Source()
+        {
+            return "<html><body><h2>" + Name + " (" + TypeName + ")</h2><p>" + Description + "</p></body></html>";
+        }
+
+        /// <summary>The default data, used when nothing is connected.</summary>
+        internal abstract IList<object> DefaultItems();
+
+        /// <summary>Records the data this parameter collected for a solve.</summary>
+        internal abstract void SetVolatileItems(IList<object> items);
+    }
+
+    public abstract class GH_PersistentParam<T> : GH_Param where T : class, IGH_Goo
+    {
+        private readonly GH_Structure<T> _persistent = new GH_Structure<T>();
+        private readonly GH_Structure<T> _volatile = new GH_Structure<T>();
+
+        public GH_Structure<T> PersistentData
+        {
+            get { return _persistent; }
+        }
+
+        public GH_Structure<T> VolatileData
+        {
+            get { return _volatile; }
+        }
+
+        public int VolatileDataCount
+        {
+            get { return _volatile.AllData().Count; }
+        }
+
+        /// <summary>Replaces the default data with the given values, each wrapped as this parameter's goo.</summary>
+        public void SetPersistentData(params object[] values)
+        {
+            _persistent.Clear();
+            foreach (var value in values)
+                _persistent.Append(ToGoo(value));
+        }
+
+        /// <summary>No art comes with this host: a blank placeholder.</summary>
+        public Bitmap Icon_24x24
+        {
+            get { return new Bitmap(24, 24); }
+        }
+
+        /// <summary>
+        /// Fills a context menu the way the host does, through the hooks below, so that a derived
+        /// parameter that suppresses a hook leaves its entry out.
+        /// </summary>
+        public void AppendMenuItems(ToolStripDropDown menu)
+        {
+            Menu_AppendPromptOne(menu);
+            Menu_AppendPromptMore(menu);
+            Menu_AppendManageCollection(menu);
+            var custom = Menu_CustomMultiValueItem();
+            if (custom != null)
+                menu.Items.Add(custom);
+            Menu_AppendExtractParameter(menu);
+        }
+
+        protected virtual void Menu_AppendPromptOne(ToolStripDropDown menu)
+        {
+            menu.Items.Add("Set one " + TypeName);
+        }
+
+        protected virtual void Menu_AppendPromptMore(ToolStripDropDown menu)
+        {
+            menu.Items.Add("Set multiple " + TypeName + " values");
+        }
+
+        protected virtual void Menu_AppendManageCollection(ToolStripDropDown menu)
+        {
+            menu.Items.Add("Manage " + TypeName + " collection");
+        }
+
+        protected virtual ToolStripMenuItem Menu_CustomMultiValueItem()
+        {
+            return null;
+        }
+
+        protected virtual void Menu_AppendExtractParameter(ToolStripDropDown menu)
+        {
+            menu.Items.Add("Extract parameter");
+        }
+
+        /// <summary>The collected items, one per line.</summary>
+        protected virtual string VolatileDataDescription()
+        {
+            return string.Join(Environment.NewLine, _volatile.AllData().Select(g => g == null ? "Null" : g.ToString()));
+        }
+
+        /// <summary>Wraps a value as this parameter's goo; null when it cannot be.</summary>
+        internal abstract T ToGoo(object value);
+
+        internal override IList<object> DefaultItems()
+        {
+            return _persistent.AllData().Cast<object>().ToList();
+        }
+
+        internal override void SetVolatileItems(IList<object> items)
+        {
+            _volatile.Clear();
+            foreach (var item in items)
+                _volatile.Append(ToGoo(item));
+        }
+    }
+}
+
+namespace Grasshopper.Kernel.Parameters
+{
+    public class Param_Integer : GH_PersistentParam<GH_Integer>
+    {
+        private readonly List<KeyValuePair<string, int>> _namedValues = new List<KeyValuePair<string, int>>();
+
+        public override string TypeName
+        {
+            get { return "Integer"; }
+        }
+
+        /// <summary>Gives a value a name that menus and a host can show.</summary>
+        public void AddNamedValue(string name, int value)
+        {
+            _namedValues.Add(new KeyValuePair<string, int>(name, value));
+        }
+
+        public IList<KeyValuePair<string, int>> NamedValues
+        {
+            get { return _namedValues.AsReadOnly(); }
+        }
+
+        /// <summary>
+        /// Reads the default data: item "PersistentCount", then that many chunks "Data" holding an
+        /// item "integer". A chunk without it throws, so nothing is replaced.
+        /// </summary>
+        public override bool Read(GH_IReader reader)
+        {
+            int count = -1;
+            if (!reader.TryGetInt32("PersistentCount", ref count))
+                return true;
+            var values = new List<GH_Integer>();
+            for (int i = 0; i < count; i++)
+            {
+                var chunk = reader.FindChunk("Data", i);
+                int value = 0;
+                if (chunk == null || !chunk.TryGetInt32("integer", ref value))
+                    throw new FormatException("Data " + i + " holds no integer.");
+                values.Add(new GH_Integer(value));
+            }
+            PersistentData.Clear();
+            foreach (var value in values)
+                PersistentData.Append(value);
+            return true;
+        }
+
+        public override bool Write(GH_IWriter writer)
+        {
+            var values = PersistentData.AllData();
+            writer.SetInt32("PersistentCount", 0, values.Count);
+            for (int i = 0; i < values.Count; i++)
+                writer.CreateChunk("Data", i).SetInt32("integer", 0, values[i].Value);
+            return true;
+        }
+
+        protected override ToolStripMenuItem Menu_CustomMultiValueItem()
+        {
+            if (_namedValues.Count == 0)
+                return null;
+            var item = new ToolStripMenuItem("Named values");
+            foreach (var named in _namedValues)
+                item.DropDownItems.Add(named.Value + ": " + named.Key);
+            return item;
+        }
+
+        internal override GH_Integer ToGoo(object value)
+        {
+            var goo = value as GH_Integer;
+            if (goo != null || value == null)
+                return goo;
+            var wrapped = value as IGH_Goo;
+            try
+            {
+                return new GH_Integer(Convert.ToInt32(wrapped != null ? wrapped.ScriptVariable() : value, System.Globalization.CultureInfo.InvariantCulture));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The parameter behind every Register_* call except integers: it only differs by type name,
+    /// and holds any goo (bare values are wrapped).
+    /// </summary>
+    internal sealed class Param_Any : GH_PersistentParam<IGH_Goo>
+    {
+        private readonly string _typeName;
+
+        internal Param_Any(string typeName)
+        {
+            _typeName = typeName;
+        }
+
+        public override string TypeName
+        {
+            get { return _typeName; }
+        }
+
+        internal override IGH_Goo ToGoo(object value)
+        {
+            if (value == null)
+                return null;
+            return value as IGH_Goo ?? new GH_ObjectWrapper(value);
+        }
+    }
+}
