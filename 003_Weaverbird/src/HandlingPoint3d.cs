@@ -31,8 +31,9 @@ sealed class PointListArray<T> : IPointArray<Wb3fPoint, Point3d>
 {
     T source;
     public PointListArray(T pts) { source = pts; }
-    public override int VertexLength { set { throw new NotSupportedException(); } }
+    public override int VertexLength { get { return source.Count; } set { throw new NotSupportedException(); } }
     public override Wb3fPoint this[int index] { get { return Support.ImportAsFloat(this.source[index]); } set { source[index] = new Point3d(value.X, value.Y, value.Z); } }
+    public override Point3d[] UncoverPrivateVertexArray() { var copy = new Point3d[source.Count]; source.CopyTo(copy, 0); return copy; }
 }
 /// <summary>
 /// Double-precision counterpart that keeps full coordinate precision on reads.
@@ -42,6 +43,7 @@ where T : System.Collections.Generic.IList<Point3d>
 {
     T source;
     public DoublePointListArray(T pts) { source = pts; }
-    public override int VertexLength { set { throw new NotSupportedException(); } }
+    public override int VertexLength { get { return source.Count; } set { throw new NotSupportedException(); } }
     public override Wb3dPoint this[int index] { get { return Support.Import(source[index]); } set { source[index] = new Point3d(value.X, value.Y, value.Z); } }
+    public override Point3d[] UncoverPrivateVertexArray() { var copy = new Point3d[source.Count]; source.CopyTo(copy, 0); return copy; }
 }

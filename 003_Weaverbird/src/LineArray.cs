@@ -1,6 +1,7 @@
 using Rhino.Geometry;
 using Weaverbird.CommonSupport;
 using Weaverbird.Geometry.IPoints;
+using Line = Rhino.Geometry.Line;
 
 sealed class LineArray : ILineArray<Line>
 {

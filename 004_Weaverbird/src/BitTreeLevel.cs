@@ -1,4 +1,5 @@
 using System.Collections;
+using Weaverbird.Numbers;
 
 internal class BitTreeLevel
 {

@@ -34,7 +34,7 @@ internal class BoundaryVertexOperation<T, U, V> : VertexTaskBase<T, U, V>
         for (int i = 0; i < len; i++)
         {
             vAR = topology.GetEdge(i);
-            if (vAR.IsInterior)
+            if (vAR.HasTwoFaces)
             {
                 // The weights sum to one: half the edge point plus a quarter from each face point.
                 U div = _posVertices[i];
@@ -42,8 +42,8 @@ internal class BoundaryVertexOperation<T, U, V> : VertexTaskBase<T, U, V>
                 div.Multiply(.5);
                 // _negVertices is indexed by face, so it must hold one entry per face of the
                 // topology.
-                div.Add(_negVertices[vAR.GetFaceIndex(0, topology)], .25);
-                div.Add(_negVertices[vAR.GetFaceIndex(1, topology)], .25);
+                div.Add(_negVertices[vAR.GetAdjacentFaceIndex(0, topology)], .25);
+                div.Add(_negVertices[vAR.GetAdjacentFaceIndex(1, topology)], .25);
 
                 output.SetVertex(Progress + i, div);
 

@@ -80,9 +80,9 @@ Weaverbird.Geometry.IPrecisionEquatable<U> where V : IWeshTopology, IReadOnlyVer
 			for (int j = 0; j < this.topology.EdgeCount; j++)
 			{
 				HalfEdge edge = this.topology.GetEdge(j);
-				if (edge.Boolean_1)
+				if (edge.HasSingleFace)
 				{
-					this.output.SetVertex(position++, edge.method_2<V, U>(this.topology));
+					this.output.SetVertex(position++, edge.MeasureLength<V, U>(this.topology));
 				}
 			}
 		}

@@ -23,7 +23,7 @@ internal partial class BranchingFaceOperation<T, U, V> : FaceLoopOperation<T, U,
     // meshes keep their outline.
     for (int index = 0; index < this.topology.EdgeCount; ++index)
     {
-      if (this.topology.GetEdge(index).IsInterior)
+      if (this.topology.GetEdge(index).HasTwoFaces)
         this.ComputeEdgePoint(index);
       else
         this.ComputeBoundaryEdgePoint(index);

@@ -58,7 +58,7 @@ internal class ButterflyWeaver : IAbstractIndependentWeaver
         {
             switch (this.formula)
             {
-                case (EButterflyFormula.BasicButterfly):
+                case (EButterflyFormula.DynLevinGregory):
                     tasks[1] = new EdgeMidpointOperation<T, U, W>(context.Topology);
                     break;
                 case (EButterflyFormula.ZorinEtAl):
@@ -70,10 +70,10 @@ internal class ButterflyWeaver : IAbstractIndependentWeaver
         }
         else
         {
-            // On open meshes only ZorinEtAl has a task; BasicButterfly always throws here.
+            // On open meshes only ZorinEtAl has a task; DynLevinGregory always throws here.
             switch(this.formula)
             {
-                case(EButterflyFormula.BasicButterfly):
+                case(EButterflyFormula.DynLevinGregory):
                     throw WbIndeterminedException.MakeOne("The standard butterfly subdivision is only defined for closed meshes");
                 case (EButterflyFormula.ZorinEtAl):
                     tasks[1] = new VertexIterationActivity<T, U, W>(context.Topology);

@@ -28,18 +28,18 @@ Weaverbird.Numbers.ICalculable<U> where V : IWeshTopology, IReadOnlyVertex3fAggr
 		for (int i = 0; i < this.topology.FaceCount; i++)
 		{
 			TopologyFace aled = this.topology.GetFace(i);
-			int count = aled.Int32_1;
+			int count = aled.EdgeRevLength;
 			// Starts at the last corner so the first corner pairs with the edge before it, closing
 			// the face loop.
 			int previous = count - 1;
 			for (int j = 0; j < count; j++)
 			{
-				int edgeIndex = aled.method_1(j, this.topology);
-				int previousEdgeIndex = aled.method_1(previous, this.topology);
-				int flip = aled.method_3(j, this.topology);
-				int previousFlip = aled.method_3(previous, this.topology);
+				int edgeIndex = aled.GetEdgeRevIndex(j, this.topology);
+				int previousEdgeIndex = aled.GetEdgeRevIndex(previous, this.topology);
+				int flip = aled.GetRevisionValue(j, this.topology);
+				int previousFlip = aled.GetRevisionValue(previous, this.topology);
 				HalfEdge edge = this.topology.GetEdge(edgeIndex);
-				int vertexIndex = edge.method_3(flip);
+				int vertexIndex = edge.GetVertex(flip);
 				// Edge points are stored two per edge, indexed as edge*2 plus a flip bit; edge 5
 				// with flip 1 reads slot 11.
 				int previousPointIndex = previousEdgeIndex * 2 + previousFlip;

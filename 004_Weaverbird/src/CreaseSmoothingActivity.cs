@@ -65,7 +65,7 @@ internal sealed class CreaseSmoothingActivity<TAggregate, TPoint, TTopology>
     private static TPoint ComputeSmoothVertex(int[] adjacentFaces, int vertexIndex, TopologyVertex vertex,
         TTopology topology,
         PointArray<TPoint> facePoints, PointArray<TPoint> edgePoints) {
-        int valence = vertex.Int32_0;
+        int valence = vertex.EdgeCount;
         TPoint ret = topology.VertexAt(vertexIndex);
         // An isolated vertex is returned unchanged, which also avoids the lookup at zero.
         if (valence == 0)
@@ -76,8 +76,8 @@ internal sealed class CreaseSmoothingActivity<TAggregate, TPoint, TTopology>
             ret.Add(facePoints[adjacentFaces[i]], weight);
         }
         var ratio = weight*2;
-        for (int j = 0; j < vertex.Int32_0; j++) {
-            ret.Add(edgePoints[vertex.method_1(j, topology)], ratio);
+        for (int j = 0; j < vertex.EdgeCount; j++) {
+            ret.Add(edgePoints[vertex.GetEdgeIndex(j, topology)], ratio);
         }
         return ret;
     }

@@ -28,15 +28,15 @@ Weaverbird.Numbers.ICalculable<U> where V : IWeshTopology, IReadOnlyVertex3fAggr
 		for (int index = 0; index < ((IWeshTopology)topology).VertexLength; index++)
 		{
 			TopologyVertex vertex = topology.GetVertex(index);
-			// Standard internal and crease vertices take the same method_0 path; every other
+			// Standard internal and crease vertices take the same BlendVertex path; every other
 			// vertex is copied unchanged to its own slot.
 			if (this.creaseDefiner.IsStandardInternalVertex(topology, index))
 			{
-				this.method_0(vertex, index);
+				this.BlendVertex(vertex, index);
 			}
 			else if (this.creaseDefiner.IsCreaseVertex(topology, index))
 			{
-				this.method_0(vertex, index);
+				this.BlendVertex(vertex, index);
 			}
 			else
 			{

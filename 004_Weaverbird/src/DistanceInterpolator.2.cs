@@ -1,6 +1,6 @@
 using Weaverbird.Numbers;
 
-internal class DistanceInterpolator : Interpolator
+internal partial class DistanceInterpolator : Interpolator
 {
   /// <summary>
   /// Here amount is an absolute distance, turned into a fraction of the segment length.

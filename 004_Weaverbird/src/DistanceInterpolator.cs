@@ -7,7 +7,7 @@ using Weaverbird.Geometry.IWeshes;
 /// This offset only use one neighbouring triangle to choose the parallelogram,
 /// and its reach is at most 1.
 /// </summary>
-internal class DistanceInterpolator : Interpolator
+internal partial class DistanceInterpolator : Interpolator
 {
     /// <summary>
     /// Stateless; it is returned by CreateInsetAlgorithm for EInsetType.Parallelogram.

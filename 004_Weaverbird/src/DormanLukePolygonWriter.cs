@@ -6,7 +6,7 @@ using Weaverbird.Logic;
 using Weaverbird.Threading;
 
 /// <summary>
-/// Builds one polygon per topology vertex from the points returned by method_2 on each incident
+/// Builds one polygon per topology vertex from the points returned by MeasureLength on each incident
 /// half-edge around it.
 /// </summary>
 internal class DormanLukePolygonWriter<T, U, V> : VertexTaskBase<T, Wb3fPoint, V> where T : IVertex3fAggregate<Wb3fPoint> where U : IReadOnlyWesh<Wb3fPoint> where V : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>
@@ -40,12 +40,12 @@ internal class DormanLukePolygonWriter<T, U, V> : VertexTaskBase<T, Wb3fPoint, V
 		{
 			TopologyVertex vertex = this.topology.GetVertex(i);
 			// One polygon corner per incident edge, in the vertex's edge order.
-			Wb3fPoint[] points = new Wb3fPoint[vertex.Int32_0];
-			for (int j = 0; j < vertex.Int32_0; j++)
+			Wb3fPoint[] points = new Wb3fPoint[vertex.EdgeCount];
+			for (int j = 0; j < vertex.EdgeCount; j++)
 			{
 				TopologyExtensions.GetNeighborVertex(this.topology, i, j);
-				HalfEdge edge = vertex.method_0(j, this.topology);
-				Wb3fPoint point = edge.method_2<V, Wb3fPoint>(this.topology);
+				HalfEdge edge = vertex.GetEdgeAt(j, this.topology);
+				Wb3fPoint point = edge.MeasureLength<V, Wb3fPoint>(this.topology);
 				points[j] = point;
 			}
 		    Circle.ConstructDormanLukePolygon(points, (Wb3dPoint)this.topology.VertexAt(i));

@@ -1,5 +1,6 @@
 using System;
 using Weaverbird.Geometry.IWeshes;
+using Weaverbird.Numbers;
 
 /// <summary>
 /// Directed: (a, b) and (b, a) are unequal.

@@ -32,7 +32,7 @@ internal class EdgeMidpointOperation<T, U, V> : VertexTaskBase<T, U, V>
     {
         HalfEdge edge = topology.GetEdge(index);
         TopologyEdgeHelper.RequireTwoManifoldEdge(edge);
-        int vertOne = edge.GetVertexIndex(0), vertTwo = edge.GetVertexIndex(1);
+        int vertOne = edge.GetVertex(0), vertTwo = edge.GetVertex(1);
 
         U calc = LoopEdgeRules.ComputeLoopEdgeVertex<U, V>(index, edge, vertOne, vertTwo, topology);
         output.SetVertex(Progress + index, calc);

@@ -23,22 +23,22 @@ sealed class EdgeNeighborFaceBuilder<T, U, V> : FaceTaskBase<T, U, V> where T : 
         for (int i = 0; i < faceCount; i++)
         {
             TopologyFace face = this.topology.GetFace(i);
-            int count = face.Int32_1;
+            int count = face.EdgeRevLength;
             // Starts from the last corner so the first edge pairs with its cyclic predecessor.
             int previous = count - 1;
             for (int j = 0; j < count; j++)
             {
-                int edge = face.method_1<V>(j, this.topology);
-                int previousEdge = face.method_1<V>(previous, this.topology);
-                int side = face.method_3<V>(j, this.topology);
-                int previousSide = face.method_3<V>(previous, this.topology);
+                int edge = face.GetEdgeRevIndex<V>(j, this.topology);
+                int previousEdge = face.GetEdgeRevIndex<V>(previous, this.topology);
+                int side = face.GetRevisionValue<V>(j, this.topology);
+                int previousSide = face.GetRevisionValue<V>(previous, this.topology);
                 HalfEdge halfEdge = this.topology.GetEdge(edge);
                 HalfEdge previousHalfEdge = this.topology.GetEdge(previousEdge);
-                int neighbour = halfEdge.method_3(side);
-                int previousNeighbour = previousHalfEdge.method_3(previousSide);
-                // Int32_0 looks like the face's first edge-index slot, so output faces follow the
+                int neighbour = halfEdge.GetVertex(side);
+                int previousNeighbour = previousHalfEdge.GetVertex(previousSide);
+                // EdgeRevInfoStart looks like the face's first edge-index slot, so output faces follow the
                 // order given by FaceEdgesIndexCount; new points sit after vertexCount.
-                this.output.SetFace((this.Progress + face.Int32_0) + j, neighbour, (face.Int32_0 + vertexCount) + j, (face.Int32_0 + vertexCount) + previous, previousNeighbour);
+                this.output.SetFace((this.Progress + face.EdgeRevInfoStart) + j, neighbour, (face.EdgeRevInfoStart + vertexCount) + j, (face.EdgeRevInfoStart + vertexCount) + previous, previousNeighbour);
                 // Carries the current corner forward as the predecessor for the next pass.
                 previous = j;
             }

@@ -42,20 +42,20 @@ internal class EdgePointTask<T, U, V> : VertexTaskBase<T, U, V>
         for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             face = this.topology.GetFace(faceIndex);
-            faceSize = face.Int32_1;
+            faceSize = face.EdgeRevLength;
             int previous = faceSize - 1;
             for (int current = 0; current < faceSize; current++)
             {
-                currentEdge = face.method_1<V>(current, this.topology);
-                previousEdge = face.method_1<V>(previous, this.topology);
-                currentSide = face.method_3<V>(current, this.topology);
-                previousSide = face.method_3<V>(previous, this.topology);
+                currentEdge = face.GetEdgeRevIndex<V>(current, this.topology);
+                previousEdge = face.GetEdgeRevIndex<V>(previous, this.topology);
+                currentSide = face.GetRevisionValue<V>(current, this.topology);
+                previousSide = face.GetRevisionValue<V>(previous, this.topology);
                 edge = this.topology.GetEdge(currentEdge);
                 // edgePoints holds two entries per edge at edge * 2 + side. The next point uses
                 // the opposite side via ^ 1. For edge 7, side 1 gives index 15, and the opposite
                 // side gives 14.
                 previousPointIndex = previousEdge * 2 + previousSide;
-                vertexIndex = edge.method_3(currentSide);
+                vertexIndex = edge.GetVertex(currentSide);
                 nextPointIndex = currentEdge * 2 + (currentSide ^ 1);
                 U previousPoint = this.edgePoints[previousPointIndex];
                 U vertex = this.topology.VertexAt(vertexIndex);

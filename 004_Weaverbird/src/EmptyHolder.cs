@@ -3,7 +3,6 @@ using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;
 using Weaverbird.Geometry.Weavers;
-using Weaverbird.Geometry.Worklets.Weavers;
 using Weaverbird.Numbers;
 using Weaverbird.Threading;
 

@@ -33,13 +33,13 @@ internal static class PlaneIntersectionOffset
             int j;
             for (j = 0; j < facesAttachedToMe.EdgeCount; j++)
             {
-                HalfEdge curEdge= facesAttachedToMe.GetEdge(j, tess);
+                HalfEdge curEdge= facesAttachedToMe.GetEdgeAt(j, tess);
 
 
                 Line otherEdge = TopologyExtensions.ToLine(curEdge,tess);
                 // Pairs each edge with the next one around the vertex and wraps at the end, so one
                 // plane is built per face wedge.
-                HalfEdge prevEdge = facesAttachedToMe.GetEdge((j + 1) % facesAttachedToMe.EdgeCount,
+                HalfEdge prevEdge = facesAttachedToMe.GetEdgeAt((j + 1) % facesAttachedToMe.EdgeCount,
                     tess);
                 Wb3fPoint otherVertexLocation = TopologyExtensions.EdgeVector(prevEdge, tess);
 
@@ -70,7 +70,7 @@ internal static class PlaneIntersectionOffset
             // so the vertex still moves.
             if (planes.Count ==0 )
                 planes.Add(new Plane((Wb3dPoint) vertexLocation,
-                    (Wb3dPoint)forceData.FaceNormalAt(facesAttachedToMe.GetEdge(0, tess).GetFaceIndex(0, tess))));
+                    (Wb3dPoint)forceData.FaceNormalAt(facesAttachedToMe.GetEdgeAt(0, tess).GetAdjacentFaceIndex(0, tess))));
 
             collection.Clear();
 
@@ -137,9 +137,9 @@ internal static class PlaneIntersectionOffset
             }
 
 
-            for (j=0; j < facesAttachedToMe.CornerCount; j++)
+            for (j=0; j < facesAttachedToMe.VertexCount; j++)
             {
-                int curVertex = facesAttachedToMe.GetCornerIndex(j, tess);
+                int curVertex = facesAttachedToMe.GetVertexIndexAt(j, tess);
                 outsourceVertices.SetVertex(vertexFhOffset+curVertex,eachVertLocat);
             }
         }
@@ -151,9 +151,9 @@ internal static class PlaneIntersectionOffset
         vectorAverager = new Wb3fPoint();
 
         int j = 0;
-        while (j < struc.CornerCount)
+        while (j < struc.VertexCount)
         {
-            int curIndex = struc.GetCornerIndex(j++, gasFunction);
+            int curIndex = struc.GetVertexIndexAt(j++, gasFunction);
 
             vectorAverager = vectorAverager + faceNormals.VertexNormalAt(curIndex);
         }
@@ -174,9 +174,9 @@ internal static class PlaneIntersectionOffset
 
         int j = 0;
 
-        while (j < struc.CornerCount)
+        while (j < struc.VertexCount)
         {
-            int curIndex = struc.GetCornerIndex(j++, gasFunction);
+            int curIndex = struc.GetVertexIndexAt(j++, gasFunction);
 
             modulusAverage = modulusAverage + scalars[curIndex];
 
@@ -205,8 +205,8 @@ internal static class LoopEdgeRules
     {
         HalfEdge edge = tess.GetEdge(edgeIndex);
         TopologyEdgeHelper.RequireTwoManifoldEdge(edge);
-        int first = edge.GetFaceIndex(0, tess);
-        int second = edge.GetFaceIndex(1, tess);
+        int first = edge.GetAdjacentFaceIndex(0, tess);
+        int second = edge.GetAdjacentFaceIndex(1, tess);
         int result;
         if (first == faceIndex && second != faceIndex)
             result = second;
@@ -234,7 +234,7 @@ internal static class LoopEdgeRules
 
         for (int i = 0; i < 2; i++) /* Outer condition, the two faces */
         {
-            int curvFace = selfFaceStructure.GetFaceIndex(i, tess);
+            int curvFace = selfFaceStructure.GetAdjacentFaceIndex(i, tess);
 
             TopologyFace curFace = tess.GetFace(curvFace);
 

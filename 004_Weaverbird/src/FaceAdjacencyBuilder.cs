@@ -40,29 +40,29 @@ internal class FaceAdjacencyBuilder<T, U, V> : FaceTaskBase<T, U, V>
     {
         if (this.topology.IsClosed.Value)
         {
-            // Each face is sized up front by the vertex's Int32_0, and corners are then placed by
+            // Each face is sized up front by the vertex's EdgeCount, and corners are then placed by
             // position instead of appended.
             WeshFace[] faces = new WeshFace[((IWeshTopology)this.topology).VertexLength];
             for (int i = 0; i < ((IWeshTopology)this.topology).VertexLength; i++)
             {
-                faces[i] = new WeshFace(this.topology.GetVertex(i).Int32_0);
+                faces[i] = new WeshFace(this.topology.GetVertex(i).EdgeCount);
             }
             for (int j = 0; j < this.topology.FaceCount; j++)
             {
                 TopologyFace topologyFace = this.topology.GetFace(j);
-                int sideCount = topologyFace.Int32_1;
+                int sideCount = topologyFace.EdgeRevLength;
                 for (int t = 0; t < sideCount; t++)
                 {
-                    int edgeIndex = topologyFace.method_1<V>(t, this.topology);
-                    int side = topologyFace.method_3<V>(t, this.topology);
+                    int edgeIndex = topologyFace.GetEdgeRevIndex<V>(t, this.topology);
+                    int side = topologyFace.GetRevisionValue<V>(t, this.topology);
                     HalfEdge edge = this.topology.GetEdge(edgeIndex);
                     // The side picks which end of the half-edge is this corner's vertex.
-                    int vertexIndex = edge.method_3(side);
+                    int vertexIndex = edge.GetVertex(side);
                     int position = TopologyExtensions.FindVertexIndexInEdge(this.topology.GetVertex(vertexIndex), edgeIndex, this.topology);
-                    // Output vertex index is the face's Int32_0 plus the corner number, so face
+                    // Output vertex index is the face's EdgeRevInfoStart plus the corner number, so face
                     // j's corners take consecutive indices.
-                    faces[vertexIndex].SetVertexAtAllCosts(position, (topologyFace.Int32_0 + t));
-                    faces[vertexIndex].SetVertexAtAllCosts(position, (topologyFace.Int32_0 + t));
+                    faces[vertexIndex].SetVertexAtAllCosts(position, (topologyFace.EdgeRevInfoStart + t));
+                    faces[vertexIndex].SetVertexAtAllCosts(position, (topologyFace.EdgeRevInfoStart + t));
                 }
             }
             for (int u = 0; u < faces.Length; u++)
@@ -89,11 +89,11 @@ internal class FaceAdjacencyBuilder<T, U, V> : FaceTaskBase<T, U, V>
                     // edge more than faces, so their face is one shorter.
                     if (TopologyExtensions.IsInteriorVertex(vertex, this.topology))
                     {
-                        face = new WeshFace(vertex.Int32_0);
+                        face = new WeshFace(vertex.EdgeCount);
                     }
                     else
                     {
-                        face = new WeshFace(vertex.Int32_0 - 1);
+                        face = new WeshFace(vertex.EdgeCount - 1);
                     }
                     // The write goes to counter + Progress while the reads later use slots[v]
                     // alone, so the two agree only when Progress is zero.
@@ -105,17 +105,17 @@ internal class FaceAdjacencyBuilder<T, U, V> : FaceTaskBase<T, U, V>
                     slots[v] = counter;
                 }
             }
-            // counter is reused as the running corner index across all faces, matching the Int32_0
+            // counter is reused as the running corner index across all faces, matching the EdgeRevInfoStart
             // + t numbering of the closed case.
             counter = 0;
             for (int w = 0; w < this.topology.FaceCount; w++)
             {
                 TopologyFace topologyFace = this.topology.GetFace(w);
-                int sideCount = topologyFace.Int32_1;
+                int sideCount = topologyFace.EdgeRevLength;
                 for (int x = 0; x < sideCount; x++)
                 {
-                    int edgeIndex = topologyFace.method_1<V>(x, this.topology);
-                    int vertexIndex = this.topology.GetEdge(edgeIndex).method_3(topologyFace.method_3<V>(x, this.topology));
+                    int edgeIndex = topologyFace.GetEdgeRevIndex<V>(x, this.topology);
+                    int vertexIndex = this.topology.GetEdge(edgeIndex).GetVertex(topologyFace.GetRevisionValue<V>(x, this.topology));
                     TopologyVertex vertex = this.topology.GetVertex(vertexIndex);
                     if (TopologyExtensions.IsSpecialVertex(vertex, this.topology))
                     {

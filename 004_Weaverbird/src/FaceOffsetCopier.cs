@@ -5,7 +5,12 @@ using Weaverbird.Threading;
 using Weaverbird.Numbers;
 using Weaverbird.Geometry.IWeshes;
 
-internal sealed class FaceOffsetCopier<T, U, V> : WeaverTaskBase<T, U, V>
+/// <summary>
+/// Writes two points per face corner, the left points of the side before the corner and of the
+/// side after it. Once named FaceOffsetCopier, like the face copier the weavers use
+/// (MutatorEngines.cs); nothing calls it.
+/// </summary>
+internal sealed class FaceSidePointCopier<T, U, V> : WeaverTaskBase<T, U, V>
     where T : IWesh<U>
     where U : struct, ICalculable<U>, IPrecisionEquatable<U>
     where V : IWeshTopology, IReadOnlyVertex3fAggregate<U>
@@ -14,12 +19,12 @@ internal sealed class FaceOffsetCopier<T, U, V> : WeaverTaskBase<T, U, V>
     //we use this variable for that.
     private int offset;
 
-    public FaceOffsetCopier(V topology)
+    public FaceSidePointCopier(V topology)
         : this(topology, 0)
     {
     }
 
-    public FaceOffsetCopier(V topology, int offset)
+    public FaceSidePointCopier(V topology, int offset)
         : base(topology)
     {
         this.offset = offset;
@@ -27,9 +32,9 @@ internal sealed class FaceOffsetCopier<T, U, V> : WeaverTaskBase<T, U, V>
 
     public override int StorageSize
     {
-        // Two vertices per face corner, plus offset. This equals the write count only when
-        // FaceEdgesIndexCount is the sum of Int32_1 over all faces; for example, 5 quads give 20
-        // corners and 40 slots plus offset.
+        // Two vertices per face corner, plus offset. FaceEdgesIndexCount is the sum of
+        // EdgeRevLength over all faces; for example, 5 quads give 20 corners and 40 slots plus
+        // offset.
         get { return 2 * this.topology.FaceEdgesIndexCount + offset; }
     }
 
@@ -45,27 +50,27 @@ internal sealed class FaceOffsetCopier<T, U, V> : WeaverTaskBase<T, U, V>
 
             // previous starts at the last corner, so the first pair wraps around. For size 4 the
             // pairs are (3,0), (0,1), (1,2) and (2,3).
-            int previous = face.Int32_1 - 1;
-            int count = face.Int32_1;
+            int previous = face.EdgeRevLength - 1;
+            int count = face.EdgeRevLength;
 
             for (int current = 0; current < count; current++)
             {
-                int currentEdge = face.method_1(current, this.topology);
-                int previousEdge = face.method_1(previous, this.topology);
+                int currentEdge = face.GetEdgeRevIndex(current, this.topology);
+                int previousEdge = face.GetEdgeRevIndex(previous, this.topology);
 
-                int currentSide = face.method_3(current, this.topology);
-                int previousSide = face.method_3(previous, this.topology);
+                int currentSide = face.GetRevisionValue(current, this.topology);
+                int previousSide = face.GetRevisionValue(previous, this.topology);
 
-                // Debug-only checks that smethod_23 maps each edge and side back to its corner
+                // Debug-only checks that GetTwin maps each edge and side back to its corner
                 // index.
-                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(previousEdge, previousSide) == previous);
-                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(currentEdge, currentSide) == current);
+                System.Diagnostics.Debug.Assert(TopologyEdge.GetTwin(previousEdge, previousSide) == previous);
+                System.Diagnostics.Debug.Assert(TopologyEdge.GetTwin(currentEdge, currentSide) == current);
 
                 TopologyEdge previousTopologyEdge = new TopologyEdge(faceIndex, previous, previousEdge,
-                    TopologyEdge.smethod_22(previousEdge, previousSide), TopologyEdge.smethod_23(previousEdge, previousSide));
+                    TopologyEdge.GetHalfEdge(previousEdge, previousSide), TopologyEdge.GetTwin(previousEdge, previousSide));
 
                 TopologyEdge currentTopologyEdge = new TopologyEdge(faceIndex, current, currentEdge,
-                    TopologyEdge.smethod_22(currentEdge, currentSide), TopologyEdge.smethod_23(currentEdge, currentSide));
+                    TopologyEdge.GetHalfEdge(currentEdge, currentSide), TopologyEdge.GetTwin(currentEdge, currentSide));
 
                 this.output.SetVertex(vertexIndex++, previousTopologyEdge.LeftPoint(this.topology));
                 this.output.SetVertex(vertexIndex++, currentTopologyEdge.LeftPoint(this.topology));

@@ -28,7 +28,7 @@ internal sealed class FaceRangeTask<T, U, V> : FaceTaskBase<T, U, V>
     }
 
     /// <summary>
-    /// One face is written per edge with Boolean_1 set, so CountOpenEdges must count exactly those
+    /// One face is written per edge with HasSingleFace set, so CountOpenEdges must count exactly those
     /// edges.
     /// </summary>
     public override int StorageSize
@@ -48,7 +48,7 @@ internal sealed class FaceRangeTask<T, U, V> : FaceTaskBase<T, U, V>
         for (int edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
         {
             HalfEdge edge = this.topology.GetEdge(edgeIndex);
-            if (edge.Boolean_1)
+            if (edge.HasSingleFace)
             {
                 FaceWriter.WriteFace<T, U, V>(this.topology, this.output, faceIndex++, edge, firstOffset, secondOffset, this.flip);
             }

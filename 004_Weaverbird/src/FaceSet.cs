@@ -49,9 +49,8 @@ internal class FaceSet
 	internal void AddFromIndices(Stack<int> indices)
 	{
 		WeshFace face = FaceSet.CreateFace(indices);
-		// The return value is kept as the orientation. Whether method_1 also changes face cannot
-		// be seen here.
-		bool orReverseOrientation = face.method_1(true);
+		// The face is put in canonical order; whether it was reversed is kept as the orientation.
+		bool orReverseOrientation = face.MakeCanonical(true);
 		this.AddFace(face, orReverseOrientation);
 	}
 	private void AddFace(WeshFace face, bool orientation)
@@ -75,7 +74,7 @@ internal class FaceSet
 		return this.faces.Remove(face);
 	}
 	/// <summary>
-	/// Removes every face for which some face from method_0 is also in the set. Removal is deferred
+	/// Removes every face for which some face from SubFaces is also in the set. Removal is deferred
 	/// because the key enumerator is live.
 	/// </summary>
 	internal void PruneCoveredFaces()
@@ -86,12 +85,12 @@ internal class FaceSet
 			while (enumerator.MoveNext())
 			{
 				WeshFace face = enumerator.Current;
-				using (IEnumerator<WeshFace> enumerator2 = face.method_0().GetEnumerator())
+				using (IEnumerator<WeshFace> enumerator2 = face.SubFaces().GetEnumerator())
 				{
 					while (enumerator2.MoveNext())
 					{
 						WeshFace other = enumerator2.Current;
-						other.method_1(true);
+						other.MakeCanonical(true);
 						if (this.Contains(other))
 						{
 							list.Add(face);

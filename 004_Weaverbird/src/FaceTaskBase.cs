@@ -1,7 +1,6 @@
 using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes.Topology;
-using Weaverbird.Numbers.CalculableTypes;
 using Weaverbird.Threading;
 using Weaverbird.Numbers;
 using Weaverbird.Geometry.IWeshes;

@@ -16,8 +16,8 @@ internal sealed class FaceTopologyTask<T, U, V> : WeaverTaskBase<T, U, V>
 
     public override int StorageSize
     {
-        // Must match the number of Fill writes, two per face corner.
-        get { return 2 * this.topology.FaceEdgesIndexCount; }
+        // Must match the number of Fill writes, one per face corner.
+        get { return this.topology.FaceEdgesIndexCount; }
     }
 
     public override void ActOntoInternal(ThreadPolice threadPolice)
@@ -28,26 +28,18 @@ internal sealed class FaceTopologyTask<T, U, V> : WeaverTaskBase<T, U, V>
         for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             TopologyFace face = this.topology.GetFace(faceIndex);
-            // previous starts at the last corner, so each face's corner pairs wrap around.
-            int previous = face.Int32_1 - 1;
-            int count = face.Int32_1;
+            int count = face.EdgeRevLength;
             for (int current = 0; current < count; current++)
             {
-                int currentEdge = face.method_1(current, this.topology);
-                int previousEdge = face.method_1(previous, this.topology);
+                int currentEdge = face.GetEdgeRevIndex(current, this.topology);
 
-                int currentSide = face.method_3(current, this.topology);
-                int previousSide = face.method_3(previous, this.topology);
+                int currentSide = face.GetRevisionValue(current, this.topology);
 
-                new TopologyEdge(faceIndex, previous, previousEdge,
-                    TopologyEdge.smethod_22(previousEdge, previousSide),
-                    TopologyEdge.smethod_23(previousEdge, previousSide)).Fill<T, U>(this.output, ref vertexIndex, this.topology);
-
+                // One corner triangle per side, at the corner the side starts from; the side
+                // before it is looked up by Fill.
                 new TopologyEdge(faceIndex, current, currentEdge,
-                    TopologyEdge.smethod_22(currentEdge, currentSide),
-                    TopologyEdge.smethod_23(currentEdge, currentSide)).Fill<T, U>(this.output, ref vertexIndex, this.topology);
-
-                previous = current;
+                    TopologyEdge.GetHalfEdge(currentEdge, currentSide),
+                    TopologyEdge.GetTwin(currentEdge, currentSide)).Fill<T, U>(this.output, ref vertexIndex, this.topology);
             }
         }
     }

@@ -30,7 +30,7 @@ internal class FaceVertexTask<T, U, V> : VertexTaskBase<T, U, V> where T : IVert
         for (int i = 0; i < this.topology.FaceCount; i++)
         {
             TopologyFace face = this.topology.GetFace(i);
-            int edgeCount = face.Int32_1;
+            int edgeCount = face.EdgeRevLength;
             // Hexagons use a fixed factor of one third, with the corner point as the first
             // argument. Other polygons take a per-count factor from CosineLookup, with the centre
             // as the first argument.
@@ -52,20 +52,20 @@ internal class FaceVertexTask<T, U, V> : VertexTaskBase<T, U, V> where T : IVert
     {
         for (int i = 0; i < 6; i++)
         {
-            HalfEdge edge = face.method_0<V>(i, this.topology);
-            U point = edge.method_2<V, U>(this.topology);
-            this.output.SetVertex(offset + i, NumberUtil.smethod_5<U>(point, center, 0.33333334f));
+            HalfEdge edge = face.GetOrientedEdge<V>(i, this.topology);
+            U point = edge.MeasureLength<V, U>(this.topology);
+            this.output.SetVertex(offset + i, NumberUtil.Interpolate<U>(point, center, 0.33333334f));
         }
     }
 
     private void SetPolygonVertices(U center, TopologyFace face, int offset)
     {
-        int count = face.Int32_1;
+        int count = face.EdgeRevLength;
         for (int i = 0; i < count; i++)
         {
-            HalfEdge edge = face.method_0<V>(i, this.topology);
-            U point = edge.method_2<V, U>(this.topology);
-            this.output.SetVertex(offset + i, NumberUtil.smethod_5<U>(center, point, CosineLookup.Instance[count]));
+            HalfEdge edge = face.GetOrientedEdge<V>(i, this.topology);
+            U point = edge.MeasureLength<V, U>(this.topology);
+            this.output.SetVertex(offset + i, NumberUtil.Interpolate<U>(center, point, CosineLookup.Instance[count]));
         }
     }
 }

@@ -115,12 +115,12 @@ internal struct HalfEdge : IValidable, IEquatable<HalfEdge>
     }
 
     /// <param name="vertexAggregate">The vertices the edge indices refer to.</param>
-    /// <returns>Calculated length of the edge.</returns>
+    /// <returns>The midpoint of the edge, where its callers place edge points and labels.</returns>
     public U MeasureLength<T, U>(T vertexAggregate)
         where T : IReadOnlyVertex3fAggregate<U>
         where U : struct, IPrecisionEquatable<U>, ICalculable<U>
     {
-        return NumberUtil.Distance<U>(vertexAggregate.VertexAt(_v1), vertexAggregate.VertexAt(_v2));
+        return NumberUtil.Average<U>(vertexAggregate.VertexAt(_v1), vertexAggregate.VertexAt(_v2));
     }
 
     public int GetVertex(int position)

@@ -51,6 +51,13 @@ sealed partial class IndexLookup<T, U> : IEnumerable, IDictionary<T, U>, ICollec
 	    }
     }
     public U this[T key] {
+	    get {
+            Node node = Node.Search(key, this.root);
+            if (node == null) {
+                throw new KeyNotFoundException();
+            }
+            return node.Value;
+	    }
 	    set {
             this.Remove(key);
             this.Add(key, value);
@@ -126,7 +133,7 @@ sealed partial class IndexLookup<T, U> : IEnumerable, IDictionary<T, U>, ICollec
 	    }
 	    result = new U[ n ];
 	    BoundedPriorityQueue<IndexLookup<T, U>.Node> queue = new BoundedPriorityQueue<IndexLookup<T, U>.Node>( n );
-	    PointPair<T> pointPair = PointPair<T>.smethod_0();
+	    PointPair<T> pointPair = PointPair<T>.Unbounded();
 	    float maxDistance = float.MaxValue;
 	    if ( this.root != null ) 
 		{

@@ -1,5 +1,6 @@
 using System;
 using Weaverbird;
+using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;

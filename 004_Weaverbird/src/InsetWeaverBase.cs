@@ -47,7 +47,7 @@ internal abstract class InsetWeaverBase : NumberProviderWeaverBase
     }
 
     /// <summary>
-    /// Parallelogram maps to DistanceInterpolator and Equilateral maps to PercentInterpolator. Any
+    /// Parallelogram maps to DistanceInterpolator and Percent maps to PercentInterpolator. Any
     /// other value throws.
     /// </summary>
     protected Interpolator CreateInsetAlgorithm()
@@ -56,7 +56,7 @@ internal abstract class InsetWeaverBase : NumberProviderWeaverBase
         {
             case (EInsetType.Parallelogram):
                 return new DistanceInterpolator();
-            case (EInsetType.Equilateral):
+            case (EInsetType.Percent):
                 return new PercentInterpolator();
             default:
                 throw new WbConsideredImplementationException("Dependent algorithms for offset are not availaible.");

@@ -5,7 +5,7 @@ using Weaverbird.Numbers;
 /// <summary>
 /// Base for strategies that move two points toward each other along the segment between them.
 /// </summary>
-internal abstract class Interpolator
+internal abstract partial class Interpolator
 {
   /// <summary>
   /// Writes both results at once, one point drawn from each end, using the same amount.

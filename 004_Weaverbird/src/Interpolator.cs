@@ -1,7 +1,7 @@
 /// <summary>
 /// Algorithm for offset of a TopologyFace.
 /// </summary>
-internal abstract class Interpolator
+internal abstract partial class Interpolator
 {
     /// <summary>
     /// Carries no state; subclasses only mark the chosen inset algorithm.

@@ -4,7 +4,6 @@ using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Geometry.Weavers;
-using Weaverbird.Geometry.Weavers.LaplacianEngines;
 using Weaverbird.Threading;
 
 internal sealed class LaplacianWeaver2 : IAbstractIndependentWeaver

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
+using Weaverbird;
 using Weaverbird.Geometry.IWeshes;
-using Weaverbird.Geometry.IWeshes.BlockLoading;
-using Weaverbird.Geometry.IWeshes.Morphological;
 using Weaverbird.Geometry.IWeshes.Topology;
 
 /// <summary>
@@ -38,5 +37,10 @@ internal class ListFacesAggregate : IReadOnlyFacesAggregate
 	public WeshFace FaceAt(int index)
 	{
 		return this.faces[index];
+	}
+
+	public int FacesWithNSides(int n)
+	{
+		return WbStatic.CountFacesWithNSides(this, n);
 	}
 }

@@ -40,7 +40,7 @@ internal sealed class LoopWeaver : Weaverbird.Geometry.Weavers.IAbstractIndepend
 
         INumberProvider temp__;
 
-        if (this.formula == ELoopFormula.Apo1)
+        if (this.formula == ELoopFormula.Loop)
         {
             temp__ = SmoothLookup.Instance;
         }

@@ -51,7 +51,7 @@ internal class ManifoldFaceBuilder<T, U, V> : FaceTaskBase<T, U, V>
         for (int corner = 0; corner < vertex.EdgeCount; ++corner)
         {
           // The edge order around the vertex sets the order of the new face's corners.
-          HalfEdge edge = vertex.GetEdge(corner, this.topology);
+          HalfEdge edge = vertex.GetEdgeAt(corner, this.topology);
           int index = TopologyExtensions.FindRightVertex(edge, vertexIndex, this.topology);
           weshFace[corner] = index;
         }

@@ -41,7 +41,7 @@ internal static class MeshQueries
             {
                 HalfEdge edge = topology.GetEdge(i);
                 array[i] = true;
-                if (edge.Boolean_1)
+                if (edge.HasSingleFace)
                 {
                     int[] array2;
                     PointArray<Wb3fPoint> item = MeshQueries.BuildComponentPoints<Wb3fPoint, WeshTopology>(topology, edge, out array2, array);
@@ -63,12 +63,12 @@ internal static class MeshQueries
         where T : struct, IPrecisionEquatable<T>, ICalculable<T>
         where U : IWeshTopology, IReadOnlyVertex3fAggregate<T>
     {
-        int faceIndex = startEdge.method_1(0, topology);
+        int faceIndex = startEdge.GetAdjacentFaceIndex(0, topology);
         TopologyFace face = topology.GetFace(faceIndex);
         int edgeOnFace = TopologyExtensions.FindEdgeOnFace(startEdge, face, topology);
-        int faceVertex = face.method_3<U>(edgeOnFace, topology);
+        int faceVertex = face.GetRevisionValue<U>(edgeOnFace, topology);
         bool reversed = false;
-        int start = startEdge.method_3(faceVertex);
+        int start = startEdge.GetVertex(faceVertex);
         int current = start;
         List<T> list = new List<T>();
         List<int> list2 = new List<int>();
@@ -80,7 +80,7 @@ internal static class MeshQueries
             if (nextEdge != -1)
             {
                 visited[nextEdge] = true;
-                current = topology.GetEdge(nextEdge).method_4(current);
+                current = topology.GetEdge(nextEdge).GetOppositeVertex(current);
                 // Reaching a vertex already in the list closes the loop. It is added again so the
                 // loop ends where it closed.
                 if (list2.Contains(current))
@@ -108,7 +108,7 @@ internal static class MeshQueries
             list.Reverse();
             int previous = start;
             start = current;
-            current = startEdge.method_4(previous);
+            current = startEdge.GetOppositeVertex(previous);
             MeshQueries.AddPoint<T>(current, list, list2, topology);
             // This marks the visited flag by a vertex index, not by an edge index.
             visited[current] = true;
@@ -132,7 +132,7 @@ internal static class MeshQueries
     internal static int[] FindClosestFaceVertices(IReadOnlyWesh<Wb3fPoint> wesh, IPointArrayBase<Wb3fPoint> points)
     {
         int[] array = MeshQueries.MapPointsToVertexIndices(wesh, points);
-        WeshTopology topology = TopologyBuilder.smethod_0<Wb3fPoint>(wesh, true);
+        WeshTopology topology = TopologyBuilder.Build<Wb3fPoint>(wesh, true);
         int i = 0;
         while (i < array.Length)
         {
@@ -142,9 +142,9 @@ internal static class MeshQueries
             double best = double.PositiveInfinity;
             int closestEdge = 0;
             int j = 0;
-            while (j < vertex.Int32_0)
+            while (j < vertex.EdgeCount)
             {
-                HalfEdge edge = vertex.method_0(j, topology);
+                HalfEdge edge = vertex.GetEdgeAt(j, topology);
                 Line line = TopologyExtensions.ToLine(edge, topology);
                 double distance = line.DistanceToRestricted(pt);
                 if (distance < best)
@@ -154,16 +154,16 @@ internal static class MeshQueries
                 }
                 j++;
             }
-            int edgeIndex = vertex.method_1(closestEdge, topology);
+            int edgeIndex = vertex.GetEdgeIndex(closestEdge, topology);
             HalfEdge nearestEdge = topology.GetEdge(edgeIndex);
             // The array is reused for the angle sum, so it starts at negative infinity and a
             // larger sum wins.
             best = double.NegativeInfinity;
             int bestFace = 0;
             int k = 0;
-            while (k < nearestEdge.Int32_0)
+            while (k < nearestEdge.FaceCount)
             {
-                int faceIndex = nearestEdge.method_1(k, topology);
+                int faceIndex = nearestEdge.GetAdjacentFaceIndex(k, topology);
                 double angles = wesh.FaceAt(faceIndex).SumOfAngles<Wb3fPoint>(wesh, pt, 0.001f);
                 if (angles > best)
                 {
@@ -190,19 +190,19 @@ internal static class MeshQueries
         for (int i = 0; i < points.VertexLength; i++)
         {
             Wb3fPoint value = points[i];
-            array2[i] = lookup.method_0(value);
+            array2[i] = lookup.Nearest(value);
         }
         return array2;
     }
 
     internal static T[] ToLineArray<T, U>(this IReadOnlyWesh<Wb3fPoint> wesh, ILineArrayFactory<T> factory) where U : struct, IPrecisionEquatable<U>, ICalculable<U>
     {
-        WeshTopology topology = TopologyBuilder.smethod_0<Wb3fPoint>(wesh, true);
+        WeshTopology topology = TopologyBuilder.Build<Wb3fPoint>(wesh, true);
         ILineArray<T> lineArray = factory.Construct(topology.EdgeCount);
         for (int i = 0; i < topology.EdgeCount; i++)
         {
             HalfEdge edge = topology.GetEdge(i);
-            lineArray.SetLineAt(i, topology.VertexAt(edge.Int32_2), topology.VertexAt(edge.Int32_3));
+            lineArray.SetLineAt(i, topology.VertexAt(edge.VertexA), topology.VertexAt(edge.VertexB));
         }
         // Index labels are added to the open documents only in STA thread mode. This runs after
         // the lines are built and does not change the returned array.
@@ -211,7 +211,7 @@ internal static class MeshQueries
             int j = 0;
             while (j < topology.EdgeCount)
             {
-                WbApplication.AddToAllDocuments(new TextDot(topology.GetEdge(j).method_2<IReadOnlyVertex3fAggregate<Wb3fPoint>, Wb3fPoint>(topology), j));
+                WbApplication.AddToAllDocuments(new TextDot(topology.GetEdge(j).MeasureLength<IReadOnlyVertex3fAggregate<Wb3fPoint>, Wb3fPoint>(topology), j));
                 j++;
             }
         }
@@ -231,7 +231,7 @@ internal static class MeshQueries
             while (j < polylineArray.Length)
             {
                 // Each face is labelled at the area centroid of its polyline.
-                WbApplication.AddToAllDocuments(new TextDot(polylineArray[j].GetAreaCentroid<WbPolyline3fClosed>().gparam_0, j));
+                WbApplication.AddToAllDocuments(new TextDot(polylineArray[j].GetAreaCentroid<WbPolyline3fClosed>().Centroid, j));
                 j++;
             }
         }

@@ -26,7 +26,7 @@ internal class MixedValenceEdgeOperation<T, U, V> : EdgeMidpointOperation<T, U, 
     {
         HalfEdge curFace = topology.GetEdge(index);
         TopologyEdgeHelper.RequireTwoManifoldEdge(curFace);
-        int vertOne = curFace.GetVertexIndex(0), vertTwo = curFace.GetVertexIndex(1);
+        int vertOne = curFace.GetVertex(0), vertTwo = curFace.GetVertex(1);
 
         TopologyVertex indices = topology.GetVertex(vertOne), indices1 = topology.GetVertex(vertTwo);
 

@@ -2,7 +2,6 @@ using System;
 using Weaverbird.Geometry;
 using Weaverbird.Geometry.IWeshes.Topology;
 using Weaverbird.Geometry.IWeshes;
-using Weaverbird.Geometry.IChain;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Numbers;
 using Weaverbird.Threading;
@@ -148,8 +147,8 @@ internal sealed class WeldOperation : MeshOperationBase
 }
 
 /// <summary>
-/// Copies topology faces into the output with every vertex index shifted by offset, so several
-/// meshes can be appended into one buffer.
+/// Writes one face per topology face through the points of its edges, in the face's order: edge
+/// e is output vertex offset + e, so offset is where the edge points start.
 /// </summary>
 internal sealed class FaceOffsetCopier<T, U, V> : FaceTaskBase<T, U, V>
     where T : IFacesAggregate
@@ -180,11 +179,11 @@ internal sealed class FaceOffsetCopier<T, U, V> : FaceTaskBase<T, U, V>
         for (int i = 0; i < topology.FaceCount; i++)
         {
             TopologyFace topologyFace = topology.GetFace(i);
-            int faceLength = topologyFace.VertexCount;
+            int faceLength = topologyFace.EdgeRevLength;
             WeshFace face = new WeshFace(faceLength);
             for (int j = 0; j < faceLength; j++)
             {
-                face.Add(offset + topologyFace.GetVertex<V>(j, topology));
+                face.Add(offset + topologyFace.GetEdgeRevIndex<V>(j, topology));
             }
             // Progress is the base slot for this copier, so faces are written after any slots
             // filled earlier.

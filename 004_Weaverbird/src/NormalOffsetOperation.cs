@@ -37,8 +37,7 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
     {
         switch (_offsetType)
         {
-            // The misspelled enum member name is kept as it is declared.
-            case EOffsetType.FaceVertexNoramlOffset:
+            case EOffsetType.DistanceOnDiagonals:
                 OperationVertFaceAlgorithm();
                 break;
             case EOffsetType.HypotenuseAverage:
@@ -67,8 +66,8 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
 
             // Every corner of a vertex gets the same moved point, so the split corners stay
             // together.
-            for (int j = 0; j < adjacentFace.CornerCount; j++)
-                output.SetVertex(Progress + adjacentFace.GetCornerIndex<U>(j, topology),
+            for (int j = 0; j < adjacentFace.VertexCount; j++)
+                output.SetVertex(Progress + adjacentFace.GetVertexIndexAt<U>(j, topology),
                     thisVertexLocation + theTotalv);
         }
     }
@@ -97,9 +96,9 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
             Wb3fPoint thirdVector = new Wb3fPoint();
             int l = 0;
             float magnitudeOfThe = 0;
-            for (; l < adjacencies.CornerCount;)
+            for (; l < adjacencies.VertexCount;)
             {
-                int curVertex = adjacencies.GetCornerIndex<U>(l++, topology);
+                int curVertex = adjacencies.GetVertexIndexAt<U>(l++, topology);
                 magnitudeOfThe += _distances[curVertex];
                 thirdVector.Add(_normals.VertexNormalAt(curVertex));
             }
@@ -113,8 +112,8 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
             // where faces bend sharply move further.
             thirdVector.Multiply(magnitudeOfThe * MeshFaceStorageOfDotProducts[topology.GetVertexVertexIndex(i)]);
 
-            for (l = 0; l < adjacencies.CornerCount;)
-                output.SetVertex(Progress + adjacencies.GetCornerIndex<U>(l++, topology),
+            for (l = 0; l < adjacencies.VertexCount;)
+                output.SetVertex(Progress + adjacencies.GetVertexIndexAt<U>(l++, topology),
                     vertex + thirdVector);
 
         }

@@ -5,7 +5,6 @@ using Weaverbird.Experience;
 using Weaverbird.Geometry.IWeshes.Topology;
 
 using Weaverbird.Geometry.IWeshes;
-using Weaverbird.Geometry.IChain;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Threading;
 

@@ -1,15 +1,12 @@
 using Weaverbird;
-using Weaverbird.Effects;
 using Weaverbird.Experience;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;
-using Weaverbird.Geometry.Memorables;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Geometry.Weavers;
-using Weaverbird.Geometry.Worklets.Weavers;
 using Weaverbird.Numbers;
 using Weaverbird.Threading;
 
@@ -57,11 +54,11 @@ internal sealed class NumberDrivenWeaver : NumberProviderWeaverBase
 			V wesh = context.Wesh;
 			// Reuses normals the wesh already carries, else computes them from it.
 			INormalsArray normals = (object)wesh is INormalsCarrier ? ((INormalsCarrier)(object)wesh).GetNormals() : new NormalsArray((IReadOnlyWesh<Wb3fPoint>)(object)wesh);
-			task = new NormalsInclusionActivity<T, U, V, W>(context.Wesh, new ProviderRangePredicate(numberProvider), normals, numberProvider);
+			task = new NormalsInclusionActivity<T, U, V, W>(context.Wesh, new ProviderInclusionPredicate(numberProvider), normals, numberProvider);
 		}
 		else
 		{
-			task = new InclusionFilteredOperation<T, U, V, W>(context.Wesh, new ProviderRangePredicate(numberProvider));
+			task = new InclusionFilteredOperation<T, U, V, W>(context.Wesh, new ProviderInclusionPredicate(numberProvider));
 		}
 		// The vertex copy comes first so the filtered task works on the copied vertices.
 		return new IParallelTask<T, U>[2]
@@ -74,6 +71,6 @@ internal sealed class NumberDrivenWeaver : NumberProviderWeaverBase
 	protected override IParallelTask<T, U> GetTopologyTask<T, U, V, W>(WeshContext<U, V, W> context, ThreadPolice threadPolice)
 	{
 		// New fan centres are numbered after the original vertices, starting at VertexLength.
-		return new FanTessellationOperation<T, U, V, W>(context.Wesh, ETessellation.TriangleFan, context.Wesh.VertexLength, new ProviderRangePredicate(numberProvider));
+		return new FanTessellationOperation<T, U, V, W>(context.Wesh, ETessellation.TriangleFan, context.Wesh.VertexLength, new ProviderInclusionPredicate(numberProvider));
 	}
 }

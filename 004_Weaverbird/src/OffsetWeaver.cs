@@ -1,16 +1,13 @@
 using System;
 using Weaverbird;
-using Weaverbird.Effects;
 using Weaverbird.Experience;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;
-using Weaverbird.Geometry.Memorables;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Geometry.Weavers;
-using Weaverbird.Geometry.Worklets.Weavers;
 using Weaverbird.Numbers;
 using Weaverbird.Threading;
 

@@ -21,17 +21,17 @@ internal class ParallelActionRunner<T, TPoint>
     /// </summary>
     public override void ExecuteActions(ThreadPolice threadPolice) {
         var sharedData = new PendingCounter();
-        sharedData.Remaining = interface0_0.Length;
-        var itasks = new WaitCallback[interface0_0.Length];
+        sharedData.Remaining = tasks.Length;
+        var itasks = new WaitCallback[tasks.Length];
         {
             int i = 0;
-            while (i < interface0_0.Length) {
+            while (i < tasks.Length) {
                 var temp = new WorkerItem();
                 temp.Indexer = new IndexCounter();
                 var container1 = temp.Indexer;
                 container1.Index = i;
                 temp.Pending = sharedData;
-                temp.Activity = interface0_0[i];
+                temp.Activity = tasks[i];
                 itasks[i] = temp.RunActivity;
                 i++;
             }
@@ -68,12 +68,12 @@ internal class ParallelActionRunner<T, TPoint>
 
         // Reports the first failure in task order, preferring a worker's own error over a generic
         // incomplete error.
-        for (int i = 0; i < interface0_0.Length; i++) {
-            if (interface0_0[i].IsCompleted) {
+        for (int i = 0; i < tasks.Length; i++) {
+            if (tasks[i].IsCompleted) {
                 continue;
             }
-            if (interface0_0[i].Error != null) {
-                throw interface0_0[i].Error;
+            if (tasks[i].Error != null) {
+                throw tasks[i].Error;
             }
             throw WbProcessingException.MakeOne("A WbThreaded worker did not complete.");
         }

@@ -6,7 +6,6 @@ using Weaverbird.Numbers;
 using Weaverbird.Geometry.IWeshes.Topology;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Experience;
-using Weaverbird.Geometry.IChain;
 using Weaverbird.Properties;
 using Weaverbird.Threading;
 

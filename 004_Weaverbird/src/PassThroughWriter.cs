@@ -1,5 +1,6 @@
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes.Topology;
+using Weaverbird.Threading;
 
 /// <summary>
 /// Reserves one output slot per topology vertex; the source aggregate is held for the writing step.
@@ -17,5 +18,16 @@ Weaverbird.Geometry.IPrecisionEquatable<U> where V : IReadOnlyVertex3fAggregate<
     public override int StorageSize
     {
         get { return ((IWeshTopology)topology).VertexLength; }
+    }
+
+    /// <summary>
+    /// Each topology vertex takes the value of the first source vertex welded into it.
+    /// </summary>
+    public override void ActOntoInternal(ThreadPolice threadPolice)
+    {
+        for (int i = 0; i < ((IWeshTopology)topology).VertexLength; i++)
+        {
+            output.SetVertex(Progress + i, source.VertexAt(topology.GetVertex(i).GetVertexIndex(topology)));
+        }
     }
 }

@@ -1,6 +1,6 @@
 using Weaverbird.Numbers;
 
-internal class PercentInterpolator : Interpolator
+internal partial class PercentInterpolator : Interpolator
 {
   /// <summary>
   /// Here amount is a percentage of the segment length, so 50 puts both points at the midpoint.

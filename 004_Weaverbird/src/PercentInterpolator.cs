@@ -7,10 +7,10 @@ using Weaverbird.Experience.Exceptions;
 /// <summary>
 /// Basic algorithm, uses both neighbours and has infinite reach.
 /// </summary>
-internal class PercentInterpolator : Interpolator
+internal partial class PercentInterpolator : Interpolator
 {
     /// <summary>
-    /// Stateless; it is returned by CreateInsetAlgorithm for EInsetType.Equilateral.
+    /// Stateless; it is returned by CreateInsetAlgorithm for EInsetType.Percent.
     /// </summary>
     internal PercentInterpolator()
     {

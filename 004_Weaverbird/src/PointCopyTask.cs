@@ -29,7 +29,7 @@ internal class PointCopyTask<T, U, V> : VertexTaskBase<T, U, V> where T : IVerte
         for (int i = 0; i < num; i++)
         {
             HalfEdge edge = this.topology.GetEdge(i);
-            this.output.SetVertex(offset + i, edge.method_2<IReadOnlyVertex3fAggregate<U>, U>(this.topology));
+            this.output.SetVertex(offset + i, edge.MeasureLength<IReadOnlyVertex3fAggregate<U>, U>(this.topology));
         }
     }
 }

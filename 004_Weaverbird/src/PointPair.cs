@@ -17,6 +17,17 @@ internal sealed class PointPair<T> where T : struct, ICalculable<T>, IEquatable<
     this.End = end;
   }
 
+  /// <summary>
+  /// The region without bounds: Start is minus infinity and End plus infinity on every axis.
+  /// </summary>
+  public static PointPair<T> Unbounded()
+  {
+    PointPair<T> pair = new PointPair<T>();
+    pair.Start.SetAllCoordinates(float.NegativeInfinity);
+    pair.End.SetAllCoordinates(float.PositiveInfinity);
+    return pair;
+  }
+
   public PointPair<T> Reverse()
   {
     return new PointPair<T>(this.Start, this.End);

@@ -15,11 +15,11 @@ internal sealed class ProviderInclusionPredicate : InclusionPredicate<int>
 
 	public override bool IsIn(int x)
 	{
-		return NumberUtil.smethod_3(numberProvider[x]);
+		return NumberUtil.NonZero(numberProvider[x]);
 	}
 
 	public override bool IsOut(int x)
 	{
-		return NumberUtil.smethod_1(numberProvider[x]);
+		return NumberUtil.Zero(numberProvider[x]);
 	}
 }

@@ -39,19 +39,19 @@ internal sealed class QuadFaceBuilder<T, U, V> : FaceTaskBase<T, U, V>
     for (int face = 0; face < this.topology.FaceCount; ++face)
     {
       TopologyFace topologyFace = this.topology.GetFace(face);
-      int sideCount = topologyFace.EdgeCount;
+      int sideCount = topologyFace.EdgeRevLength;
       int previous = sideCount - 1;
       for (int current = 0; current < sideCount; ++current)
       {
-        int currentEdge = topologyFace.GetEdgeIndex<V>(current, this.topology);
-        int previousEdge = topologyFace.GetEdgeIndex<V>(previous, this.topology);
-        int currentDirection = topologyFace.GetEdgeDirection<V>(current, this.topology);
-        int previousDirection = topologyFace.GetEdgeDirection<V>(previous, this.topology);
+        int currentEdge = topologyFace.GetEdgeRevIndex<V>(current, this.topology);
+        int previousEdge = topologyFace.GetEdgeRevIndex<V>(previous, this.topology);
+        int currentDirection = topologyFace.GetRevisionValue<V>(current, this.topology);
+        int previousDirection = topologyFace.GetRevisionValue<V>(previous, this.topology);
         HalfEdge edge = this.topology.GetEdge(currentEdge);
         // Each edge has two points, at index edge × 2 + direction, placed after the original
         // vertices.
         int sharedEdgePoint = previousEdge * 2 + previousDirection;
-        int cornerVertex = edge.GetVertexIndex(currentDirection);
+        int cornerVertex = edge.GetVertex(currentDirection);
         int currentEdgePoint = currentEdge * 2 + (currentDirection ^ 1);
         // Per-face corner points come after the vertices and the 2 × edgeCount edge points.
         // faceOffset moves to the first corner of this face.

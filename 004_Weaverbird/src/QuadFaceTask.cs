@@ -46,24 +46,24 @@ internal class QuadFaceTask<T, U, V> : FaceTaskBase<T, U, V>
             HalfEdge edge = this.topology.GetEdge(edgeIndex);
             // Only 2 writes a face, 1 is skipped, and any other value throws, so storage must
             // count only the case-2 edges.
-            switch (edge.Int32_0)
+            switch (edge.FaceCount)
             {
                 case (1):
                     continue;
                 case (2):
                     {
-                        TopologyFace firstFace = edge.method_0(0, this.topology);
-                        TopologyFace secondFace = edge.method_0(1, this.topology);
+                        TopologyFace firstFace = edge.GetAdjacentFace(0, this.topology);
+                        TopologyFace secondFace = edge.GetAdjacentFace(1, this.topology);
 
                         int firstEdge = TopologyExtensions.FindEdgeOnFace(edge, firstFace, this.topology);
                         int secondEdge = TopologyExtensions.FindEdgeOnFace(edge, secondFace, this.topology);
 
                         // Each orientation is used as a 0/1 step. The corners are
-                        // firstEdge+orientation and firstEdge+1-orientation, taken modulo Int32_1
-                        // and shifted by Int32_0. For example, with Int32_0 = 12, Int32_1 = 4,
+                        // firstEdge+orientation and firstEdge+1-orientation, taken modulo EdgeRevLength
+                        // and shifted by EdgeRevInfoStart. For example, with EdgeRevInfoStart = 12, EdgeRevLength = 4,
                         // firstEdge = 3 and orientation 1, the corners are 12 and 15.
-                        int firstOrientation = firstFace.method_3(firstEdge, this.topology);
-                        int secondOrientation = secondFace.method_3(secondEdge, this.topology);
+                        int firstOrientation = firstFace.GetRevisionValue(firstEdge, this.topology);
+                        int secondOrientation = secondFace.GetRevisionValue(secondEdge, this.topology);
 
                         WeshFace face;
                         // The corner order depends on which face has the larger orientation, so
@@ -71,18 +71,18 @@ internal class QuadFaceTask<T, U, V> : FaceTaskBase<T, U, V>
                         if (firstOrientation > secondOrientation)
                         {
                             face = new WeshFace(
-                                firstFace.Int32_0 + (firstEdge + (firstOrientation + 0)) % firstFace.Int32_1,
-                                firstFace.Int32_0 + (firstEdge + (1 - firstOrientation)) % firstFace.Int32_1,
-                                secondFace.Int32_0 + (secondEdge + (1 - secondOrientation)) % secondFace.Int32_1,
-                                secondFace.Int32_0 + (secondEdge + (secondOrientation + 0)) % secondFace.Int32_1);
+                                firstFace.EdgeRevInfoStart + (firstEdge + (firstOrientation + 0)) % firstFace.EdgeRevLength,
+                                firstFace.EdgeRevInfoStart + (firstEdge + (1 - firstOrientation)) % firstFace.EdgeRevLength,
+                                secondFace.EdgeRevInfoStart + (secondEdge + (1 - secondOrientation)) % secondFace.EdgeRevLength,
+                                secondFace.EdgeRevInfoStart + (secondEdge + (secondOrientation + 0)) % secondFace.EdgeRevLength);
                         }
                         else
                         {
                             face = new WeshFace(
-                                firstFace.Int32_0 + (firstEdge + (firstOrientation + 0)) % firstFace.Int32_1,
-                                secondFace.Int32_0 + (secondEdge + (secondOrientation + 0)) % secondFace.Int32_1,
-                                secondFace.Int32_0 + (secondEdge + (1 - secondOrientation)) % secondFace.Int32_1,
-                                firstFace.Int32_0 + (firstEdge + (1 - firstOrientation)) % firstFace.Int32_1);
+                                firstFace.EdgeRevInfoStart + (firstEdge + (firstOrientation + 0)) % firstFace.EdgeRevLength,
+                                secondFace.EdgeRevInfoStart + (secondEdge + (secondOrientation + 0)) % secondFace.EdgeRevLength,
+                                secondFace.EdgeRevInfoStart + (secondEdge + (1 - secondOrientation)) % secondFace.EdgeRevLength,
+                                firstFace.EdgeRevInfoStart + (firstEdge + (1 - firstOrientation)) % firstFace.EdgeRevLength);
                         }
 
                         // The index is advanced first, so the write uses faceIndex - 1.

@@ -16,13 +16,13 @@ internal class SequentialActionRunner<T, TPoint>
         : base(tasks, topologyTask) {}
 
     public override void ExecuteActions(ThreadPolice threadPolice) {
-        for (int i = 0; i < interface0_0.Length; i++) {
+        for (int i = 0; i < tasks.Length; i++) {
             WbLog.Instance.Add(string.Format("Starting activist number {0}", i),
-                interface0_0[i].GetType().Name);
-            interface0_0[i].Execute(threadPolice);
+                tasks[i].GetType().Name);
+            tasks[i].Execute(threadPolice);
             // A task that neither completed nor recorded an error does not raise here.
-            if (!interface0_0[i].IsCompleted && interface0_0[i].Error != null) {
-                throw interface0_0[i].Error;
+            if (!tasks[i].IsCompleted && tasks[i].Error != null) {
+                throw tasks[i].Error;
             }
         }
     }

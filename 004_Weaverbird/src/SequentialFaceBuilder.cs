@@ -31,7 +31,7 @@ sealed class SequentialFaceBuilder<T, U, V> : FaceTaskBase<T, U, V> where T : IF
         for (int i = 0; i < faceCount; i++)
         {
             TopologyFace face = this.topology.GetFace(i);
-            int count = face.Int32_1;
+            int count = face.EdgeRevLength;
             WeshFace face2 = new WeshFace(count);
             for (int j = 0; j < count; j++)
             {

@@ -29,7 +29,7 @@ internal sealed class SequentialFaceWriter<T, U, V> : FaceTaskBase<T, U, V> wher
 		int vertexIndex = 0;
 		for (int i = 0; i < topology.FaceCount; i++)
 		{
-			int edgeCount = topology.GetFace(i).Int32_1;
+			int edgeCount = topology.GetFace(i).EdgeRevLength;
 			WeshFace weshFace = new WeshFace(edgeCount, true);
 			for (int j = 0; j < edgeCount; j++)
 			{

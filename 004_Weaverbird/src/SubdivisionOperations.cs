@@ -369,7 +369,7 @@ internal static class SubdivisionOperations
             tasks[taskIndex] = new VertexOperationDecorator<T, U>(tasks[taskIndex], new Func<T>(slot.CreateValue));
 
             // The summed size decides between serial and threaded runs when the thread mode is
-            // Default.
+            // Auto.
             totalStorage += slot.Size;
         }
         EThreadSettings ethreadSettings__;
@@ -397,9 +397,9 @@ internal static class SubdivisionOperations
     public static TaskRunner<T, U> CreateThreadPilot<T, U>(IParallelTask<T, U>[] tasks, IParallelTask<T, U> followUp, EThreadSettings threadSettings, int storageSize)
         where U : struct, IPrecisionEquatable<U>, ICalculable<U>
     {
-        // Default becomes Serial below 8000 storage units; above, the parallel runner if
+        // Auto becomes Serial below 8000 storage units; above, the parallel runner if
         // ParallelPolicy allows it, else Serial.
-        if (threadSettings == EThreadSettings.Default)
+        if (threadSettings == EThreadSettings.Auto)
         {
             if (storageSize < SerialThreshold)
             {
@@ -413,7 +413,7 @@ internal static class SubdivisionOperations
         switch (threadSettings)
         {
             default:
-                // Reached for any value without a case, including Default only if remapping
+                // Reached for any value without a case, including Auto only if remapping
                 // failed.
                 throw new WbProcessingException("ThreadPilot is expected to have a spacific method by now.");
             case EThreadSettings.Index:

@@ -39,19 +39,19 @@ class ToleranceTopology : WeldedTopology
     int num1 = 0;
     for (int index = 0; index < length1; ++index)
     {
-      this._vertices[index].Int32_3 = num1;
+      this._vertices[index].VertexStart = num1;
       num1 += numArray[index];
     }
     this._vertexVertexIndices = new int[this.vertexRemap.Length];
     for (int index = 0; index < this.vertexRemap.Length; ++index)
     {
       int target = this.vertexRemap[index];
-      // Int32_1 counts how much of the group's block is already filled; it starts at 0 in a fresh
+      // VertexCount counts how much of the group's block is already filled; it starts at 0 in a fresh
       // array.
-      int filled = this._vertices[target].Int32_1;
-      int slot = this._vertices[target].Int32_3 + filled;
+      int filled = this._vertices[target].VertexCount;
+      int slot = this._vertices[target].VertexStart + filled;
       this._vertexVertexIndices[slot] = index;
-      this._vertices[target].Int32_1 = filled + 1;
+      this._vertices[target].VertexCount = filled + 1;
     }
   }
 
@@ -106,13 +106,13 @@ class ToleranceTopology : WeldedTopology
     this._edges = new HalfEdge[length];
     foreach (KeyValuePair<WeshTopology.EdgeKey, int> keyValuePair in dictionary)
     {
-      this._edges[keyValuePair.Value].Int32_2 = keyValuePair.Key.VertexA;
-      this._edges[keyValuePair.Value].Int32_3 = keyValuePair.Key.VertexB;
+      this._edges[keyValuePair.Value].VertexA = keyValuePair.Key.VertexA;
+      this._edges[keyValuePair.Value].VertexB = keyValuePair.Key.VertexB;
     }
     int num5 = 0;
     for (int index2 = 0; index2 < length; ++index2)
     {
-      this._edges[index2].Int32_1 = num5;
+      this._edges[index2].FirstFace = num5;
       num5 += numArray1[index2];
     }
     this._edgeFacesIndices = new int[num1];
@@ -125,9 +125,9 @@ class ToleranceTopology : WeldedTopology
         int edgeIndex = numArray2[index4];
         if (edgeIndex != -1)
         {
-          int firstSlot = this._edges[edgeIndex].Int32_1;
-          int filled = this._edges[edgeIndex].Int32_0;
-          this._edges[edgeIndex].Int32_0 = filled + 1;
+          int firstSlot = this._edges[edgeIndex].FirstFace;
+          int filled = this._edges[edgeIndex].FaceCount;
+          this._edges[edgeIndex].FaceCount = filled + 1;
           this._edgeFacesIndices[firstSlot + filled] = index2;
         }
         ++index4;

@@ -11,13 +11,13 @@ internal static class TopologyEdgeHelper
 	internal static int FindLastThirdPoint(TopologyFace face, int edgeIndex, IWeshTopology topology)
 	{
 		HalfEdge edge = topology.GetEdge(edgeIndex);
-		int firstPoint = edge.Int32_2;
-		int secondPoint = edge.Int32_3;
+		int firstPoint = edge.VertexA;
+		int secondPoint = edge.VertexB;
 		for (int i = 0; i < 3; i++)
 		{
-			int faceEdge = face.method_1(i, topology);
-			int side = face.method_3(i, topology);
-			int point = topology.GetEdge(faceEdge).method_3(side);
+			int faceEdge = face.GetEdgeRevIndex(i, topology);
+			int side = face.GetRevisionValue(i, topology);
+			int point = topology.GetEdge(faceEdge).GetVertex(side);
 			if (point != firstPoint && point != secondPoint)
 			{
 				return point;
@@ -30,8 +30,8 @@ internal static class TopologyEdgeHelper
 
 	internal static void RequireTwoManifoldEdge(HalfEdge edge)
 	{
-		// Int32_0 must be exactly 2; border edges and non-manifold edges are both rejected.
-		if (edge.Int32_0 != 2)
+		// FaceCount must be exactly 2; border edges and non-manifold edges are both rejected.
+		if (edge.FaceCount != 2)
 		{
 			throw new WbProcessingException("This opeprations needs only 2-manifold edges");
 		}

@@ -13,7 +13,7 @@ internal static class TopologyExtensions {
         var cnt = 0;
         for (int i = 0; i < topology.EdgeCount; i++) {
             var theEdge = topology.GetEdge(i);
-            switch (theEdge.Int32_0) {
+            switch (theEdge.FaceCount) {
                 case 1:
                     continue;
                 case 2:
@@ -21,10 +21,10 @@ internal static class TopologyExtensions {
                     break;
                 default:
                     // Only counts of zero or below reach here, since 1 and 2 are handled above.
-                    if (theEdge.Int32_0 <= 2) {
+                    if (theEdge.FaceCount <= 2) {
                         throw WbProcessingException.MakeOne("An edge cannot be connected to no face");
                     }
-                    cnt += theEdge.Int32_0;
+                    cnt += theEdge.FaceCount;
                     break;
             }
         }
@@ -43,13 +43,13 @@ internal static class TopologyExtensions {
 
     public static Line ToLine(this HalfEdge edge,
         IReadOnlyVertex3fAggregate<Wb3fPoint> vertices) {
-        return new Line(vertices.VertexAt(edge.Int32_2),
-            vertices.VertexAt(edge.Int32_3));
+        return new Line(vertices.VertexAt(edge.VertexA),
+            vertices.VertexAt(edge.VertexB));
     }
 
     public static Wb3fPoint EdgeVector<T>(this HalfEdge edge, T vertices)
         where T : IReadOnlyVertex3fAggregate<Wb3fPoint> {
-        return vertices.VertexAt(edge.Int32_3) - vertices.VertexAt(edge.Int32_2);
+        return vertices.VertexAt(edge.VertexB) - vertices.VertexAt(edge.VertexA);
     }
 
     /// <summary>
@@ -58,8 +58,8 @@ internal static class TopologyExtensions {
     /// </summary>
     public static int FindEdgeOnFace(this HalfEdge edge, TopologyFace face,
         IWeshTopology topology) {
-        for (int i = 0; i < face.Int32_1; i++) {
-            if (face.method_0(i, topology).Int32_1 == edge.Int32_1) {
+        for (int i = 0; i < face.EdgeRevLength; i++) {
+            if (face.GetOrientedEdge(i, topology).FirstFace == edge.FirstFace) {
                 return i;
             }
         }
@@ -67,8 +67,8 @@ internal static class TopologyExtensions {
     }
 
     public static int FindVertexIndexInEdge(this TopologyVertex vertex, int edgeIndex, IWeshTopology topology) {
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            int theEdgeIndex = vertex.method_1(i, topology);
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            int theEdgeIndex = vertex.GetEdgeIndex(i, topology);
             if (theEdgeIndex == edgeIndex) {
                 return i;
             }
@@ -81,18 +81,18 @@ internal static class TopologyExtensions {
     /// other value is special.
     /// </summary>
     public static bool IsSpecialVertex(this TopologyVertex vertex, IWeshTopology topology) {
-        return (vertex.Int32_0 != 2) && ((vertex.Int32_0 != 3) || !vertex.HasBoundaryFace(topology));
+        return (vertex.EdgeCount != 2) && ((vertex.EdgeCount != 3) || !vertex.HasBoundaryFace(topology));
     }
 
     /// <summary>
-    /// Returns the first unvisited edge with Boolean_1 set, or -1 when there is none.
+    /// Returns the first unvisited edge with HasSingleFace set, or -1 when there is none.
     /// </summary>
     internal static int FindUnvisitedEdgeVertex(this TopologyVertex vertex, bool[] visited, IWeshTopology topology) {
         int valuedVertex = -1;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            int j = vertex.method_1(i, topology);
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            int j = vertex.GetEdgeIndex(i, topology);
             if (!visited[j]) {
-                if (topology.GetEdge(j).Boolean_1) {
+                if (topology.GetEdge(j).HasSingleFace) {
                     valuedVertex = j;
                     break;
                 }
@@ -108,14 +108,14 @@ internal static class TopologyExtensions {
     internal static int FindEdgeIndexTo<T>(this TopologyVertex vertex, int vertexIndex, T topology)
         where T : IWeshTopology {
         var ret = -1;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            int j = vertex.method_1(i, topology);
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            int j = vertex.GetEdgeIndex(i, topology);
             HalfEdge kk = topology.GetEdge(j);
-            if (kk.Int32_2 == vertexIndex) {
+            if (kk.VertexA == vertexIndex) {
                 ret = i;
                 break;
             }
-            if (kk.Int32_3 == vertexIndex) {
+            if (kk.VertexB == vertexIndex) {
                 ret = i;
                 break;
             }
@@ -125,8 +125,8 @@ internal static class TopologyExtensions {
 
     internal static bool HasNoBoundaryFace(this TopologyVertex vertex, IWeshTopology topology) {
         var ret = !false;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            if (vertex.method_0(i, topology).Int32_0 == 1) {
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            if (vertex.GetEdgeAt(i, topology).FaceCount == 1) {
                 ret = false;
                 break;
             }
@@ -136,8 +136,8 @@ internal static class TopologyExtensions {
 
     internal static bool HasBoundaryFace(this TopologyVertex vertex, IWeshTopology topology) {
         var ret = false;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            if (vertex.method_0(i, topology).Int32_0 == 1) {
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            if (vertex.GetEdgeAt(i, topology).FaceCount == 1) {
                 ret = true;
                 break;
             }
@@ -147,8 +147,8 @@ internal static class TopologyExtensions {
 
     internal static bool IsManifoldVertex(this TopologyVertex vertex, IWeshTopology topology) {
         var ret = true;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            if (vertex.method_0(i, topology).Int32_0 > 2) {
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            if (vertex.GetEdgeAt(i, topology).FaceCount > 2) {
                 ret = false;
                 break;
             }
@@ -158,8 +158,8 @@ internal static class TopologyExtensions {
 
     internal static bool IsInteriorVertex(this TopologyVertex vertex, IWeshTopology topology) {
         var ret = true;
-        for (int i = 0; i < vertex.Int32_0; i++) {
-            if (vertex.method_0(i, topology).Int32_0 != 2) {
+        for (int i = 0; i < vertex.EdgeCount; i++) {
+            if (vertex.GetEdgeAt(i, topology).FaceCount != 2) {
                 ret = false;
                 break;
             }
@@ -170,7 +170,7 @@ internal static class TopologyExtensions {
     internal static int CountOpenEdges(this IWeshTopology topology) {
         int unmanifoldEdges = 0;
         for (int i = 0; i < topology.EdgeCount; i++) {
-            if (!topology.GetEdge(i).Boolean_0) {
+            if (!topology.GetEdge(i).HasTwoFaces) {
                 unmanifoldEdges++;
             }
         }
@@ -180,7 +180,7 @@ internal static class TopologyExtensions {
     internal static int CountBoundaryEdges(this IWeshTopology topology) {
         int valuedEdges = 0;
         for (int i = 0; i < topology.EdgeCount; i++) {
-            if (topology.GetEdge(i).Boolean_1) {
+            if (topology.GetEdge(i).HasSingleFace) {
                 valuedEdges++;
             }
         }
@@ -199,7 +199,7 @@ internal static class TopologyExtensions {
 
     internal static int GetNeighborVertex(this IWeshTopology topology, int vertexIndex, int edgePosition) {
         TopologyVertex disk = topology.GetVertex(vertexIndex);
-        HalfEdge edge = disk.method_0(edgePosition, topology);
+        HalfEdge edge = disk.GetEdgeAt(edgePosition, topology);
         int ret = edge.FindRightVertex(vertexIndex, topology);
         return ret;
     }
@@ -210,18 +210,18 @@ internal static class TopologyExtensions {
     /// missing side, and edges with more than two faces are rejected.
     /// </summary>
     internal static int FindRightVertex(this HalfEdge edge, int vertexIndex, IWeshTopology topology) {
-        if (edge.Int32_0 > 2) {
+        if (edge.FaceCount > 2) {
             throw new NotSupportedException("Cannot use non-two manifold edge with right vertex rule.");
         }
-        bool isStart = (edge.Int32_2 == vertexIndex);
-        int startIndex = edge.method_1(0, topology);
+        bool isStart = (edge.VertexA == vertexIndex);
+        int startIndex = edge.GetAdjacentFaceIndex(0, topology);
         var startTopologyFace = topology.GetFace(startIndex);
         int startEdgeDisplacementOnStartFace =
             edge.FindEdgeOnFace(startTopologyFace, topology);
         int ret;
-        if (startTopologyFace.method_2(startEdgeDisplacementOnStartFace, topology) != isStart) {
-            if (edge.Int32_0 > 1) {
-                ret = edge.method_1(1, topology);
+        if (startTopologyFace.IsReversed(startEdgeDisplacementOnStartFace, topology) != isStart) {
+            if (edge.FaceCount > 1) {
+                ret = edge.GetAdjacentFaceIndex(1, topology);
             } else {
                 return -1;
             }
@@ -241,12 +241,12 @@ internal static class TopologyExtensions {
         // corners first.
         if (topology.IsClosed ?? false) {
             for (int i = 0; i < ret.Length; i++) {
-                ret[i] = new int[topology.GetVertex(i).Int32_0];
+                ret[i] = new int[topology.GetVertex(i).EdgeCount];
             }
         } else {
             for (int i = 0; i < topology.FaceCount; i++) {
                 var topologyFace = topology.GetFace(i);
-                int countTheFace = topologyFace.Int32_1;
+                int countTheFace = topologyFace.EdgeRevLength;
                 for (int j = 0; j < countTheFace; j++) {
                     int k = topology.GetVertexNeighbourAt(i, j);
                     inspector[k]++;
@@ -259,7 +259,7 @@ internal static class TopologyExtensions {
             Array.Clear(inspector, 0, inspector.Length);
         }
         for (int m = 0; m < topology.FaceCount; m++) {
-            int countTheFace = topology.GetFace(m).Int32_1;
+            int countTheFace = topology.GetFace(m).EdgeRevLength;
             for (int j = 0; j < countTheFace; j++) {
                 int k = topology.GetVertexNeighbourAt(m, j);
                 // Each face appears once per corner, so a vertex used twice by one face lists that

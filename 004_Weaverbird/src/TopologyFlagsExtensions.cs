@@ -17,9 +17,9 @@ internal static class TopologyFlagsExtensions
 
             for (int edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
             {
-                // Int32_0 is used as the number of faces sharing the edge: one means boundary,
+                // FaceCount is used as the number of faces sharing the edge: one means boundary,
                 // more than two non-manifold.
-                int faceCount = topology.GetEdge(edgeIndex).Int32_0;
+                int faceCount = topology.GetEdge(edgeIndex).FaceCount;
 
                 // The loop stops once both flags are set, since later edges can add nothing.
                 if (faceCount == 1)

@@ -46,8 +46,8 @@ internal class TwoManifoldNormalMapper<T, U> where T : INormalsArray where U : I
           case 1:
             continue;
           case 2:
-            int firstFace = edge.GetFaceIndex(0, this.topology);
-            int secondFace = edge.GetFaceIndex(1, this.topology);
+            int firstFace = edge.GetAdjacentFaceIndex(0, this.topology);
+            int secondFace = edge.GetAdjacentFaceIndex(1, this.topology);
             // Compares the normals of the two faces that meet at this edge.
             VectorMath.AngleBetween(this.normals.FaceNormalAt(firstFace), this.normals.FaceNormalAt(secondFace));
             break;

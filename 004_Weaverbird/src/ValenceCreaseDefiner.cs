@@ -22,8 +22,8 @@ internal sealed class ValenceCreaseDefiner : Weaverbird.Geometry.ICreaseDefiner
 
     internal override bool IsCreaseVertex<T>(T topology, int vertexIndex)
     {
-        // Int32_0 of the topology vertex is compared as a count; more than two marks the vertex as
+        // EdgeCount of the topology vertex is compared as a count; more than two marks the vertex as
         // crease.
-        return topology.GetVertex(vertexIndex).Int32_0 > 2;
+        return topology.GetVertex(vertexIndex).EdgeCount > 2;
     }
 }

@@ -66,8 +66,8 @@ internal static class VertexSmoothing
 		T result = topology.VertexAt(vertexIndex);
 		result.Multiply(0.75f);
 		result.Add(topology.VertexAt(neighbourIndex), 0.41666666f);
-		result.Add(topology.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(edge.method_0(0, topology), edgeIndex, topology)), -0.083333336f);
-		result.Add(topology.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(edge.method_0(1, topology), edgeIndex, topology)), -0.083333336f);
+		result.Add(topology.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(edge.GetAdjacentFace(0, topology), edgeIndex, topology)), -0.083333336f);
+		result.Add(topology.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(edge.GetAdjacentFace(1, topology), edgeIndex, topology)), -0.083333336f);
 		return result;
 	}
 
@@ -80,30 +80,30 @@ internal static class VertexSmoothing
 		result.Multiply(0.75f);
 		result.Add(topology.VertexAt(neighbourIndex), 0.375f);
 		int step = 0;
-		HalfEdge current = vertex.method_0(step, topology);
+		HalfEdge current = vertex.GetEdgeAt(step, topology);
 		// Walks the vertex's edges until one leads to neighbourIndex; never ends if neighbourIndex
 		// is not adjacent.
-		while (current.method_4(vertexIndex) != neighbourIndex)
+		while (current.GetOppositeVertex(vertexIndex) != neighbourIndex)
 		{
 			step++;
-			current = vertex.method_0(step, topology);
+			current = vertex.GetEdgeAt(step, topology);
 		}
 		// The neighbour two steps further round a valence-4 vertex is the one across from
 		// neighbourIndex.
-		HalfEdge opposite = vertex.method_0((step + 2) % 4, topology);
-		result.Add(topology.VertexAt(opposite.method_4(vertexIndex)), -0.125f);
+		HalfEdge opposite = vertex.GetEdgeAt((step + 2) % 4, topology);
+		result.Add(topology.VertexAt(opposite.GetOppositeVertex(vertexIndex)), -0.125f);
 		return result;
 	}
 
 	private static T ComputeExtraordinary<T, U>(int edgeIndex, HalfEdge edge, int vertexIndex, TopologyVertex vertex, int valence, int neighbourIndex, U topology) where T : struct, Weaverbird.Numbers.ICalculable<T>, IPrecisionEquatable<T> where U : Weaverbird.Geometry.IWeshes.Topology.IWeshTopology, Weaverbird.Geometry.IPoints.IReadOnlyVertex3fAggregate<T>
 	{
 		int start = 0;
-		HalfEdge current = vertex.method_0(start, topology);
+		HalfEdge current = vertex.GetEdgeAt(start, topology);
 		// Finds where neighbourIndex sits in the vertex's edge order so weights start from it.
-		while (current.method_4(vertexIndex) != neighbourIndex)
+		while (current.GetOppositeVertex(vertexIndex) != neighbourIndex)
 		{
 			start++;
-			current = vertex.method_0(start, topology);
+			current = vertex.GetEdgeAt(start, topology);
 		}
 		T result = topology.VertexAt(vertexIndex);
 		result.Multiply(0.75f);
@@ -113,8 +113,8 @@ internal static class VertexSmoothing
 			// Wraps around so every one of the valence neighbours is visited once, starting at
 			// neighbourIndex.
 			int edgePosition = (index + start) % valence;
-			HalfEdge around = vertex.method_0(edgePosition, topology);
-			result.Add(topology.VertexAt(around.method_4(vertexIndex)), ComputeWeight(index, valence));
+			HalfEdge around = vertex.GetEdgeAt(edgePosition, topology);
+			result.Add(topology.VertexAt(around.GetOppositeVertex(vertexIndex)), ComputeWeight(index, valence));
 			index++;
 		}
 		return result;

@@ -18,17 +18,17 @@ internal abstract class VertexTaskBase<T, U, V> : WeaverTaskBase<T, U, V>
     }
 
     /// <summary>
-    /// Sums neighbours over edges whose Int32_0 is not 2, then adds the vertex weighted by that
+    /// Sums neighbours over edges whose FaceCount is not 2, then adds the vertex weighted by that
     /// count and divides by 2 * count. With count 2 the result is (n1 + n2 + 2v) / 4.
     /// </summary>
     internal static U AverageNeighbours(int index, TopologyVertex vertex, PointArray<U> points, V topology)
     {
         U sum = default(U);
         int count = 0;
-        for (int i = 0; i < vertex.Int32_0; i++)
+        for (int i = 0; i < vertex.EdgeCount; i++)
         {
-            HalfEdge edge = vertex.method_0(i, topology);
-            if (edge.Int32_0 != 2)
+            HalfEdge edge = vertex.GetEdgeAt(i, topology);
+            if (edge.FaceCount != 2)
             {
                 sum.Add(GetNeighbourPoint(vertex, points, i, topology));
                 count++;
@@ -40,7 +40,7 @@ internal abstract class VertexTaskBase<T, U, V> : WeaverTaskBase<T, U, V>
     }
 
     /// <summary>
-    /// With points null, the neighbour is read from the topology through edge.method_2 instead of
+    /// With points null, the neighbour is read from the topology through edge.MeasureLength instead of
     /// the precomputed array.
     /// </summary>
     internal static U GetNeighbourPoint(TopologyVertex vertex, PointArray<U> points, int index, V topology)
@@ -48,12 +48,12 @@ internal abstract class VertexTaskBase<T, U, V> : WeaverTaskBase<T, U, V>
         U point;
         if (points != null)
         {
-            point = points[vertex.method_1(index, topology)];
+            point = points[vertex.GetEdgeIndex(index, topology)];
         }
         else
         {
-            HalfEdge edge = topology.GetEdge(vertex.method_1(index, topology));
-            point = edge.method_2<IReadOnlyVertex3fAggregate<U>, U>(topology);
+            HalfEdge edge = topology.GetEdge(vertex.GetEdgeIndex(index, topology));
+            point = edge.MeasureLength<IReadOnlyVertex3fAggregate<U>, U>(topology);
         }
         return point;
     }

@@ -1,9 +1,7 @@
 using System;
 using Weaverbird.Geometry.IWeshes;
-using Weaverbird.Geometry.IWeshes.BlockLoading;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Geometry.Weavers;
-using Weaverbird.Geometry.Weavers.LaplacianEngines;
 using Weaverbird.Threading;
 
 internal sealed class WeldedCopyWeaver : IAbstractIndependentWeaver

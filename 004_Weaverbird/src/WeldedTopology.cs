@@ -36,7 +36,7 @@ class WeldedTopology : WeshTopology
       // because equal points are adjacent after sorting.
       for (index2 = index1 + 1; index2 < length && wb3fPoint == vertices[this._vertexVertexIndices[index2]]; ++index2)
         ;
-      // Int32_3 is the run start in sorted order and Int32_1 is the run length; every member of
+      // VertexStart is the run start in sorted order and VertexCount is the run length; every member of
       // the run maps to the same topology vertex.
       this._vertices[count++] = new TopologyVertex(0, 0, index1, index2 - index1);
       while (index1 < index2)

@@ -4,7 +4,6 @@ using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;
-using Weaverbird.Geometry.Memorables;
 using Weaverbird.Geometry.Topologists;
 using Weaverbird.Geometry.Weavers;
 using Weaverbird.Logic;

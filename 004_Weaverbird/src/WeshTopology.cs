@@ -70,7 +70,7 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
       if (step >= TopologyStep.Faces)
       {
         this.BuildFaces();
-        if (step >= TopologyStep.Validated)
+        if (step >= TopologyStep.Faces)
         {
           // Validation needs the per-face edge slots that BuildFaces fills, so it can only run
           // after that step.
@@ -207,19 +207,19 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
 
   Wb2fPoint Weaverbird.Geometry.IPoints.IReadOnlyVertex3fAggregate<Weaverbird.Geometry.IPoints.Wb2fPoint>.VertexAt(int index)
   {
-    // Maps a topology vertex to the first input vertex in its group (Int32_3 is the group start),
+    // Maps a topology vertex to the first input vertex in its group (VertexStart is the group start),
     // so welded vertices report the attribute of one representative input vertex.
-    return this.coordinates.VertexAt(this._vertexVertexIndices[this._vertices[index].Int32_3]);
+    return this.coordinates.VertexAt(this._vertexVertexIndices[this._vertices[index].VertexStart]);
   }
 
   WbDeepRgbColor Weaverbird.Geometry.IPoints.IReadOnlyVertex3fAggregate<Weaverbird.Numbers.WbDeepRgbColor>.VertexAt(int index)
   {
-    return this.colors.VertexAt(this._vertexVertexIndices[this._vertices[index].Int32_3]);
+    return this.colors.VertexAt(this._vertexVertexIndices[this._vertices[index].VertexStart]);
   }
 
   public Wb3fPoint VertexAt(int index)
   {
-    return this.points[this._vertexVertexIndices[this._vertices[index].Int32_3]];
+    return this.points[this._vertexVertexIndices[this._vertices[index].VertexStart]];
   }
 
   /// <summary>
@@ -244,15 +244,15 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
     {
       TopologyFace topologyFace = this._faces[index1];
       // Starts at the last side so the first comparison checks the wrap-around pair (last, first).
-      int index2 = topologyFace.Int32_1 - 1;
-      for (int index3 = 0; index3 < topologyFace.Int32_1; ++index3)
+      int index2 = topologyFace.EdgeRevLength - 1;
+      for (int index3 = 0; index3 < topologyFace.EdgeRevLength; ++index3)
       {
         // A negative slot means BuildFaces found no edge matching this side, for example because
         // it was a collapsed side with equal end vertices.
-        if (topologyFace.method_1<WeshTopology>(index3, this) < 0)
-          throw new WbProcessingException(string.Format("Wrong edge: {0} in face: {1}. Try using Weaverbird's Clean Up Mesh first.", (object) topologyFace.method_1<WeshTopology>(index3, this).ToString(), (object) index1.ToString()));
-        if (topologyFace.method_1<WeshTopology>(index3, this) == topologyFace.method_1<WeshTopology>(index2, this))
-          throw new WbProcessingException(string.Format("Two consecutive edges, {1} and {2}, have the same value,{0}, in face {3}. This topology is invalid. Try using Weaverbird's Clean Up Mesh first.", (object) index3.ToString(), (object) index2.ToString(), (object) topologyFace.method_1<WeshTopology>(index3, this).ToString(), (object) index1.ToString()));
+        if (topologyFace.GetEdgeRevIndex<WeshTopology>(index3, this) < 0)
+          throw new WbProcessingException(string.Format("Wrong edge: {0} in face: {1}. Try using Weaverbird's Clean Up Mesh first.", (object) topologyFace.GetEdgeRevIndex<WeshTopology>(index3, this).ToString(), (object) index1.ToString()));
+        if (topologyFace.GetEdgeRevIndex<WeshTopology>(index3, this) == topologyFace.GetEdgeRevIndex<WeshTopology>(index2, this))
+          throw new WbProcessingException(string.Format("Two consecutive edges, {1} and {2}, have the same value,{0}, in face {3}. This topology is invalid. Try using Weaverbird's Clean Up Mesh first.", (object) index3.ToString(), (object) index2.ToString(), (object) topologyFace.GetEdgeRevIndex<WeshTopology>(index3, this).ToString(), (object) index1.ToString()));
         index2 = index3;
       }
     }
@@ -333,8 +333,8 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
     for (int index = 0; index < length; ++index)
     {
       HalfEdge edge = this._edges[index];
-      ++valences[edge.Int32_2];
-      ++valences[edge.Int32_3];
+      ++valences[edge.VertexA];
+      ++valences[edge.VertexB];
     }
     int offset = 0;
     for (int index = 0; index < vertexCount; ++index)
@@ -342,7 +342,7 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
       // Vertices with no edges keep offset 0; this is harmless because they never receive entries.
       if (valences[index] > 0)
       {
-        this._vertices[index].Int32_2 = offset;
+        this._vertices[index].EdgeStart = offset;
         offset += valences[index];
       }
     }
@@ -350,14 +350,14 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
     for (int index = 0; index < length; ++index)
     {
       HalfEdge edge = this._edges[index];
-      // Int32_0 serves as a fill counter here and ends equal to the vertex valence; it is assumed
+      // EdgeCount serves as a fill counter here and ends equal to the vertex valence; it is assumed
       // to start at 0, as every vertex constructor sets it.
-      int countA = this._vertices[edge.Int32_2].Int32_0;
-      this._vertices[edge.Int32_2].Int32_0 = countA + 1;
-      this._vertexEdgesIndices[countA + this._vertices[edge.Int32_2].Int32_2] = index;
-      int countB = this._vertices[edge.Int32_3].Int32_0;
-      this._vertices[edge.Int32_3].Int32_0 = countB + 1;
-      this._vertexEdgesIndices[countB + this._vertices[edge.Int32_3].Int32_2] = index;
+      int countA = this._vertices[edge.VertexA].EdgeCount;
+      this._vertices[edge.VertexA].EdgeCount = countA + 1;
+      this._vertexEdgesIndices[countA + this._vertices[edge.VertexA].EdgeStart] = index;
+      int countB = this._vertices[edge.VertexB].EdgeCount;
+      this._vertices[edge.VertexB].EdgeCount = countB + 1;
+      this._vertexEdgesIndices[countB + this._vertices[edge.VertexB].EdgeStart] = index;
     }
   }
 
@@ -379,28 +379,28 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
     for (int edgeIndex = 0; edgeIndex < this._edges.Length; ++edgeIndex)
     {
       HalfEdge edge = this._edges[edgeIndex];
-      for (int index2 = 0; index2 < edge.Int32_0; ++index2)
+      for (int index2 = 0; index2 < edge.FaceCount; ++index2)
       {
-        int faceIndex = this._edgeFacesIndices[edge.Int32_1 + index2];
+        int faceIndex = this._edgeFacesIndices[edge.FirstFace + index2];
         WeshFace weshFace = this._facesAggregate.FaceAt(faceIndex);
         TopologyFace topologyFace = this._faces[faceIndex];
-        int vertexA = edge.Int32_2;
-        int vertexB = edge.Int32_3;
-        int previous = topologyFace.Int32_1 - 1;
+        int vertexA = edge.VertexA;
+        int vertexB = edge.VertexB;
+        int previous = topologyFace.EdgeRevLength - 1;
         // Side `current` runs from vertex previous to vertex current; the last flag records
         // whether the edge is stored in the same direction as the face (0) or reversed (1).
-        for (int current = 0; current < topologyFace.Int32_1; previous = current++)
+        for (int current = 0; current < topologyFace.EdgeRevLength; previous = current++)
         {
           int previousVertex = this.GetVertexValence(weshFace[previous]);
           int currentVertex = this.GetVertexValence(weshFace[current]);
           if (vertexA == previousVertex && vertexB == currentVertex)
           {
-            this.SetFaceEdgeIndex(topologyFace.Int32_0 + current, edgeIndex, 0);
+            this.SetFaceEdgeIndex(topologyFace.EdgeRevInfoStart + current, edgeIndex, 0);
             break;
           }
           if (vertexB == previousVertex && vertexA == currentVertex)
           {
-            this.SetFaceEdgeIndex(topologyFace.Int32_0 + current, edgeIndex, 1);
+            this.SetFaceEdgeIndex(topologyFace.EdgeRevInfoStart + current, edgeIndex, 1);
             break;
           }
         }
@@ -475,16 +475,16 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
   internal IWrapperWesh<T, Wb3fPoint> CreateSubWesh<T>(IWeshFactory<T, Wb3fPoint> factory)
   {
     bool hasBoundary = false;
-    // Counts, per face, how many of its sides lie on a boundary edge.
+    // Counts, per face, how many of its sides lie on an edge shared by more than two faces.
     int[] boundaryEdgeCounts = new int[this._facesAggregate.FaceLength];
     for (int index1 = 0; index1 < this.EdgeCount; ++index1)
     {
       HalfEdge edge = this.GetEdge(index1);
-      if (edge.Boolean_2)
+      if (edge.HasManyFaces)
       {
-        for (int index2 = 0; index2 < edge.Int32_0; ++index2)
+        for (int index2 = 0; index2 < edge.FaceCount; ++index2)
         {
-          int faceIndex = edge.method_1(index2, this);
+          int faceIndex = edge.GetAdjacentFaceIndex(index2, this);
           ++boundaryEdgeCounts[faceIndex];
           hasBoundary = true;
         }
@@ -499,7 +499,7 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
       bool[] results = new bool[this._facesAggregate.FaceLength];
       for (int index = 0; index < boundaryEdgeCounts.Length; ++index)
       {
-        // Picks faces whose every side is a boundary edge; if none exist, the whole mesh is
+        // Picks faces whose every side is such an edge; if none exist, the whole mesh is
         // subdivided without welding.
         if (this._facesAggregate.FaceAt(index).EdgesVerticesCount == boundaryEdgeCounts[index])
         {

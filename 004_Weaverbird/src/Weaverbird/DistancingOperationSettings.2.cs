@@ -1,5 +1,4 @@
 using System;
-using Weaverbird.CoreEnums;
 using Weaverbird.AbstractSupport;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Numbers;

@@ -1,7 +1,6 @@
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.AbstractSupport;
 using Weaverbird.Numbers;
-using Weaverbird.CoreEnums;
 
 namespace Weaverbird
 {

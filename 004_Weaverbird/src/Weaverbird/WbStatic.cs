@@ -186,7 +186,7 @@ namespace Weaverbird
 
         public static T[] WbEdges<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, ILineArrayFactory<T> ilineArrayFactory_0)
         {
-            return MeshQueries.ToLineArray(ireadOnlyWesh_0, ilineArrayFactory_0);
+            return MeshQueries.ToLineArray<T, Wb3fPoint>(ireadOnlyWesh_0, ilineArrayFactory_0);
         }
 
         public static void WbExtractMeshAndAntiByPattern<T, U>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, U gparam_0, out IWrapperWesh<T, Wb3fPoint> iwrapperWesh_0, out IWrapperWesh<T, Wb3fPoint> wrapperWesh01) where U : IList<bool>
@@ -424,33 +424,33 @@ namespace Weaverbird
             {
                 var topologyFace = topologyA.GetFace(i);
                 var topologyFace2 = topologyB.GetFace(i);
-                if (topologyFace.EdgesCount != topologyFace2.EdgesCount)
+                if (topologyFace.EdgeRevLength != topologyFace2.EdgeRevLength)
                 {
                     throw new ArgumentException("Face valence change");
                 }
-                for (var j = 0; j < topologyFace.EdgesCount; j++)
+                for (var j = 0; j < topologyFace.EdgeRevLength; j++)
                 {
-                    var edgeA = topologyFace.GetEdge(j, topologyA);
-                    var edgeB = topologyFace2.GetEdge(j, topologyB);
+                    var edgeA = topologyFace.GetOrientedEdge(j, topologyA);
+                    var edgeB = topologyFace2.GetOrientedEdge(j, topologyB);
                     // An edge counts as a difference when it is a border in A but shared by two
                     // faces in B, and only when face i is B's first face on that edge, so each
                     // such edge is recorded once rather than from both sides.
-                    if (edgeA.FaceCount == 1 && edgeB.FaceCount == 2 && edgeB.GetFaceIndex(0, topologyB) == i)
+                    if (edgeA.FaceCount == 1 && edgeB.FaceCount == 2 && edgeB.GetAdjacentFaceIndex(0, topologyB) == i)
                     {
                         // The four lists stay parallel: entry n of each describes the same edge,
                         // as first face, its local edge index, second face and that face's local
                         // edge index.
-                        var num = edgeB.GetFaceIndex(0, topologyB);
+                        var num = edgeB.GetAdjacentFaceIndex(0, topologyB);
                         list_0.Add(num);
                         // The local index j is taken from A's face but converted against A's face
                         // num; this relies on num equalling i, which the condition above
                         // guarantees.
-                        list_1.Add(HalfEdge.ToFaceEdgeIndex(j, topologyA.GetFace(num)));
-                        var num2 = edgeB.GetFaceIndex(1, topologyB);
+                        list_1.Add(HalfEdge.WrapFaceOffset(j, topologyA.GetFace(num)));
+                        var num2 = edgeB.GetAdjacentFaceIndex(1, topologyB);
                         list_2.Add(num2);
                         var topologyFace3 = topologyB.GetFace(num2);
                         var num3 = TopologyExtensions.FindEdgeOnFace(edgeB, topologyFace3, topologyB);
-                        list_3.Add(HalfEdge.ToFaceEdgeIndex(num3, topologyFace3));
+                        list_3.Add(HalfEdge.WrapFaceOffset(num3, topologyFace3));
                     }
                 }
             }

@@ -390,7 +390,7 @@ namespace Weaverbird
 	{
 		static Spacing()
 		{
-			WbLog.Instance.method_0();
+			WbLog.Instance.Initialize();
 		}
 
 		public static T Offset<T>(IReadOnlyWesh<Wb3fPoint> meshIn, EOffsetType offsetType, DistancingOperationSettings<T> settings)

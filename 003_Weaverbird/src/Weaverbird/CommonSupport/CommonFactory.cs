@@ -5,6 +5,7 @@ using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.AbstractSupport;
 using Weaverbird.Geometry;
+using Line = Rhino.Geometry.Line;
 
 namespace Weaverbird.CommonSupport
 {
@@ -33,7 +34,7 @@ namespace Weaverbird.CommonSupport
 		/// Meshes built here hold only triangles and quads, matching what the host mesh type stores
 		/// per face.
 		/// </summary>
-		public WeshFacesNgons FacesSupport { get { return WeshFacesNgons.TrianglesAndQuads; } }
+		public WeshFacesNgons FacesSupport { get { return WeshFacesNgons.TrisAndQuads; } }
 		public bool SupportsRandomAccess { get { return false; } }
 		#endregion
 		#region IPointArrayFactory<Wb3fPoint,Point3d> Members

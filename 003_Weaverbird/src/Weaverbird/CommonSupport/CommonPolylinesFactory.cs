@@ -27,7 +27,7 @@ namespace Weaverbird.CommonSupport
 		/// Polylines can carry any number of vertices, so faces are not limited to triangles or
 		/// quads.
 		/// </summary>
-		public WeshFacesNgons FacesSupport { get { return WeshFacesNgons.Unlimited; } }
+		public WeshFacesNgons FacesSupport { get { return WeshFacesNgons.NgonAnyType; } }
 		public bool SupportsRandomAccess { get { return false; } }
 		#endregion
 	}

@@ -93,7 +93,7 @@ namespace Weaverbird.CommonSupport
 
         public WeshFacesNgons FaceSupport
         {
-            get { return WeshFacesNgons.QuadsAndTris; }
+            get { return WeshFacesNgons.TrisAndQuads; }
         }
 
         public bool HasColors

@@ -122,7 +122,7 @@ namespace Weaverbird.CommonSupport
 
         public WeshFacesNgons FaceSupport
         {
-            get { return WeshFacesNgons.Yes; }
+            get { return WeshFacesNgons.TrisAndQuads; }
         }
 
         /// <summary>

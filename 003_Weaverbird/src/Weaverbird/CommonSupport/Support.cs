@@ -12,6 +12,7 @@ using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Numbers;
 using Weaverbird.Threading;
 using Circle = Rhino.Geometry.Circle;
+using Line = Rhino.Geometry.Line;
 using LineCurve = Weaverbird.Geometry.IPoints.LineCurve;
 using Plane = Rhino.Geometry.Plane;
 using Wb2fPt = Weaverbird.Geometry.IPoints.Wb2fPoint;
@@ -59,7 +60,7 @@ namespace Weaverbird.CommonSupport
         /// </summary>
         public static Mesh Export(this IReadOnlyWesh<Wb3fPt> wesh)
         {
-            return wesh.Export(ETessellation.Triangles, ETessellationApplyTo.CurrentValueAsOfLoadRelease10);
+            return wesh.Export(ETessellation.TriangleKnit, ETessellationApplyTo.QuadsAndMore);
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ using Weaverbird.Numbers;
 
 namespace Weaverbird.CommonSupport
 {
-    public sealed partial class MeshWrapper : IEquatableWeshBase, IReadOnlyWesh<Wb2fPoint>, IReadOnlyWesh<Wb3fPoint>, IReadOnlyWesh<WbDeepRgbColor>, IReadOnlyVertex3fAggregate<Wb2fPoint>, IReadOnlyVertex3fAggregate<WbDeepRgbColor>, IVertex3fAggregate<Wb2fPoint>, IVertex3fAggregate<WbDeepRgbColor>, IWesh<Wb2fPoint>, IWesh<WbDeepRgbColor>, IWrapperWesh<Mesh, Wb3fPoint>, IWesh<Wb3fPoint>, IVertex3fAggregate<Wb3fPoint>, IReadOnlyVertex3fAggregate<Wb3fPoint>, IWrapperWesh<Mesh, Wb2fPoint>, IWrapperWesh<Mesh, WbDeepRgbColor>
+    public sealed partial class MeshWrapper : IEquatableWeshBase, IReadOnlyWesh<Wb2fPoint>, IReadOnlyWesh<Wb3fPoint>, IReadOnlyWesh<WbDeepRgbColor>, IReadOnlyVertex3fAggregate<Wb2fPoint>, IReadOnlyVertex3fAggregate<WbDeepRgbColor>, IVertex3fAggregate<Wb2fPoint>, IVertex3fAggregate<WbDeepRgbColor>, IWesh<Wb2fPoint>, IWesh<WbDeepRgbColor>, IWrapperWesh<Mesh, Wb3fPoint>, IWesh<Wb3fPoint>, IVertex3fAggregate<Wb3fPoint>, IReadOnlyVertex3fAggregate<Wb3fPoint>, IWrapperWesh<Mesh, Wb2fPoint>, IWrapperWesh<Mesh, WbDeepRgbColor>, IDisposable, INormalsCarrier
     {
         private Mesh _content;
         private MeshVertexColorList _meshVertexColorList;
@@ -125,7 +125,7 @@ namespace Weaverbird.CommonSupport
         {
             get
             {
-                return WeshFacesNgons.TriangleAndQuads;
+                return WeshFacesNgons.TrisAndQuads;
             }
         }
 
@@ -279,9 +279,9 @@ namespace Weaverbird.CommonSupport
             {
                 if (m != null)
                 {
-                    // Quad-only sources are refused; only triangles and quads can be added to a
-                    // Mesh face list.
-                    if (m.FaceSupport == WeshFacesNgons.QuadFaces)
+                    // Sources with faces of any size are refused; only triangles and quads can be
+                    // added to a Mesh face list.
+                    if (m.FaceSupport == WeshFacesNgons.NgonAnyType)
                         throw new WbConsideredImplementationException("Only Mesh");
                     else if (m is MeshWrapper)
                     {

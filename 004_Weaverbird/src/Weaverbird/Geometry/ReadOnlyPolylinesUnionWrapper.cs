@@ -110,7 +110,7 @@ namespace Weaverbird.Geometry
             }
             else if (this._isCloused == null)
             {
-                WeshTopology topology = TopologyBuilder.smethod_0<Wb3fPoint>(this, true);
+                WeshTopology topology = TopologyBuilder.Build<Wb3fPoint>(this, true);
                 this._isCloused = topology.SetOrComputeIsClosed(null);
             }
             return this._isCloused.Value;

@@ -59,7 +59,7 @@ namespace Weaverbird.Geometry.IPointMakers
 
         protected void ClosedReceipt(TopologyVertex vertex, int index, U[] sources, U[] targets)
         {
-            int valence = vertex.Valence;
+            int valence = vertex.EdgeCount;
             // The lookup presumably holds reciprocals, so each neighbour is weighted by (1 - beta)
             // / valence; for example beta 0.5 with valence 4 gives 0.125.
             float weight = this._oneLessBeta * this._lookup[valence];
@@ -67,7 +67,7 @@ namespace Weaverbird.Geometry.IPointMakers
             own.Multiply(this._beta);
             for (int i = 0; i < valence; i++)
             {
-                U neighbour = sources[vertex.GetEdge(i, this.topology).OtherVertex(index)];
+                U neighbour = sources[vertex.GetEdgeAt(i, this.topology).GetOppositeVertex(index)];
                 neighbour.Multiply(weight);
                 neighbour.Add(own);
                 neighbour.Multiply(this._strength);

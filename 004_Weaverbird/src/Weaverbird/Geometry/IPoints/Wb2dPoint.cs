@@ -14,7 +14,7 @@ namespace Weaverbird.Geometry.IPoints
 	[Serializable]
 	[StructLayout( LayoutKind.Sequential, Pack = 4, Size = 8 )]
 	[XmlType( TypeName = "T" )]
-	public struct Wb2dPoint : ICalculable<Wb2dPoint>, IEquatable<Wb2dPoint>, IComparable<Wb2dPoint>, IPrecisionEquatable<Wb2dPoint>, IWbPoint<double>
+	public struct Wb2dPoint : ICalculable<Wb2dPoint>, IEquatable<Wb2dPoint>, IComparable<Wb2dPoint>, IPrecisionEquatable<Wb2dPoint>, IWbPoint<double>, IGeometry
 	{
 		[XmlIgnore]
 		public double X;

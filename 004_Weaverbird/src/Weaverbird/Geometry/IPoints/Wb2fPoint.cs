@@ -14,7 +14,7 @@ namespace Weaverbird.Geometry.IPoints
 	[Serializable]
 	[StructLayout( LayoutKind.Sequential, Pack = 4, Size = 8 )]
 	[XmlType( TypeName = "T" )]
-	public struct Wb2fPoint : ICalculable<Wb2fPoint>, IEquatable<Wb2fPoint>, IComparable<Wb2fPoint>, IPrecisionEquatable<Wb2fPoint>, IWbPoint<float>
+	public struct Wb2fPoint : ICalculable<Wb2fPoint>, IEquatable<Wb2fPoint>, IComparable<Wb2fPoint>, IPrecisionEquatable<Wb2fPoint>, IWbPoint<float>, IGeometry
 	{
 		[XmlIgnore]
 		public float X;

@@ -28,6 +28,7 @@ namespace Weaverbird.Geometry.IPoints {
             FewEqual = 1,
             SomeEqual = 2,
             MostEqual = 4,
+            Exact = 8,
         }
     }
 

@@ -233,6 +233,38 @@ namespace Weaverbird.Geometry.IWeshes
             }
         }
 
+        /// <summary>
+        /// Rotates the face in place so its smallest index comes first; with allowReverse, also
+        /// walks it the other way when the last index is less than the second, so equal faces of
+        /// either orientation read the same. Returns true when the face was reversed.
+        /// </summary>
+        internal bool MakeCanonical( bool allowReverse )
+        {
+            int first = 0;
+            for (int i = 1; i < _size; i++)
+            {
+                if (_vertices[i] < _vertices[first])
+                {
+                    first = i;
+                }
+            }
+            if (first != 0)
+            {
+                int[] rotated_ = new int[_size];
+                for (int i = 0; i < _size; i++)
+                {
+                    rotated_[i] = _vertices[( i + first ) % _size];
+                }
+                Array.Copy( rotated_, _vertices, _size );
+            }
+            if (allowReverse && _size > 2 && IsLastVertexLess)
+            {
+                Array.Reverse( _vertices, 1, _size - 1 );
+                return true;
+            }
+            return false;
+        }
+
         #endregion
         public static WeshFace FromEnumerable<T>( T indices_ )
             where T : IEnumerable<int>

@@ -1,4 +1,3 @@
-using Weaverbird.Geometry.Tr.Geometry;
 using Weaverbird.Geometry.Surfaces;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IPoints;

@@ -1,4 +1,5 @@
 using System;
+using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.IWeshes.Topology;
 using Weaverbird.Numbers;
@@ -59,7 +60,7 @@ namespace Weaverbird.Geometry.Topologists
                 for (int i = 0; i < topologyFacesLength; i++)
                 {
                     TopologyFace currentFace = this.topology.GetFace(i);
-                    int lengthCurrentFace = currentFace.Int32_1;
+                    int lengthCurrentFace = currentFace.EdgeRevLength;
                     var face = new WeshFace(lengthCurrentFace);
                     if (this._invert)
                     {

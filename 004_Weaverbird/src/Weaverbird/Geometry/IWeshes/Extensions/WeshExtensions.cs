@@ -3,10 +3,6 @@ using Weaverbird.AbstractSupport;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes.Extensions;
-using Weaverbird.Geometry.IWeshes.Fabric;
-using Weaverbird.Geometry.IWeshes.Fabric.Editable;
-using Weaverbird.Geometry.IWeshes.Fabric.Position;
-using Weaverbird.Geometry.IWeshes.PointCloudExtension;
 using Weaverbird.Geometry.IWeshes.Topology;
 using Weaverbird.Numbers;
 
@@ -48,7 +44,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				// Single-precision one third, so centroid = (v0 + v1 + v2) / 3.
 				centroid.Multiply(0.333333343f);
 				double length = Math.Sqrt((double)(normal.X * normal.X + normal.Y * normal.Y + normal.Z * normal.Z));
-				return CentroidCalculator.smethod_0<Wb3fPoint, WbDouble>(centroid, new WbDouble(length));
+				return CentroidCalculator.Create<Wb3fPoint, WbDouble>(centroid, new WbDouble(length));
 			};
 			WeshExtensions._centroidCalc = centroidCalc;
 		}
@@ -69,7 +65,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.TriangulateFace<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			// The accumulated lengths are doubled areas, hence the factor 0.5.
 			return (float)(0.5 * triangleInversor.GetResult().X);
@@ -87,12 +83,12 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<PointSumCombiner<Wb3fPoint>, AreaCentroid<Wb3fPoint, WbDouble>>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.TriangulateFace<TriangleInversor<PointSumCombiner<Wb3fPoint>, AreaCentroid<Wb3fPoint, WbDouble>>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			AreaCentroid<Wb3fPoint, WbDouble> areaCentroid = triangleInversor.GetResult();
 			// Divides the weighted point sum by the total weight; with no faces the weight is zero
 			// and the division gives infinity, which then scales the point.
-			areaCentroid.gparam_0.Multiply((float)(1 / areaCentroid.gparam_1.X));
+			areaCentroid.Centroid.Multiply((float)(1 / areaCentroid.Area.X));
 			return areaCentroid;
 		}
 
@@ -112,7 +108,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.TriangulateFace<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 				// Reads the sum after only face i was added, because the previous step cleared it.
 				areas[i] = (float)(0.5 * triangleInversor.GetResult().X);
 				// Clears the sum so the next face's value is not added to this one.
@@ -157,7 +153,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.TriangulateFace<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			// 1/6 turns the summed triple products into volume. Example: the unit right
 			// tetrahedron gives 1, so 1/6.
@@ -186,18 +182,18 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				TopologyVertex vertex = topology.GetVertex(i);
 				if (TopologyExtensions.HasNoBoundaryFace(vertex, topology))
 				{
-					Wb3fPoint pulled = pullable.PullToArea(vertex.method_2<Wb3fPoint, WeshTopology>(topology, point));
-					for (int j = 0; j < vertex.Int32_1; j++)
+					Wb3fPoint pulled = pullable.PullToArea(vertex.GetVertexAt<Wb3fPoint, WeshTopology>(topology, point));
+					for (int j = 0; j < vertex.VertexCount; j++)
 					{
-						point.SetVertex(vertex.method_4<WeshTopology>(j, topology), pulled);
+						point.SetVertex(vertex.GetVertexIndexAt<WeshTopology>(j, topology), pulled);
 					}
 				}
 				else
 				{
-					Wb3fPoint pulledToEdge = pullable.PullToEdge(vertex.method_2<Wb3fPoint, WeshTopology>(topology, point));
-					for (int k = 0; k < vertex.Int32_1; k++)
+					Wb3fPoint pulledToEdge = pullable.PullToEdge(vertex.GetVertexAt<Wb3fPoint, WeshTopology>(topology, point));
+					for (int k = 0; k < vertex.VertexCount; k++)
 					{
-						point.SetVertex(vertex.method_4<WeshTopology>(k, topology), pulledToEdge);
+						point.SetVertex(vertex.GetVertexIndexAt<WeshTopology>(k, topology), pulledToEdge);
 					}
 				}
 			}
@@ -248,7 +244,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				{
 					reorderedFace[k] = order[weshFace[k]];
 				}
-				reorderedFace.method_1(false);
+				reorderedFace.MakeCanonical(false);
 				((IFacesAggregate)mesh).SetFace(j, reorderedFace);
 			}
 			return mesh;
@@ -277,7 +273,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			return (unified != null ? unified : origmesh);
 		}
 
-		internal static IWrapperWesh<T, Wb3fPoint> UnifyFacesWinding<T>(IReadOnlyWesh<Wb3fPoint> origmesh, IWeshFactory<T, Wb3fPoint> weshFactory, out int underdefined)
+		internal static IWrapperWesh<T, Wb3fPoint> UnifyFacesWinding<T>(this IReadOnlyWesh<Wb3fPoint> origmesh, IWeshFactory<T, Wb3fPoint> weshFactory, out int underdefined)
 		{
 			return WeshExtensions.UnifyFacesWinding<T>(false, origmesh, weshFactory, out underdefined);
 		}
@@ -297,13 +293,13 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			}
 			FaceDir[] faceDirs = new FaceDir[origmesh.FaceLength];
 			System.Collections.Generic.Stack<int> pending = new System.Collections.Generic.Stack<int>(origmesh.FaceLength);
-			IWeshTopology weshTopology = TopologyBuilder.smethod_0<Wb3fPoint>(origmesh, true);
+			IWeshTopology weshTopology = TopologyBuilder.Build<Wb3fPoint>(origmesh, true);
 			// Face 0 is read unconditionally, so an empty mesh fails here.
 			WeshFace weshFace = origmesh.FaceAt(0);
 			int seedFace = -1;
 			TopologyFace topologyFace = weshTopology.GetFace(0);
-			topologyFace.method_0<IWeshTopology>(0, weshTopology);
-			faceDirs[0] = (topologyFace.method_2<IWeshTopology>(0, weshTopology) ? FaceDir.Reversed : FaceDir.Forward);
+			topologyFace.GetOrientedEdge<IWeshTopology>(0, weshTopology);
+			faceDirs[0] = (topologyFace.IsReversed<IWeshTopology>(0, weshTopology) ? FaceDir.Reversed : FaceDir.Forward);
 			pending.Push(0);
 			int visited = 1;
 			// visited counts faces given a direction; the loop ends once every face has one.
@@ -326,12 +322,12 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				{
 					int current = pending.Pop();
 					TopologyFace currentFace = weshTopology.GetFace(current);
-					for (int i = 0; i < currentFace.Int32_1; i++)
+					for (int i = 0; i < currentFace.EdgeRevLength; i++)
 					{
-						HalfEdge edge = currentFace.method_0<IWeshTopology>(i, weshTopology);
-						for (int j = 0; j < edge.Int32_0; j++)
+						HalfEdge edge = currentFace.GetOrientedEdge<IWeshTopology>(i, weshTopology);
+						for (int j = 0; j < edge.FaceCount; j++)
 						{
-							int neighbour = edge.method_1(j, weshTopology);
+							int neighbour = edge.GetAdjacentFaceIndex(j, weshTopology);
 							// Each face is pushed only once because its direction is set before it
 							// is pushed.
 							if (neighbour != current && faceDirs[neighbour] == FaceDir.None)
@@ -443,11 +439,11 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			TopologyFace secondFace = topology.GetFace(face1Id);
 			bool flag = false;
 			firstIndex = 0;
-			while (firstIndex < firstFace.Int32_1)
+			while (firstIndex < firstFace.EdgeRevLength)
 			{
-				for (secondIndex = 0; secondIndex < secondFace.Int32_1; secondIndex++)
+				for (secondIndex = 0; secondIndex < secondFace.EdgeRevLength; secondIndex++)
 				{
-					if (firstFace.method_1<IWeshTopology>(firstIndex, topology) != secondFace.method_1<IWeshTopology>(secondIndex, topology))
+					if (firstFace.GetEdgeRevIndex<IWeshTopology>(firstIndex, topology) != secondFace.GetEdgeRevIndex<IWeshTopology>(secondIndex, topology))
 					{
 						continue;
 					}
@@ -464,7 +460,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			{
 				throw new ApplicationException("Faces do not share an edge.");
 			}
-			return firstFace.method_3<IWeshTopology>(firstIndex, topology) != secondFace.method_3<IWeshTopology>(secondIndex, topology);
+			return firstFace.GetRevisionValue<IWeshTopology>(firstIndex, topology) != secondFace.GetRevisionValue<IWeshTopology>(secondIndex, topology);
 		}
 
 		/// <summary>

@@ -1,0 +1,35 @@
+using Weaverbird.Geometry;
+using Weaverbird.Geometry.IPoints;
+using Weaverbird.Geometry.IWeshes.Topology;
+using Weaverbird.Numbers;
+
+internal partial class FaceLoopOperation<T, U, V>
+{
+  /// <summary>
+  /// Loop's edge rule: 3/8 of each end of the edge and 1/8 of the vertex opposite the edge in each
+  /// of its two triangles.
+  /// </summary>
+  protected void ComputeEdgePoint(int index)
+  {
+    HalfEdge edge = this.topology.GetEdge(index);
+    U point = this.topology.VertexAt(edge.VertexA);
+    point.Add(this.topology.VertexAt(edge.VertexB));
+    point.Multiply(EdgeVertexWeight);
+    for (int i = 0; i < 2; i++)
+      point.Add(this.topology.VertexAt(this.FindOppositeVertex(edge, i)), OppositeVertexWeight);
+    this.output.SetVertex(this.Progress + index, point);
+  }
+
+  private int FindOppositeVertex(HalfEdge edge, int position)
+  {
+    TopologyFace face = edge.GetAdjacentFace(position, this.topology);
+    int vertex = edge.VertexA;
+    for (int slot = 0; slot < face.EdgeRevLength; slot++)
+    {
+      vertex = FaceCornerWalker.GetSideStart(this.topology, face, slot);
+      if (vertex != edge.VertexA && vertex != edge.VertexB)
+        break;
+    }
+    return vertex;
+  }
+}
