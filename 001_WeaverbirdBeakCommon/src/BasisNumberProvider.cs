@@ -25,4 +25,13 @@ internal sealed class BasisNumberProvider<T> : INumberProvider
             return -1;
         }
     }
+
+    public override float this[int index]
+    {
+        get
+        {
+            // The basis repeats, so every face or vertex index gets a value.
+            return (float)this.m_basis[index % this.m_basis.Count];
+        }
+    }
 }

@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Weaverbird;
-using Weaverbird.CommonSdkSupport;
+using Weaverbird.CommonSupport;
 using Weaverbird.Experience;
 
 /// <summary>

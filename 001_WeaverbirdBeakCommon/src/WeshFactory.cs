@@ -26,7 +26,7 @@ internal class WeshFactory : IWeshFactory<IGH_Goo, Wb3fPoint>
 
     public WeshFacesNgons FacesSupport
     {
-        get { return WeshFacesNgons.UnlimitedNgons; }
+        get { return WeshFacesNgons.NgonAnyType; }
     }
 
     public bool SupportsRandomAccess
@@ -54,7 +54,7 @@ internal class TurtleMeshWrapper : IWrapperWesh<IGH_Goo, Wb3fPoint>
     public TurtleMeshWrapper(int fl, int vl)
     {
         // The face and vertex counts only size the internal Wesh.
-        m_mesh = ((IWrapper<Wesh>)WbStatic.CreateWesh(fl, vl).PrepareForDocument()).Content;
+        m_mesh = ((IWrapper<Wesh>)WbStatic.CreateWesh(fl, vl, null, null).PrepareForDocument()).Content;
     }
 
     IWeshFactory<IGH_Goo, Wb3fPoint> IWrapperWesh<IGH_Goo, Wb3fPoint>.GetConstructor()
@@ -205,7 +205,7 @@ internal class TurtleMeshWrapper : IWrapperWesh<IGH_Goo, Wb3fPoint>
 
     public WeshFacesNgons FaceSupport
     {
-        get { return WeshFacesNgons.UnlimitedNgons; }
+        get { return WeshFacesNgons.NgonAnyType; }
     }
 
     public WeshFace FaceAt(int index)

@@ -46,7 +46,7 @@ namespace WeaverbirdBeakCommon
                 Rhino.Geometry.Mesh mesh = Support.Export(
                     (IReadOnlyWesh<Wb3fPoint>)solid.MakeWesh(),
                     (ETessellation)tessellation,
-                    ETessellationApplyTo.OnlyNgons);
+                    ETessellationApplyTo.PentaAndMore);
                 DA.SetData(0, mesh);
             }
             catch (Exception ex)

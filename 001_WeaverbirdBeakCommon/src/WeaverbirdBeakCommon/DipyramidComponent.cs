@@ -51,8 +51,8 @@ namespace WeaverbirdBeakCommon
                 var solid = WbStatic.WbDipyramid(Support.Import(plane), (float)radius, sides, Support.ImportAsFloat(point), closed);
                 Rhino.Geometry.Mesh mesh = Support.Export(
                     (IReadOnlyWesh<Wb3fPoint>)solid.MakeWesh(),
-                    ETessellation.Fan,
-                    ETessellationApplyTo.OnlyNgons);
+                    ETessellation.TriangleFan,
+                    ETessellationApplyTo.PentaAndMore);
                 DA.SetData(0, mesh);
             }
             catch (Exception ex)

@@ -66,7 +66,7 @@ namespace WeaverbirdBeakCommon
                     WbStatic.WbPrism(Support.Import(p), (float)w, sides,
                     Support.ImportAsFloat(top),
                     method).MakeWesh(),
-                    f);
+                    f, ETessellationApplyTo.PentaAndMore);
                 DA.SetData(0, rmesh);
             }
             catch (Exception ex)

@@ -80,7 +80,7 @@ namespace WeaverbirdBeakCommon
                 Mesh rmesh = Support.Export(
                     WbStatic.WbPyramid(Support.Import(p), (float)w, sides,
                         Support.ImportAsFloat(top), method).MakeWesh(),
-                    f);
+                    f, ETessellationApplyTo.PentaAndMore);
                 DA.SetData(0, rmesh);
             }
             catch (Exception ex)

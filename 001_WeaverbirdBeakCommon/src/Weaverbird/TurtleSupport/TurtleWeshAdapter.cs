@@ -138,7 +138,7 @@ namespace Weaverbird.TurtleSupport
 
         public WeshFacesNgons FaceSupport
         {
-            get { return WeshFacesNgons.Implies3456; }
+            get { return WeshFacesNgons.NgonAnyType; }
         }
 
         public WeshFace FaceAt(int index)

@@ -80,10 +80,10 @@ namespace WeaverbirdBeakCommon.Create
             base.RegisterInputParams(pManager);
 
             // Defaults: Center filling, applied only to n-gons.
-            var fillStrategy = new EnumIntegerParam<ETessellation>(ETessellation.Center, "FillStrategy", "F", "The filling strategy");
+            var fillStrategy = new EnumIntegerParam<ETessellation>(ETessellation.TriangleFan, "FillStrategy", "F", "The filling strategy");
             pManager.RegisterParam(fillStrategy);
 
-            var optIn = new EnumIntegerParam<ETessellationApplyTo>(ETessellationApplyTo.OnlyNgons, "Opt-in", "O", "Apply the tessellation to these faces");
+            var optIn = new EnumIntegerParam<ETessellationApplyTo>(ETessellationApplyTo.PentaAndMore, "Opt-in", "O", "Apply the tessellation to these faces");
             pManager.RegisterParam(optIn);
         }
     }

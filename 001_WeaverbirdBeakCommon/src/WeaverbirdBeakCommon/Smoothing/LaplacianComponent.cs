@@ -71,7 +71,7 @@ namespace WeaverbirdBeakCommon.Smoothing
                 throw new System.ApplicationException(
                     "Error in thin parameter registration");
             // ajoute que le smoothing est aussi "automatisable" pour les courbes
-            if (mesh.FaceSupport == Weaverbird.Geometry.IWeshes.WeshFacesNgons.Explicit)
+            if (mesh.FaceSupport == Weaverbird.Geometry.IWeshes.WeshFacesNgons.TrisAndQuads)
             { // cas facile, on retourne un mesh:
                 return Support.Array(Weaverbird.Subdivisions.Laplacian<Mesh>(mesh, 
                     OperationSettings.Create<Mesh>(CommonFactory.Instance, level, naked),
@@ -80,7 +80,7 @@ namespace WeaverbirdBeakCommon.Smoothing
             else
             {
                 // vérifie si le maillage est un maillage Turtle
-                if (WeshWrapper.IsTurtleWesh(mesh))
+                if (WeshWrapper.IsReadableWesh(mesh))
                 {
                     return GooExtensions.ToGooSequence(
                         Weaverbird.Subdivisions.Laplacian<IGH_Goo>(mesh,

@@ -89,7 +89,7 @@ namespace WeaverbirdBeakCommon.Smoothing
                     "Error in thin parameter registration");
             // Same three-way split as Laplacian: explicit mesh, Turtle goo, or polylines for
             // curves.
-            if (mesh.FaceSupport == Weaverbird.Geometry.IWeshes.WeshFacesNgons.Explicit)
+            if (mesh.FaceSupport == Weaverbird.Geometry.IWeshes.WeshFacesNgons.TrisAndQuads)
             {
                 // obtient le mesh raffiné
                 return Support.Array(Weaverbird.Subdivisions.LaplacianHC<Mesh>(mesh,
@@ -100,7 +100,7 @@ namespace WeaverbirdBeakCommon.Smoothing
             }
             else // traite l'hypothèse des external faces du ihm_gh_goo
             {
-                if (WeshWrapper.IsTurtleWesh(mesh))
+                if (WeshWrapper.IsReadableWesh(mesh))
                     return GooExtensions.ToGooSequence(
                         Weaverbird.Subdivisions.LaplacianHC<IGH_Goo>(mesh,
                             OperationSettings.Create<IGH_Goo>(WeshFactory.Instance, 

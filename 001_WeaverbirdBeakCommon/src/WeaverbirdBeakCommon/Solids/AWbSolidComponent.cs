@@ -73,7 +73,7 @@ namespace WeaverbirdBeakCommon.Solids
             if (this.UsesTassellation)
             {
                 // gère la tassellisation
-                EnumIntegerParam<ETessellation> goo = new EnumIntegerParam<ETessellation>(ETessellation.FillWithTriangfles,
+                EnumIntegerParam<ETessellation> goo = new EnumIntegerParam<ETessellation>(ETessellation.Best,
                     "FillStrategy", "F", "The filling strategy");
                 pManager.RegisterParam(goo);
                 pManager.get_Param(5).Optional = true;

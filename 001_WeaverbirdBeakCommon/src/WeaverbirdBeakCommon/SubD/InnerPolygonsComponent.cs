@@ -37,10 +37,10 @@ namespace WeaverbirdBeakCommon.SubD
         {
             // The output form follows the input: an all-ngon wesh gives a Mesh, a turtle wesh
             // gives goo, and anything else gives polylines.
-            if (mesh.FaceSupport == WeshFacesNgons.AllNgons)
+            if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
                 return Support.Array( Weaverbird.Subdivisions.InnerPolygon< Mesh >( mesh, OperationSettings.Create( CommonFactory.Instance, level ) ) );
 
-            if (WeshWrapper.IsTurtleWesh( mesh ))
+            if (WeshWrapper.IsReadableWesh( mesh ))
                 return GooExtensions.ToGooSequence( Weaverbird.Subdivisions.InnerPolygon< IGH_Goo >( mesh, OperationSettings.Create( WeshFactory.Instance, level ) ) );
 
             return Weaverbird.Subdivisions.InnerPolygon< Rhino.Geometry.PolylineCurve[] >( mesh, OperationSettings.Create( CommonPolylinesFactory.Instance, level ) );

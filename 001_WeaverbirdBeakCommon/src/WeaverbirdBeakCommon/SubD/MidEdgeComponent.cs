@@ -36,7 +36,7 @@ namespace WeaverbirdBeakCommon.SubD
         {
             // Turtle weshes stay weshes and come out as goo. Every other input comes out as
             // polylines, never as a Mesh.
-            if (WeshWrapper.IsTurtleWesh( mesh ))
+            if (WeshWrapper.IsReadableWesh( mesh ))
             {
                 return GooExtensions.ToGooSequence( Weaverbird.Subdivisions.Midedge< IGH_Goo >( mesh, OperationSettings.Create( WeshFactory.Instance, level, naked ) ) );
             }

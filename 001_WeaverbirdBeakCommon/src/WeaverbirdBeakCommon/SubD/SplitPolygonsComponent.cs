@@ -35,10 +35,10 @@ namespace WeaverbirdBeakCommon.SubD
             // The output type branches as in inner polygons: an all-ngon wesh gives a Mesh, a
             // turtle wesh gives goo, and anything else gives polylines. The naked-edge argument is
             // not passed on.
-            if (mesh.FaceSupport == WeshFacesNgons.AllNgons)
+            if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
                 return Support.Array( Weaverbird.Subdivisions.SplitPolygons< Mesh >( mesh, OperationSettings.Create( CommonFactory.Instance, level ) ) );
             
-            if (WeshWrapper.IsTurtleWesh(mesh))
+            if (WeshWrapper.IsReadableWesh(mesh))
             return GooExtensions.ToGooSequence( Weaverbird.Subdivisions.SplitPolygons< IGH_Goo >( mesh, OperationSettings.Create( WeshFactory.Instance, level ) ) );
             
             return Weaverbird.Subdivisions.SplitPolygons< Rhino.Geometry.PolylineCurve[] >( mesh, OperationSettings.Create( CommonPolylinesFactory.Instance, level ) );

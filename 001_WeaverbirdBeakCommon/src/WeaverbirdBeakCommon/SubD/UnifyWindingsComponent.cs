@@ -49,10 +49,10 @@ namespace WeaverbirdBeakCommon.SubD
             // The result type follows the input kind: a Mesh for all-ngon input, goo for a turtle
             // wesh, and polylines otherwise. Each result is prepared for the document before its
             // content is returned.
-            if (mesh.FaceSupport == WeshFacesNgons.AllNgons)
+            if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
                 return Support.Array( WbStatic.WbUnifyFaceWindings< Mesh >( mesh, CommonFactory.Instance, ThreadPolice.HappyOne, out diff_count ).PrepareForDocument().Content );
 
-            if (WeshWrapper.IsTurtleWesh(mesh))
+            if (WeshWrapper.IsReadableWesh(mesh))
                 return GooExtensions.ToGooSequence( WbStatic.WbUnifyFaceWindings< Grasshopper.Kernel.Types.IGH_Goo >( mesh, WeshFactory.Instance, ThreadPolice.HappyOne, out diff_count ).PrepareForDocument().Content );
 
             return WbStatic.WbUnifyFaceWindings< Rhino.Geometry.PolylineCurve[] >( mesh, CommonPolylinesFactory.Instance, ThreadPolice.HappyOne, out diff_count ).PrepareForDocument().Content;

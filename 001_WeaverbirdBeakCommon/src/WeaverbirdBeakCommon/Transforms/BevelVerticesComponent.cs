@@ -33,7 +33,7 @@ namespace WeaverbirdBeakCommon.Transforms
 			if(mesh) {
 				// Turtle meshes get goo output built by the Wesh factory, so the original
 				// representation is kept.
-				if(WeshWrapper.IsTurtleWesh(m)) return GooExtensions.ToGooSequence(Movements.BevelVertices<IGH_Goo>(m, t, DistancingOperationSettings.Create<IGH_Goo>(WeshFactory.Instance, d)));
+				if(WeshWrapper.IsReadableWesh(m)) return GooExtensions.ToGooSequence(Movements.BevelVertices<IGH_Goo>(m, t, DistancingOperationSettings.Create<IGH_Goo>(global::WeshFactory.Instance, d)));
 				return Support.Array(Movements.BevelVertices<Rhino.Geometry.Mesh>(m, t, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));
 			} else
 				return Movements.BevelVertices<Rhino.Geometry.PolylineCurve[]>(m, t, DistancingOperationSettings.Create<Rhino.Geometry.PolylineCurve[]>(CommonPolylinesFactory.Instance, d) );

@@ -29,9 +29,9 @@ namespace WeaverbirdBeakCommon.Transforms
 		{
 			// The FaceSupport check comes first, so a native-ngon Wesh always produces a Rhino
 			// mesh even if it is also a turtle.
-			if(m.FaceSupport == WeshFacesNgons.B)
+			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Spacing.Offset<Rhino.Geometry.Mesh>(m, mode, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));
-			if(WeshWrapper.IsTurtleWesh(m)) return GooExtensions.ToGooSequence(Spacing.Offset<IGH_Goo>(m, mode, DistancingOperationSettings.Create<IGH_Goo>(WeshFactory.Instance, d)));
+			if(WeshWrapper.IsReadableWesh(m)) return GooExtensions.ToGooSequence(Spacing.Offset<IGH_Goo>(m, mode, DistancingOperationSettings.Create<IGH_Goo>(global::WeshFactory.Instance, d)));
 			return Spacing.Offset<PolylineCurve[]>(m, mode, DistancingOperationSettings.Create<PolylineCurve[]>(CommonPolylinesFactory.Instance, d) );
 		}
 	}

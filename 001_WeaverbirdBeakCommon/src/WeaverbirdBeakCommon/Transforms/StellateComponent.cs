@@ -29,9 +29,9 @@ namespace WeaverbirdBeakCommon.Transforms
 		{
 			// The output kind follows the input. Native ngons give a mesh, turtle input gives goo,
 			// and the rest give polylines. The inset type t is never passed.
-			if(m.FaceSupport == WeshFacesNgons.B)
+			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Spacing.Stellate<Rhino.Geometry.Mesh>(m, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));
-			if(WeshWrapper.IsTurtleWesh(m)) return GooExtensions.ToGooSequence(Spacing.Stellate<IGH_Goo>(m, DistancingOperationSettings.Create<IGH_Goo>(WeshFactory.Instance, d)));
+			if(WeshWrapper.IsReadableWesh(m)) return GooExtensions.ToGooSequence(Spacing.Stellate<IGH_Goo>(m, DistancingOperationSettings.Create<IGH_Goo>(global::WeshFactory.Instance, d)));
 			return Spacing.Stellate<PolylineCurve[]>(m, DistancingOperationSettings.Create<PolylineCurve[]>(CommonPolylinesFactory.Instance, d) );
 		}
 		

@@ -29,9 +29,9 @@ namespace WeaverbirdBeakCommon.Transforms
 		{
 			// Native-ngon input gives one Rhino mesh, turtle input gives goo, and any other input
 			// gives polyline arrays.
-			if(m.FaceSupport == WeshFacesNgons.B)
+			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Movements.Window<Rhino.Geometry.Mesh>(m, t, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));
-			if(WeshWrapper.IsTurtleWesh(m)) return GooExtensions.ToGooSequence(Movements.Window<IGH_Goo>(m, t, DistancingOperationSettings.Create<IGH_Goo>(WeshFactory.Instance, d)));
+			if(WeshWrapper.IsReadableWesh(m)) return GooExtensions.ToGooSequence(Movements.Window<IGH_Goo>(m, t, DistancingOperationSettings.Create<IGH_Goo>(global::WeshFactory.Instance, d)));
 			return Movements.Window<PolylineCurve[]>(m, t, DistancingOperationSettings.Create<PolylineCurve[]>(CommonPolylinesFactory.Instance, d) );
 		}
 	}

@@ -1,0 +1,188 @@
+// The host's part, a stand-in for the visual-programming host program: reads the user's geometry from
+// a Wavefront OBJ file into the host's types (a mesh, curves, lines or a Turtle mesh) and writes
+// results back to one.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Rhino.Geometry;
+using Turtle;
+
+namespace GrasshopperHost
+{
+    public sealed class ObjFile
+    {
+        /// <summary>Vertices, then faces and polylines ("l") as zero-based vertex indices.</summary>
+        public readonly List<Point3d> Vertices = new List<Point3d>();
+        public readonly List<int[]> Faces = new List<int[]>();
+        public readonly List<int[]> Polylines = new List<int[]>();
+
+        /// <summary>Reads v, f and l records; texture and normal indices (a/b/c) are ignored.</summary>
+        public static ObjFile Read(string path)
+        {
+            var obj = new ObjFile();
+            foreach (var raw in File.ReadAllLines(path))
+            {
+                var parts = raw.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length == 0)
+                    continue;
+                if (parts[0] == "v")
+                    obj.Vertices.Add(new Point3d(Number(parts[1]), Number(parts[2]), Number(parts[3])));
+                else if (parts[0] == "f" || parts[0] == "l")
+                {
+                    // OBJ counts from 1; a negative index counts back from the last vertex read.
+                    var indices = parts.Skip(1).Select(p => int.Parse(p.Split('/')[0], CultureInfo.InvariantCulture))
+                        .Select(k => k < 0 ? obj.Vertices.Count + k : k - 1).ToArray();
+                    (parts[0] == "f" ? obj.Faces : obj.Polylines).Add(indices);
+                }
+            }
+            return obj;
+        }
+
+        private static double Number(string text)
+        {
+            return double.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Triangles and quads as they are; a face of five or more corners as a fan of triangles.</summary>
+        public Mesh ToMesh()
+        {
+            var mesh = new Mesh();
+            foreach (var v in Vertices)
+                mesh.Vertices.Add(v);
+            foreach (var f in Faces)
+            {
+                if (f.Length == 4)
+                    mesh.Faces.AddFace(f[0], f[1], f[2], f[3]);
+                else
+                    for (int k = 1; k + 1 < f.Length; k++)
+                        mesh.Faces.AddFace(f[0], f[k], f[k + 1]);
+            }
+            return mesh;
+        }
+
+        /// <summary>Each polyline as it is, then each face as a closed polyline.</summary>
+        public List<Curve> ToCurves()
+        {
+            var curves = new List<Curve>();
+            foreach (var l in Polylines)
+                curves.Add(Curve(l, false));
+            foreach (var f in Faces)
+                curves.Add(Curve(f, true));
+            return curves;
+        }
+
+        private Curve Curve(int[] indices, bool close)
+        {
+            var polyline = new Polyline(indices.Length + 1);
+            foreach (var k in indices)
+                polyline.Add(Vertices[k]);
+            if (close)
+                polyline.Add(Vertices[indices[0]]);
+            return new PolylineCurve(polyline);
+        }
+
+        /// <summary>Each segment of the polylines, then each face edge once.</summary>
+        public List<Line> ToLines()
+        {
+            var lines = new List<Line>();
+            var seen = new HashSet<long>();
+            foreach (var l in Polylines)
+                for (int k = 0; k + 1 < l.Length; k++)
+                    lines.Add(Line(l[k], l[k + 1]));
+            foreach (var f in Faces)
+                for (int k = 0; k < f.Length; k++)
+                {
+                    int a = f[k], b = f[(k + 1) % f.Length];
+                    if (seen.Add((long)Math.Min(a, b) << 32 | (uint)Math.Max(a, b)))
+                        lines.Add(Line(a, b));
+                }
+            return lines;
+        }
+
+        private Line Line(int a, int b)
+        {
+            Point3d p = Vertices[a], q = Vertices[b];
+            return new Line(p.X, p.Y, p.Z, q.X, q.Y, q.Z);
+        }
+
+        public TurtleMesh ToTurtleMesh()
+        {
+            var mesh = new TurtleMesh();
+            foreach (var v in Vertices)
+                mesh.AddVertex(new TurtleVertex((float)v.X, (float)v.Y, (float)v.Z));
+            foreach (var f in Faces)
+            {
+                var face = new TurtleFace();
+                face.AddRange(f);
+                mesh.AddFace(face);
+            }
+            return mesh;
+        }
+
+        /// <summary>
+        /// Writes meshes and Turtle meshes as faces, curves and lines as polylines, each as an
+        /// object of its own; other items are left out. Returns how many were written.
+        /// </summary>
+        public static int Write(string path, IEnumerable<object> geometry)
+        {
+            int written = 0, offset = 1;
+            using (var w = new StreamWriter(path))
+            {
+                foreach (var item in geometry)
+                {
+                    var points = new List<Point3d>();
+                    var records = new List<string>();
+                    var mesh = item as Mesh;
+                    var turtle = item as ITurtleMesh;
+                    var curve = item as PolylineCurve;
+                    if (mesh != null)
+                    {
+                        for (int i = 0; i < mesh.Vertices.Count; i++)
+                            points.Add(new Point3d(mesh.Vertices[i].X, mesh.Vertices[i].Y, mesh.Vertices[i].Z));
+                        for (int i = 0; i < mesh.Faces.Count; i++)
+                        {
+                            var f = mesh.Faces.GetFace(i);
+                            records.Add(Record("f", offset, f.IsTriangle ? new[] { f.A, f.B, f.C } : new[] { f.A, f.B, f.C, f.D }));
+                        }
+                    }
+                    else if (turtle != null)
+                    {
+                        for (int i = 0; i < turtle.VertexCount; i++)
+                            points.Add(new Point3d(turtle.VertexAt(i).X, turtle.VertexAt(i).Y, turtle.VertexAt(i).Z));
+                        for (int i = 0; i < turtle.FaceCount; i++)
+                            records.Add(Record("f", offset, turtle.FaceAt(i).ToArray()));
+                    }
+                    else if (curve != null)
+                    {
+                        for (int i = 0; i < curve.PointCount; i++)
+                            points.Add(curve.Point(i));
+                        records.Add(Record("l", offset, Enumerable.Range(0, points.Count).ToArray()));
+                    }
+                    else if (item is Line)
+                    {
+                        points.Add(((Line)item).From);
+                        points.Add(((Line)item).To);
+                        records.Add(Record("l", offset, new[] { 0, 1 }));
+                    }
+                    else
+                        continue;
+                    w.WriteLine("o " + item.GetType().Name + "_" + written);
+                    foreach (var p in points)
+                        w.WriteLine(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}", p.X, p.Y, p.Z));
+                    foreach (var r in records)
+                        w.WriteLine(r);
+                    offset += points.Count;
+                    written++;
+                }
+            }
+            return written;
+        }
+
+        private static string Record(string kind, int offset, int[] indices)
+        {
+            return kind + " " + string.Join(" ", indices.Select(k => (k + offset).ToString(CultureInfo.InvariantCulture)));
+        }
+    }
+}
