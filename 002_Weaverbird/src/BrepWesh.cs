@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 
@@ -101,7 +102,7 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
     {
         get
         {
-            return WeshFacesNgons.All;
+            return WeshFacesNgons.NgonAnyType;
         }
     }
 
@@ -339,13 +340,13 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
             if (trimCount == 2)
             {
                 Weaverbird.Experience.Exceptions.WbConsideredImplementationException exception = new Weaverbird.Experience.Exceptions.WbConsideredImplementationException("This brep has a round or vertexless loop and therefore its topology is ambiguous for the loadBrep definition");
-                exception.LogLevel = Weaverbird.Experience.LogLevel.Error;
-                exception.LogTarget = Weaverbird.Experience.LogTarget.Default;
+                exception.LogLevel = Weaverbird.Experience.LogLevel.Exception;
+                exception.LogTarget = Weaverbird.Experience.LogTarget.User;
                 throw exception;
             }
             Weaverbird.Experience.Exceptions.WbConsideredImplementationException exception2 = new Weaverbird.Experience.Exceptions.WbConsideredImplementationException("This brep has a point loop and therefore its topology is ambiguous for the loadBrep definition");
-            exception2.LogLevel = Weaverbird.Experience.LogLevel.Error;
-            exception2.LogTarget = Weaverbird.Experience.LogTarget.Default;
+            exception2.LogLevel = Weaverbird.Experience.LogLevel.Exception;
+            exception2.LogTarget = Weaverbird.Experience.LogTarget.User;
             throw exception2;
         }
 
@@ -354,8 +355,8 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
         if (loop.SurfaceOf().IsPeriodic(0) || loop.SurfaceOf().IsPeriodic(1))
         {
             Weaverbird.Experience.Exceptions.WbConsideredImplementationException exception3 = new Weaverbird.Experience.Exceptions.WbConsideredImplementationException("This brep has a periodic surface and cannot be tassellated by the loadBrep definition");
-            exception3.LogLevel = Weaverbird.Experience.LogLevel.Error;
-            exception3.LogTarget = Weaverbird.Experience.LogTarget.Default;
+            exception3.LogLevel = Weaverbird.Experience.LogLevel.Exception;
+            exception3.LogTarget = Weaverbird.Experience.LogTarget.User;
             throw exception3;
         }
     }

@@ -58,7 +58,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
         get
         {
             // Always reports quads, since openNURBS mesh faces hold at most four vertex indices.
-            return WeshFacesNgons.Quads;
+            return WeshFacesNgons.TrisAndQuads;
         }
     }
 
@@ -227,8 +227,8 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// </summary>
     Wb3fPoint IPointPullable.PullToArea(Wb3fPoint original)
     {
-        Weaverbird.DotNetSdkSupport.Support.Export(original, BrepWesh.on3dPoint_0);
-        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, BrepWesh.on3dPoint_0, OnMeshWesh.onMESH_POINT_0);
+        Weaverbird.DotNetSdkSupport.Support.Export(original, BrepWesh.areaQueryPoint);
+        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, BrepWesh.areaQueryPoint, OnMeshWesh.onMESH_POINT_0);
         return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(OnMeshWesh.onMESH_POINT_0.m_P);
     }
 

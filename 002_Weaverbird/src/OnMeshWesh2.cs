@@ -53,6 +53,9 @@ sealed class OnMeshWesh2 : IEquatableWeshBase, IWesh<Wb3fPoint>, IWesh<Wb2fPoint
 		meshCoordinates=mesh.m_T;
 	}
 
+	public OnMeshWesh2(int faceLength, int vertexLength):this(faceLength,vertexLength,null,null){
+	}
+
 	public OnMeshWesh2(int faceLength, int vertexLength, bool? isClosed, bool? isWelded):this(faceLength,vertexLength, false, false,false,isClosed, isWelded){
 	}
 
@@ -143,7 +146,7 @@ sealed class OnMeshWesh2 : IEquatableWeshBase, IWesh<Wb3fPoint>, IWesh<Wb2fPoint
 	}
 
 	public WeshFacesNgons FaceSupport{
-		get{return WeshFacesNgons.NGons;}
+		get{return WeshFacesNgons.TrisAndQuads;}
 	}
 
 	public bool HasColors{
@@ -241,7 +244,7 @@ sealed class OnMeshWesh2 : IEquatableWeshBase, IWesh<Wb3fPoint>, IWesh<Wb2fPoint
 			// Meshes that can hold faces with any number of sides go through Support.Export, which
 			// turns them into an OnMesh before appending; the wrapper cases below append the
 			// underlying mesh directly.
-			if(weshToAdd.FaceSupport==WeshFacesNgons.All){
+			if(weshToAdd.FaceSupport==WeshFacesNgons.NgonAnyType){
 				IOnMesh iWesh;
 				iWesh=Support.Export(weshToAdd);
 				onMesh.Append(iWesh);

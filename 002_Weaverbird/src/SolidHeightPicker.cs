@@ -53,7 +53,7 @@ internal class SolidHeightPicker : MRhinoGetPoint
         set
         {
             this.currentSolid = value;
-            var m = Support.Export(this.currentSolid.MakeWesh(), (ETessellation)PluginSettings.Instance.TessellationFill, ETessellationApplyTo.All);
+            var m = Support.Export(this.currentSolid.MakeWesh(), (ETessellation)PluginSettings.Instance.TessellationFill, ETessellationApplyTo.AllFaces);
             lock (this.lockobj)
             {
                 this.mesh = m;

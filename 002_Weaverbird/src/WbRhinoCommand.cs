@@ -338,7 +338,7 @@ public abstract class CircleSolidCommandBase : WbCommandBase
 
 		if (ResultIsMesh)
 		{
-			OnMesh mesh = Support.Export(CreateSolid(circle, top).MakeWesh(), (ETessellation)PluginSettings.Instance.TessellationFill, ETessellationApplyTo.All);
+			OnMesh mesh = Support.Export(CreateSolid(circle, top).MakeWesh(), (ETessellation)PluginSettings.Instance.TessellationFill, ETessellationApplyTo.AllFaces);
 			context.m_doc.AddMeshObject(mesh);
 		}
 		else

@@ -47,6 +47,10 @@ namespace RMA.Rhino
         internal MRhinoDisplayPipeline() { }
 
         public MRhinoViewport GetRhinoVP() { return viewport; }
+
+        // Nothing is drawn: there is no screen here.
+        public void DrawWireframeMesh(IOnMesh mesh, uint color) { }
+        public void DrawShadedMesh(IOnMesh mesh, MDisplayPipelineMaterial material) { }
     }
 
     public class MSupportChannels

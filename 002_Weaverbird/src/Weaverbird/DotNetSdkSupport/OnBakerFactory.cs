@@ -40,7 +40,7 @@ namespace Weaverbird.DotNetSdkSupport
             // Faces with any number of sides, concave ones included, can be passed to Construct
             // without triangulation.
             get { 
-                return WeshFacesNgons.AllowConcave;
+                return WeshFacesNgons.TrisAndQuads;
             }
         }
 

@@ -277,7 +277,7 @@ namespace Weaverbird.DotNetSdkSupport
 				// A null predicate means every object is included.
 				if (inclusion == null)
 				{
-					inclusion = AlwaysTrue<MRhinoObject>.Instance;
+					inclusion = AlwaysInPredicate<MRhinoObject>.Instance;
 				}
 				this.inclusionPredicate_0 = inclusion;
 				this.mrhinoObjectIterator_0 = new MRhinoObjectIterator(RhUtil.RhinoApp().ActiveDoc(), state, category);

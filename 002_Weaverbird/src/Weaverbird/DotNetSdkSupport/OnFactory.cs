@@ -17,7 +17,7 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return WeshFacesNgons.Enabled;
+				return WeshFacesNgons.TrisAndQuads;
 			}
 		}
 		public bool SupportsRandomAccess

@@ -16,7 +16,7 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return WeshFacesNgons.AnyAlloweded;
+				return WeshFacesNgons.NgonAnyType;
 			}
 		}
 		public bool SupportsRandomAccess

@@ -68,6 +68,15 @@ namespace Weaverbird.DotNetSdkSupport
         {
             return new OnColor(ref color);
         }
+
+        /// <summary>
+        /// Copies a Weaverbird colour, its channels rounded to 0..255, into an existing openNURBS colour.
+        /// </summary>
+        public static void Export(this WbDeepRgbColor color, OnColor original)
+        {
+            System.Drawing.Color value = color.Value;
+            original.SetRGBA(value.R, value.G, value.B, value.A);
+        }
         #endregion
 
         #region OnMesh
@@ -86,9 +95,9 @@ namespace Weaverbird.DotNetSdkSupport
         /// throughm the appropriate method in MRhinoDocument.</para></returns>
         public static OnMesh Export<Tn>(this IReadOnlyWesh<Wb3fPoint> wesh)
         {
-            // Faces are split into triangles only, applied to faces with three points; the generic
+            // Every face with more than three points is split into triangles; the generic
             // Tn is never used, so any type argument gives the same result.
-            return wesh.Export(ETessellation.ONLY_TRIANGLES, ETessellationApplyTo.THREE_POINTS);
+            return wesh.Export(ETessellation.TriangleKnit, ETessellationApplyTo.QuadsAndMore);
         }
 
         /// <summary>
@@ -141,6 +150,14 @@ namespace Weaverbird.DotNetSdkSupport
         /// <param name="polyline"><para id="tagPolylineIn">Custom type containing an array
         /// of 3 float coordinates.</para></param>
         /// <returns><para id="tagOnPolyline">A polyline built from 3 double coordinates NURBS curve.</para></returns>
+        /// <summary>
+        /// Exports a mesh with the default tessellation strategy, as Export&lt;Tn&gt; does.
+        /// </summary>
+        public static OnMesh Export(this IReadOnlyWesh<Wb3fPoint> wesh)
+        {
+            return wesh.Export<Wb3fPoint>();
+        }
+
         public static OnPolyline Export(this PointArray<Wb3fPoint> polyline)
         {
             OnPolyline p = new OnPolyline();

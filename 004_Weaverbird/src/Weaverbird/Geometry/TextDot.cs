@@ -69,6 +69,14 @@ namespace Weaverbird.Geometry
             set { this._col = value; }
         }
 
+        /// <summary>
+        /// False for a dot made without a colour (Color.Empty).
+        /// </summary>
+        public bool HasColor
+        {
+            get { return !this._col.IsEmpty; }
+        }
+
         #region IGeometry members
 
         public static bool Validate(TextDot obj)

@@ -75,7 +75,7 @@ namespace Weaverbird.Commands.Extract {
                     // aborting the command.
                     WbLog.Instance.Add(new WbLog.LogEntry("Bad behaviour in wbEdgesCommand",
                                                    "An unknown result from Rhino was received",
-                                                   LogLevel.Debug, LogTarget.Both));
+                                                   LogLevel.Note, LogTarget.EveryOne));
                 }
             }                                                      
 

@@ -70,7 +70,7 @@ namespace Weaverbird.Commands.Extract {
                 {
                     WbLog.Instance.Add(new WbLog.LogEntry("Bad behaviour in wbFacesCommand",
                                                    "An unknown result from Rhino was received",
-                                                   LogLevel.Debug, LogTarget.Both));
+                                                   LogLevel.Note, LogTarget.EveryOne));
                 }
             }
 

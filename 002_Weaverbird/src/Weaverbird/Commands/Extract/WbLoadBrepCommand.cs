@@ -73,7 +73,7 @@ namespace Weaverbird.Commands.Extract {
                     // shown again.
                     WbLog.Instance.Add(new WbLog.LogEntry("Bad behaviour in " +EnglishCommandName(),
                                                    "An unknown result from Rhino was received",
-                                                   LogLevel.Debug, LogTarget.Both));
+                                                   LogLevel.Note, LogTarget.EveryOne));
                 }
             }
 

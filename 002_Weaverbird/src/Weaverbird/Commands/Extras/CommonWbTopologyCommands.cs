@@ -193,8 +193,8 @@ namespace Weaverbird.Commands.Extrusion
 
         internal override IOnBakeable BakeMesh(IReadOnlyWesh<Wb3fPoint> wesh, int level, ENakedEdge nakedEdge, Weaverbird.Threading.ThreadPolice police)
         {
-            // Only the Ambiguous naked-edge mode is accepted; any other value throws.
-            if (nakedEdge != ENakedEdge.Ambiguous)
+            // Only the Undefined naked-edge mode is accepted; any other value throws.
+            if (nakedEdge != ENakedEdge.Undefined)
             {
                 throw new ArgumentException("The need to have to smooth naked edges is unexpected");
             }
@@ -274,7 +274,7 @@ namespace Weaverbird.Commands.Extrusion
 		{
             // Triangle-only meshes are baked as a mesh; other face layouts are baked as polyline
             // arrays with an n-gon aware factory.
-            if (wesh.FaceSupport == WeshFacesNgons.Triangles)
+            if (wesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
             {
                 return Spacing.Offset<Weaverbird.DotNetSdkSupport.OnMeshBaker>(wesh, offsetType,
                             DistancingOperationSettings.Create<Weaverbird.DotNetSdkSupport.OnMeshBaker>(

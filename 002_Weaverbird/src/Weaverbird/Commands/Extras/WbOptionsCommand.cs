@@ -256,7 +256,7 @@ namespace Weaverbird.Commands.Extras
                 {
                     // Indexes of options with no branch here are logged instead of being ignored.
                     WbLog.Instance.Add(
-                        new WbLog.LogEntry("Bad behaviour in " + EnglishCommandName(), "An unknown result from Rhino was received", LogLevel.Failure, LogTarget.File | LogTarget.Debug));
+                        new WbLog.LogEntry("Bad behaviour in " + EnglishCommandName(), "An unknown result from Rhino was received", LogLevel.Warning, LogTarget.Developer));
                 }
             }
             // Only reached on a break; return statements inside the loop skip this save.

@@ -38,7 +38,7 @@ namespace Weaverbird.Commands.Extrusion
             // FaceSupport decides the output kind, so the same command can return a mesh or a
             // polyline array.
             if (self.FaceSupport ==
-                WeshFacesNgons.Exactly)
+                WeshFacesNgons.TrisAndQuads)
                 return Spacing.Stellate<OnMeshBaker>(self, DistancingOperationSettings.Create<OnMeshBaker>(OnBakerFactory.Instance, new SingleFloatProvider((float)distance), police));
             else
                 return Spacing.Stellate<OnPolylineArray>(self, DistancingOperationSettings.Create<OnPolylineArray>(OnNgonAwareFactory.Instance, new SingleFloatProvider((float)distance), police));

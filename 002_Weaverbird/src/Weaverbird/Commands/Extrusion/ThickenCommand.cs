@@ -28,7 +28,7 @@ namespace Weaverbird.Commands.Extrusion
         {
             // Only ngon-exact input is baked as a mesh; everything else becomes polylines.
             if (self.FaceSupport ==
-                WeshFacesNgons.Exactly)
+                WeshFacesNgons.TrisAndQuads)
                 return Spacing.Thicken<OnMeshBaker>(
                      self, offType, DistancingOperationSettings.Create<OnMeshBaker>(
                        OnBakerFactory.Instance, 1, new SingleFloatProvider((float)distance), police));

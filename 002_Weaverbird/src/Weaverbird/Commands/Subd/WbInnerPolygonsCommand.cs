@@ -27,7 +27,7 @@ namespace Weaverbird.Commands.Subd
         internal override IOnBakeable BakeMesh(IReadOnlyWesh<Wb3fPoint> self, Int32 intParameter, ENakedEdge naked, ThreadPolice police)
         {
           if (self.FaceSupport ==
-            WeshFacesNgons.Exactly)
+            WeshFacesNgons.TrisAndQuads)
             return Subdivisions.InnerPolygon<OnMeshBaker>(self, OperationSettings.Create<OnMeshBaker>(OnBakerFactory.Instance,
                                                                 intParameter,
                                                                 PullingBrepMesh,

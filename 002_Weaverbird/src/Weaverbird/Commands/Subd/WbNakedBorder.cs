@@ -28,8 +28,8 @@ namespace Weaverbird.Commands.Subd
         public override Guid CommandUUID() { return new Guid("{4D62E541-8443-D43D-8444-D7762E62E512}"); }
         internal override Weaverbird.DotNetSdkSupport.IOnBakeable BakeMesh(Weaverbird.Geometry.IWeshes.IReadOnlyWesh<Weaverbird.Geometry.IPoints.Wb3fPoint> source, int subdLevel, ENakedEdge sorftenNakedEdge, ThreadPolice police)
         {
-            // Borders are copied as they are, so any smoothing mode other than Ignore is rejected.
-            if (sorftenNakedEdge != ENakedEdge.Ignore)
+            // Borders are copied as they are, so any smoothing mode other than Undefined is rejected.
+            if (sorftenNakedEdge != ENakedEdge.Undefined)
             {
                 throw new ArgumentException("DupBorder cannot make edges smooth");
             }
