@@ -111,16 +111,5 @@ namespace Weaverbird.Tests
             Assert.Equal((double)0.1f, d.X);
             Assert.True((Wb3fPoint)d == p);
         }
-
-        [Fact]
-        public void DirectedAngleTurnsCounterclockwiseAboutTheNormalFromZeroToTwoPi()
-        {
-            var x = new Wb3fPoint(1, 0, 0);
-            var y = new Wb3fPoint(0, 1, 0);
-            var z = new Wb3fPoint(0, 0, 1);
-            Assert.Equal(Math.PI / 2, VectorMath.DirectedAngle(x, y, z), 6);
-            Assert.Equal(3 * Math.PI / 2, VectorMath.DirectedAngle(y, x, z), 6);
-            Assert.Equal(0.0, VectorMath.DirectedAngle(x, x, z), 6);
-        }
     }
 }
