@@ -86,15 +86,19 @@ namespace RhinoHost
         /// <summary>
         /// Reads a Wavefront OBJ file into the active document as the host imports one. The faces of each group
         /// ("g" or "o" starts one) make one mesh object holding the vertices they use; a face of five or more corners
-        /// becomes a fan of triangles, as a mesh holds only triangles and quads. Each "l" record makes one curve: a
-        /// line for two points, else a polyline, closed when it ends where it starts. Texture and normal indices are
-        /// ignored. Returns the objects added, in the order their records end.
+        /// becomes a fan of triangles, as a mesh holds only triangles and quads. A vertex given with a colour
+        /// ("v x y z r g b", each from 0 to 1) colours the mesh, whose other vertices are black. The faces of a group
+        /// whose name starts with "brep" make instead one polysurface of planar faces, as a user joins one from
+        /// planar surfaces, faces that share two consecutive corners sharing the edge between them. Each "l" record
+        /// makes one curve: a line for two points, else a polyline, closed when it ends where it starts. Texture and
+        /// normal indices are ignored. Returns the objects added, in the order their records end.
         /// </summary>
         public IList<MRhinoObject> ReadObj(string path)
         {
             var added = new List<MRhinoObject>();
             var vertices = new List<double[]>();
             var faces = new List<int[]>();
+            string group = "";
             foreach (string raw in File.ReadAllLines(path))
             {
                 string[] parts = raw.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -103,7 +107,7 @@ namespace RhinoHost
                 switch (parts[0])
                 {
                     case "v":
-                        vertices.Add(new[] { Number(parts[1]), Number(parts[2]), Number(parts[3]) });
+                        vertices.Add(parts.Skip(1).Take(6).Select(Number).ToArray());
                         break;
                     case "f":
                         faces.Add(Indices(parts, vertices.Count));
@@ -113,11 +117,12 @@ namespace RhinoHost
                         break;
                     case "g":
                     case "o":
-                        AddMesh(faces, vertices, added);
+                        AddGroup(group, faces, vertices, added);
+                        group = parts.Length > 1 ? parts[1] : "";
                         break;
                 }
             }
-            AddMesh(faces, vertices, added);
+            AddGroup(group, faces, vertices, added);
             return added;
         }
 
@@ -133,10 +138,18 @@ namespace RhinoHost
                 .Select(k => k < 0 ? vertexCount + k : k - 1).ToArray();
         }
 
-        private void AddMesh(List<int[]> faces, List<double[]> vertices, List<MRhinoObject> added)
+        private void AddGroup(string group, List<int[]> faces, List<double[]> vertices, List<MRhinoObject> added)
         {
             if (faces.Count == 0)
                 return;
+            if (group.StartsWith("brep", StringComparison.Ordinal))
+            {
+                var used = faces.SelectMany(face => face).Distinct().ToList();
+                var points = used.Select(k => Point(vertices[k])).ToList();
+                added.Add(Document.AddBrepObject(new OnBrep(points, faces.Select(face => face.Select(k => used.IndexOf(k)).ToArray()).ToList())));
+                faces.Clear();
+                return;
+            }
             var mesh = new OnMesh(faces.Count, vertices.Count, false, false);
             var local = new Dictionary<int, int>();
             int f = 0;
@@ -148,6 +161,16 @@ namespace RhinoHost
                 else
                     for (int k = 1; k + 1 < v.Length; k++)
                         mesh.SetTriangle(f++, v[0], v[k], v[k + 1]);
+            }
+            if (local.Keys.Any(k => vertices[k].Length == 6))
+            {
+                mesh.m_C.SetCount(local.Count);
+                foreach (var pair in local)
+                {
+                    double[] p = vertices[pair.Key];
+                    if (p.Length == 6)
+                        mesh.m_C[pair.Value] = new OnColor(ColorByte(p[3]), ColorByte(p[4]), ColorByte(p[5]));
+                }
             }
             added.Add(Document.AddMeshObject(mesh));
             faces.Clear();
@@ -163,6 +186,11 @@ namespace RhinoHost
                 mesh.SetVertex(i, p[0], p[1], p[2]);
             }
             return i;
+        }
+
+        private static int ColorByte(double unit)
+        {
+            return (int)Math.Round(unit * 255.0);
         }
 
         private static OnCurve Curve(int[] indices, List<double[]> vertices)
@@ -278,8 +306,8 @@ namespace RhinoHost
 
         /// <summary>
         /// Writes the geometry of the active document's objects to a Wavefront OBJ file, each object as an "o" of its
-        /// own: meshes as faces, curves as "l" polylines, points as "p"; other objects are left out. Returns how many
-        /// were written.
+        /// own: meshes as faces (with vertex colours, when they have them, as "v x y z r g b"), curves as "l"
+        /// polylines, points as "p"; other objects are left out. Returns how many were written.
         /// </summary>
         public int WriteObj(string path)
         {
@@ -297,7 +325,8 @@ namespace RhinoHost
                     if (mesh != null)
                     {
                         for (int i = 0; i < mesh.m_V.Count(); i++)
-                            points.Add(Coordinates(" ", mesh.m_V[i].x, mesh.m_V[i].y, mesh.m_V[i].z));
+                            points.Add(Coordinates(" ", mesh.m_V[i].x, mesh.m_V[i].y, mesh.m_V[i].z)
+                                + (mesh.HasVertexColors() ? " " + Coordinates(" ", mesh.m_C[i].Red() / 255.0, mesh.m_C[i].Green() / 255.0, mesh.m_C[i].Blue() / 255.0) : ""));
                         for (int i = 0; i < mesh.m_F.Count(); i++)
                         {
                             IOnMeshFace face = mesh.m_F[i];

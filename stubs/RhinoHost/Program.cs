@@ -1,8 +1,9 @@
 // The host's part, a stand-in for the CAD host program of the old SDK:
 //   mono RhinoHost.exe [-o out.obj] model.obj <command> [answer ...]
-// loads the plug-in beside the program, reads model.obj into the document, runs the command with the answers in
-// order, prints the command line and the document's objects, writes their geometry to out.obj, and unloads the
-// plug-in. Exit code 0 when the command succeeded, 1 when it did not, 2 when the host could not run it.
+// loads the plug-in beside the program, reads model.obj into the document (each group a mesh, coloured where its
+// vertices are, a group named brep... a polysurface of its planar faces, each "l" a curve), runs the command with
+// the answers in order, prints the command line and the document's objects, writes their geometry to out.obj, and
+// unloads the plug-in. Exit code 0 when the command succeeded, 1 when it did not, 2 when the host could not run it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,7 @@ namespace RhinoHost
             if (rest.Count < 2)
             {
                 Console.Error.WriteLine("usage: RhinoHost.exe [-o out.obj] model.obj <command> [answer ...]");
+                Console.Error.WriteLine("model.obj: each group (g or o) a mesh (v x y z r g b colours a vertex), a group whose name starts with brep a polysurface of its planar faces, each l a curve.");
                 return 2;
             }
             TextWriter stdout = Console.Out;

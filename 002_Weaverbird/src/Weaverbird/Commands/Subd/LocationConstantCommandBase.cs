@@ -29,8 +29,8 @@ namespace Weaverbird.Commands.Subd
     private static Guid pullingObjectId = Guid.Empty;
     private int keepOnSurfaceOptionIndex;
     /// <summary>
-    /// Starts null so that reading Align before AddOptions fails loudly rather than quietly
-    /// returning false.
+    /// Starts null so that reading Align before ExecuteCommand sets it fails loudly rather than
+    /// quietly returning false.
     /// </summary>
     private bool? alignState = null;
 
@@ -103,6 +103,11 @@ namespace Weaverbird.Commands.Subd
 
     internal override IRhinoCommand.result ExecuteCommand(IRhinoCommandContext ctx)
     {
+      // Alignment is reset to false on each run, so a choice from an earlier run never carries
+      // over.
+      if (this.SupportsAlign)
+        this.Align = false;
+
       IRhinoCommand.result res = base.ExecuteCommand(ctx);
 
       return res;
@@ -116,11 +121,6 @@ namespace Weaverbird.Commands.Subd
           go.AddCommandOptionToggle(new MRhinoCommandOptionName("KeepOnSrf"),
                                          new MRhinoCommandOptionValue("No"),
                                          new MRhinoCommandOptionValue("Yes"), PullingBrepMesh != null);
-
-      // Alignment is reset to false on each run, so a choice from an earlier run never carries
-      // over.
-      if (this.SupportsAlign)
-        this.Align = false;
     }
 
     protected override void ChangeOptions(MRhinoGetObject go, int index)

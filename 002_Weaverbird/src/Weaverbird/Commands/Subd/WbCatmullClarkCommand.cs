@@ -23,8 +23,8 @@ namespace Weaverbird.Commands.Subd
         }
 
         /// <summary>
-        /// Align is read here, so AddOptions has to have set it first; otherwise the getter throws
-        /// InvalidOperationException.
+        /// Align is read here, so ExecuteCommand has to have set it first; otherwise the getter
+        /// throws InvalidOperationException.
         /// </summary>
         internal override IOnBakeable BakeMesh(IReadOnlyWesh<Wb3fPoint> self, Int32 intParameter, ENakedEdge naked, ThreadPolice police)
         {
