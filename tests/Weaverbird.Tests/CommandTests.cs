@@ -31,6 +31,7 @@ namespace Weaverbird.Tests
         [InlineData("cube.obj", "wbSplitPolygons", "", "mesh, 20 vertices, 30 faces (6 quads, 24 triangles), closed, selected", "0.5,0,0")]
         [InlineData("cube.obj", "wbSplitQuads", "", "mesh, 26 vertices, 24 faces (24 quads, 0 triangles), closed, selected", "0.5,0.5,0")]
         [InlineData("tetra.obj", "wbSplitTrisInTris", "Level=2", "mesh, 24 vertices, 16 faces (0 quads, 16 triangles), closed, selected", "0,0.5,0.5")]
+        [InlineData("tetra.obj", "wbSplitTrisInTris", "Level=0", "mesh, 4 vertices, 4 faces (0 quads, 4 triangles), closed, selected", "0,0,1")]
         [InlineData("tetra.obj", "wbSierpinskiTriangle", "", "mesh, 10 vertices, 12 faces (0 quads, 12 triangles), open, selected", "0.5,0.5,0")]
         [InlineData("cube.obj", "wbTessellate", "FillBase=TriangleFan", "mesh, 14 vertices, 24 faces (0 quads, 24 triangles), closed, selected", "0.5,0.5,1")]
         [InlineData("cube.obj", "wbLaplacian", "Thin=0.5", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "0.1666667,0.1666667,0.1666667")]
@@ -80,7 +81,8 @@ namespace Weaverbird.Tests
         }
 
         // wbOptions: Workers, Colors and Timeout set the core's settings and say so, ClearMemory resets the plug-in's and
-        // ends the menu, FirstWelcome runs the first-run welcome again. (Report, Export and Import open windows.)
+        // ends the menu, FirstWelcome runs the first-run welcome again, ForceUpdates asks the update address (no answer
+        // here) and says the check failed. (Report, Export and Import open windows.)
         [Fact]
         public void OptionsSetTheSettingsAndRunTheirActions()
         {
@@ -95,6 +97,10 @@ namespace Weaverbird.Tests
             HostRun welcome = HostRun.Start("cube.obj", "wbOptions", "FirstWelcome");
             Assert.Equal(0, welcome.Exit);
             Assert.Contains("Welcome to the new Weaverbird", welcome.Output.Substring(welcome.Output.IndexOf("Read 1 objects")));
+
+            HostRun update = HostRun.Start("cube.obj", "wbOptions", "ForceUpdates");
+            Assert.Equal(0, update.Exit);
+            Assert.Contains("The update check failed: no answer from", update.Output);
         }
 
         // Replace on: the result takes the source's place; off: the source stays and the result is added beside it.

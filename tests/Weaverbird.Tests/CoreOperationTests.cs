@@ -149,19 +149,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void AverageColorBlendsColoursAndKeepsPositions()
         {
-            var cube = Read("cube.obj");
-            var coloured = new Wesh(cube.FaceLength, cube.VertexLength, false, false, true, null, null);
-            for (int i = 0; i < cube.VertexLength; i++)
-            {
-                coloured.SetVertex(i, cube.VertexAt(i));
-                ((IVertex3fAggregate<WbDeepRgbColor>)coloured).SetVertex(i, new WbDeepRgbColor(1, i == 0 ? 1 : 0, 0, 0));
-            }
-            for (int i = 0; i < cube.FaceLength; i++)
-            {
-                coloured.SetFace(i, cube.FaceAt(i));
-            }
-
-            var result = Subdivisions.AverageColor<Wesh>(coloured, OperationSettings.Create(1), 0.5f);
+            var result = Subdivisions.AverageColor<Wesh>(RedCornerCube(1), OperationSettings.Create(1), 0.5f);
 
             Assert.Equal(8, result.VertexLength);
             Assert.Equal(6, result.FaceLength);
@@ -171,6 +159,32 @@ namespace Weaverbird.Tests
             Assert.Equal(0.5f, colours.VertexAt(0).R, 5);
             Assert.Equal(1f / 6f, colours.VertexAt(1).R, 5);
             Assert.Equal(0f, colours.VertexAt(6).R, 5);
+        }
+
+        [Fact]
+        public void AverageColorKeepsColoursThroughEveryLevelOfAHostMesh()
+        {
+            // Level 2 blends the level-1 colours again: 0.5 · 0.5 + 0.5 · 1/6 = 1/3 at the red corner.
+            var result = Subdivisions.AverageColor<Rhino.Geometry.Mesh>(RedCornerCube(255), OperationSettings.Create(Weaverbird.CommonSupport.CommonFactory.Instance, 2), 0.5f);
+
+            Assert.Equal(85, result.VertexColors[0].R);
+        }
+
+        // The cube with its corner at the origin red (of the given value) and the others black.
+        private static Wesh RedCornerCube(float red)
+        {
+            var cube = Read("cube.obj");
+            var coloured = new Wesh(cube.FaceLength, cube.VertexLength, false, false, true, null, null);
+            for (int i = 0; i < cube.VertexLength; i++)
+            {
+                coloured.SetVertex(i, cube.VertexAt(i));
+                ((IVertex3fAggregate<WbDeepRgbColor>)coloured).SetVertex(i, new WbDeepRgbColor(red, i == 0 ? red : 0, 0, 0));
+            }
+            for (int i = 0; i < cube.FaceLength; i++)
+            {
+                coloured.SetFace(i, cube.FaceAt(i));
+            }
+            return coloured;
         }
 
         [Fact]
@@ -437,6 +451,16 @@ namespace Weaverbird.Tests
             float d = 0.25f / (float)Math.Sqrt(3);
             AssertPoint(new Wb3fPoint(-d, -d, -d), result.VertexAt(0));
             AssertPoint(new Wb3fPoint(1 + d, 1 + d, 1 + d), result.VertexAt(6));
+        }
+
+        [Fact]
+        public void OffsetGrowsEveryPieceOfAMeshOfTwoCubes()
+        {
+            var result = Spacing.Offset<Wesh>(Read("two-cubes.obj"), EOffsetType.DistanceOnDiagonals, Distance(0.25f));
+
+            float d = 0.25f / (float)Math.Sqrt(3);
+            AssertPoint(new Wb3fPoint(-d, -d, -d), result.VertexAt(0));
+            AssertPoint(new Wb3fPoint(3 - d, -d, -d), result.VertexAt(8));
         }
 
         [Fact]

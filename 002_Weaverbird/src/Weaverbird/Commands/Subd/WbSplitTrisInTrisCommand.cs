@@ -18,11 +18,11 @@ namespace Weaverbird.Commands.Subd
         public override Guid CommandUUID() { return new Guid("{CE486183-E153-CB68-1145-CD4C6C894201}"); }
         internal override Weaverbird.DotNetSdkSupport.IOnBakeable BakeMesh(Weaverbird.Geometry.IWeshes.IReadOnlyWesh<Weaverbird.Geometry.IPoints.Wb3fPoint> source, int subdLevel, ENakedEdge sorftenNakedEdge, ThreadPolice police)
         {
-            // subdLevel goes in as its own argument while the settings get a fixed level of 1, so
-            // the level is never applied twice.
+            // subdLevel goes in as its own argument while the settings get a level of 1 (0 for
+            // level 0, which gives the input back), so the level is never applied twice.
             return Subdivisions.SplitTrisInTris<OnMeshBaker>(source, subdLevel, 
                 OperationSettings.Create<OnMeshBaker>(OnBakerFactory.Instance,
-                1, PullingBrepMesh, Align,police));
+                subdLevel < 1 ? 0 : 1, PullingBrepMesh, Align,police));
         }
 
         protected override bool SupportsAlign

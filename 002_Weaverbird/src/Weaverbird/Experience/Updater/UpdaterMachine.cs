@@ -1,5 +1,5 @@
 using System;
-using System.Net;
+using System.IO;
 using Weaverbird.Properties;
 
 namespace Weaverbird.Experience.Updater
@@ -14,17 +14,18 @@ namespace Weaverbird.Experience.Updater
         public static void ForcedUpdateProcess()
         {
             string latest;
-            try
+            using (Stream answer = new UpdateDownloader().DownloadStream(WbSystemProperties.WebUpdateUrl))
             {
-                using (WebClient client = new WebClient())
+                // The downloader logs why it got no answer.
+                if (answer == null)
                 {
-                    latest = client.DownloadString(WbSystemProperties.WebUpdateUrl).Trim();
+                    WbPrompt.Comment("The update check failed: no answer from ", WbSystemProperties.WebUpdateUrl);
+                    return;
                 }
-            }
-            catch (WebException ex)
-            {
-                WbPrompt.Comment("The update check failed: ", ex.Message);
-                return;
+                using (StreamReader reader = new StreamReader(answer))
+                {
+                    latest = reader.ReadToEnd().Trim();
+                }
             }
             CoreSettings.Default.UpdatesLastCheck = DateTime.Now;
             CoreSettings.Default.Save();

@@ -107,7 +107,7 @@ namespace Weaverbird.Geometry.IWeshes
 
         public WeshFacesNgons FaceSupport
         {
-            get { return WeshFacesNgons.NgonAnyType; }
+            get { return System.Array.Exists(faces, face => face.EdgesVerticesCount > 4) ? WeshFacesNgons.NgonAnyType : WeshFacesNgons.TrisAndQuads; }
         }
 
         public int FaceLength

@@ -306,7 +306,8 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			while (visited < origmesh.FaceLength)
 			{
 				// The current connected piece is exhausted, so the next face with no direction
-				// seeds a new piece as Forward.
+				// seeds a new piece with face 0's direction, which rests on how face 0's first
+				// edge is stored; so pieces wound alike come out alike.
 				if (pending.Count == 0)
 				{
 					do
@@ -316,7 +317,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 					while (faceDirs[seedFace] != FaceDir.None);
 					pending.Push(seedFace);
 					visited++;
-					faceDirs[seedFace] = FaceDir.Forward;
+					faceDirs[seedFace] = faceDirs[0];
 				}
 				while (pending.Count > 0)
 				{
