@@ -88,10 +88,11 @@ namespace GrasshopperHost
         }
 
         /// <summary>
-        /// Reads a value for an input of its type. Geometry comes from an OBJ file: as a mesh, or
-        /// as curves when the file holds only polylines; "curves:file.obj" reads its faces as closed
-        /// polylines and "turtle:file.obj" as a Turtle mesh; a file without geometry hands one
-        /// empty (null) item, as the host does for geometry it could not get. A list input takes
+        /// Reads a value for an input of its type. Geometry comes from an OBJ file, each group ("g" or
+        /// "o") one item, as is a file without group: a mesh, or curves when it holds only polylines;
+        /// "curves:file.obj" reads faces as closed polylines and "turtle:file.obj" as a Turtle mesh; a
+        /// line input takes the lines of every group; a file without geometry hands one empty (null)
+        /// item, as the host does for geometry it could not get. A list input takes
         /// numbers separated by commas; a point is x,y,z; a plane is its origin x,y,z (axes of the
         /// world) or origin, x axis and y axis; an integer may be given by a named value (spaces
         /// ignored).
@@ -112,12 +113,16 @@ namespace GrasshopperHost
                         values.Add(null);
                     else if (param.TypeName == "Line")
                         values.AddRange(obj.ToLines().Cast<object>());
-                    else if (kind == "turtle")
-                        values.Add(new GH_TurtleMesh(obj.ToTurtleMesh()));
-                    else if (kind == "curves" || param.TypeName == "Curve" || obj.Faces.Count == 0)
-                        values.AddRange(obj.ToCurves().Select(c => new GH_ObjectWrapper(c)));
                     else
-                        values.Add(new GH_ObjectWrapper(obj.ToMesh()));
+                        foreach (var item in obj.Groups.Count > 0 ? obj.Groups : new List<ObjFile> { obj })
+                        {
+                            if (kind == "turtle")
+                                values.Add(new GH_TurtleMesh(item.ToTurtleMesh()));
+                            else if (kind == "curves" || param.TypeName == "Curve" || item.Faces.Count == 0)
+                                values.AddRange(item.ToCurves().Select(c => new GH_ObjectWrapper(c)));
+                            else
+                                values.Add(new GH_ObjectWrapper(item.ToMesh()));
+                        }
                     break;
                 case "Boolean":
                     values.Add(bool.Parse(text));

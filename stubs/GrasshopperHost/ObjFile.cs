@@ -3,6 +3,7 @@
 // results back to one.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -18,17 +19,31 @@ namespace GrasshopperHost
         public readonly List<int[]> Faces = new List<int[]>();
         public readonly List<int[]> Polylines = new List<int[]>();
 
-        /// <summary>Reads v, f and l records; texture and normal indices (a/b/c) are ignored.</summary>
+        /// <summary>The colour of each vertex given with one ("v x y z r g b", each from 0 to 1), else null.</summary>
+        public readonly List<Color?> Colors = new List<Color?>();
+
+        /// <summary>
+        /// The groups ("g" or "o" starts one) that hold faces or polylines, in file order, each holding the
+        /// vertices they use; empty when the file has no group.
+        /// </summary>
+        public readonly List<ObjFile> Groups = new List<ObjFile>();
+
+        /// <summary>Reads v, f, l, g and o records; texture and normal indices (a/b/c) are ignored.</summary>
         public static ObjFile Read(string path)
         {
             var obj = new ObjFile();
+            int faces = 0, polylines = 0;
+            bool grouped = false;
             foreach (var raw in File.ReadAllLines(path))
             {
                 var parts = raw.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length == 0)
                     continue;
                 if (parts[0] == "v")
+                {
                     obj.Vertices.Add(new Point3d(Number(parts[1]), Number(parts[2]), Number(parts[3])));
+                    obj.Colors.Add(parts.Length >= 7 ? Color.FromArgb(ColorByte(parts[4]), ColorByte(parts[5]), ColorByte(parts[6])) : (Color?)null);
+                }
                 else if (parts[0] == "f" || parts[0] == "l")
                 {
                     // OBJ counts from 1; a negative index counts back from the last vertex read.
@@ -36,7 +51,16 @@ namespace GrasshopperHost
                         .Select(k => k < 0 ? obj.Vertices.Count + k : k - 1).ToArray();
                     (parts[0] == "f" ? obj.Faces : obj.Polylines).Add(indices);
                 }
+                else if (parts[0] == "g" || parts[0] == "o")
+                {
+                    obj.AddGroup(faces, polylines);
+                    faces = obj.Faces.Count;
+                    polylines = obj.Polylines.Count;
+                    grouped = true;
+                }
             }
+            if (grouped)
+                obj.AddGroup(faces, polylines);
             return obj;
         }
 
@@ -45,12 +69,47 @@ namespace GrasshopperHost
             return double.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Triangles and quads as they are; a face of five or more corners as a fan of triangles.</summary>
+        private static int ColorByte(string unit)
+        {
+            return (int)Math.Round(Number(unit) * 255.0);
+        }
+
+        /// <summary>The faces and polylines read since the given counts, as a group of their own.</summary>
+        private void AddGroup(int faces, int polylines)
+        {
+            var group = new ObjFile();
+            var local = new Dictionary<int, int>();
+            group.Faces.AddRange(Faces.Skip(faces).Select(f => f.Select(k => group.LocalVertex(this, local, k)).ToArray()));
+            group.Polylines.AddRange(Polylines.Skip(polylines).Select(l => l.Select(k => group.LocalVertex(this, local, k)).ToArray()));
+            if (group.Faces.Count > 0 || group.Polylines.Count > 0)
+                Groups.Add(group);
+        }
+
+        private int LocalVertex(ObjFile file, Dictionary<int, int> local, int k)
+        {
+            int i;
+            if (!local.TryGetValue(k, out i))
+            {
+                i = local.Count;
+                local.Add(k, i);
+                Vertices.Add(file.Vertices[k]);
+                Colors.Add(file.Colors[k]);
+            }
+            return i;
+        }
+
+        /// <summary>
+        /// Triangles and quads as they are; a face of five or more corners as a fan of triangles. When some
+        /// vertex has a colour, the mesh has vertex colours, black where none was given.
+        /// </summary>
         public Mesh ToMesh()
         {
             var mesh = new Mesh();
             foreach (var v in Vertices)
                 mesh.Vertices.Add(v);
+            if (Colors.Any(c => c.HasValue))
+                foreach (var c in Colors)
+                    mesh.VertexColors.Add(c ?? Color.Black);
             foreach (var f in Faces)
             {
                 if (f.Length == 4)
@@ -122,8 +181,9 @@ namespace GrasshopperHost
         }
 
         /// <summary>
-        /// Writes meshes and Turtle meshes as faces, curves and lines as polylines, each as an
-        /// object of its own; other items are left out. Returns how many were written.
+        /// Writes meshes and Turtle meshes as faces (a mesh with vertex colours as "v x y z r g b"), curves
+        /// and lines as polylines, each as an object of its own; other items are left out. Returns how many
+        /// were written.
         /// </summary>
         public static int Write(string path, IEnumerable<object> geometry)
         {
@@ -133,6 +193,7 @@ namespace GrasshopperHost
                 foreach (var item in geometry)
                 {
                     var points = new List<Point3d>();
+                    var colors = new List<Color>();
                     var records = new List<string>();
                     var mesh = item as Mesh;
                     var turtle = item as ITurtleMesh;
@@ -141,6 +202,9 @@ namespace GrasshopperHost
                     {
                         for (int i = 0; i < mesh.Vertices.Count; i++)
                             points.Add(new Point3d(mesh.Vertices[i].X, mesh.Vertices[i].Y, mesh.Vertices[i].Z));
+                        if (mesh.VertexColors.Count == mesh.Vertices.Count)
+                            for (int i = 0; i < mesh.VertexColors.Count; i++)
+                                colors.Add(mesh.VertexColors[i]);
                         for (int i = 0; i < mesh.Faces.Count; i++)
                         {
                             var f = mesh.Faces.GetFace(i);
@@ -169,8 +233,9 @@ namespace GrasshopperHost
                     else
                         continue;
                     w.WriteLine("o " + item.GetType().Name + "_" + written);
-                    foreach (var p in points)
-                        w.WriteLine(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}", p.X, p.Y, p.Z));
+                    for (int i = 0; i < points.Count; i++)
+                        w.WriteLine(string.Format(CultureInfo.InvariantCulture, "v {0} {1} {2}", points[i].X, points[i].Y, points[i].Z)
+                            + (i < colors.Count ? string.Format(CultureInfo.InvariantCulture, " {0} {1} {2}", colors[i].R / 255.0, colors[i].G / 255.0, colors[i].B / 255.0) : ""));
                     foreach (var r in records)
                         w.WriteLine(r);
                     offset += points.Count;

@@ -126,5 +126,23 @@ namespace Weaverbird.Tests
             Assert.NotEmpty(output[0]);
             Assert.All(output[0], item => Assert.IsType(expected, item));
         }
+
+        // Each group of the file is one item of the input, in file order.
+        [Fact]
+        public void HostGivesOneItemPerGroup()
+        {
+            var output = ComponentHost.Output(Solve(Host.Find("wbCatmullClark"), "M=cube-tetra.obj"), 0);
+            Assert.Equal("mesh 26 24 + mesh 14 12", Summary(output));
+        }
+
+        // Vertex colours are read from "v x y z r g b" and written back the same way.
+        [Fact]
+        public void HostReadsAndWritesVertexColours()
+        {
+            string path = Path.GetTempFileName();
+            ObjFile.Write(path, ComponentHost.Output(Solve(Host.Find("wbSplitQuads"), "M=cube-red-corner.obj"), 0));
+            Assert.Contains("v 0 0 0 1 0 0", File.ReadAllLines(path));
+            File.Delete(path);
+        }
     }
 }
