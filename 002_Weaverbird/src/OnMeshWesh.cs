@@ -57,7 +57,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            // Always reports quads, since openNURBS mesh faces hold at most four vertex indices.
+            // Always reports triangles and quads, since openNURBS mesh faces hold at most four vertex indices.
             return WeshFacesNgons.TrisAndQuads;
         }
     }

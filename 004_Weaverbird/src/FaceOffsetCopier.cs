@@ -7,8 +7,7 @@ using Weaverbird.Geometry.IWeshes;
 
 /// <summary>
 /// Writes two points per face corner, the left points of the side before the corner and of the
-/// side after it. Once named FaceOffsetCopier, like the face copier the weavers use
-/// (MutatorEngines.cs); nothing calls it.
+/// side after it. Nothing calls it.
 /// </summary>
 internal sealed class FaceSidePointCopier<T, U, V> : WeaverTaskBase<T, U, V>
     where T : IWesh<U>

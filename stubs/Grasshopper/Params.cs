@@ -132,21 +132,6 @@ namespace Grasshopper.Kernel
             get { return new Bitmap(24, 24); }
         }
 
-        /// <summary>
-        /// Fills a context menu the way the host does, through the hooks below, so that a derived
-        /// parameter that suppresses a hook leaves its entry out.
-        /// </summary>
-        public void AppendMenuItems(ToolStripDropDown menu)
-        {
-            Menu_AppendPromptOne(menu);
-            Menu_AppendPromptMore(menu);
-            Menu_AppendManageCollection(menu);
-            var custom = Menu_CustomMultiValueItem();
-            if (custom != null)
-                menu.Items.Add(custom);
-            Menu_AppendExtractParameter(menu);
-        }
-
         protected virtual void Menu_AppendPromptOne(ToolStripDropDown menu)
         {
             menu.Items.Add("Set one " + TypeName);

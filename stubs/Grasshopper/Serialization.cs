@@ -39,13 +39,6 @@ namespace GH_IO.Serialization
     {
         private readonly Dictionary<string, object> _items = new Dictionary<string, object>();
         private readonly Dictionary<string, GH_Chunk> _chunks = new Dictionary<string, GH_Chunk>();
-        private readonly List<string> _messages = new List<string>();
-
-        /// <summary>Messages added while reading, for a host to show.</summary>
-        public IList<string> Messages
-        {
-            get { return _messages.AsReadOnly(); }
-        }
 
         private static string Key(string name, int index)
         {
@@ -99,9 +92,9 @@ namespace GH_IO.Serialization
             _items[Key(name, index)] = value;
         }
 
+        /// <summary>No host reads the messages back here.</summary>
         public void AddMessage(string message, GH_Message_Type type)
         {
-            _messages.Add(type + ": " + message);
         }
     }
 }

@@ -30,8 +30,8 @@ namespace Rhino
 
         public ViewTable Views { get; private set; }
 
-        /// <summary>Points closer than this count as one; a host program may change it.</summary>
-        public double ModelAbsoluteTolerance { get; set; }
+        /// <summary>Points closer than this count as one.</summary>
+        public double ModelAbsoluteTolerance { get; private set; }
     }
 }
 

@@ -20,12 +20,9 @@ namespace RhinoHost
 
         public MRhinoApp App { get; private set; }
         public MRhinoPlugIn PlugIn { get; private set; }
-        public MRhinoPlugInAttributes Attributes { get; private set; }
 
         /// <summary>What OnLoadPlugIn returned: 1 when loaded; below 0 when it failed, and no command is registered.</summary>
         public int LoadResult { get; private set; }
-
-        public IList<MRhinoCommand> Commands { get; private set; }
 
         public MRhinoDoc Document
         {
@@ -39,26 +36,22 @@ namespace RhinoHost
 
         /// <summary>
         /// Loads a plug-in as the host does. The application and its document live first, as the plug-in takes them
-        /// when its types are first used. Then the one plug-in class and its attributes class are created,
-        /// OnLoadPlugIn is called, and every public non-abstract command class is created and registered under its
-        /// English name; one whose name or id is taken is left out, and the command line says so.
+        /// when its types are first used. Then the one plug-in class is created, OnLoadPlugIn is called, and every
+        /// public non-abstract command class is created and registered under its English name; one whose name or id
+        /// is taken is left out, and the command line says so.
         /// </summary>
         public static PlugInHost Load(string path)
         {
-            var host = new PlugInHost { App = RhUtil.RhinoApp(), Commands = new List<MRhinoCommand>() };
+            var host = new PlugInHost { App = RhUtil.RhinoApp() };
             Type[] types = Assembly.LoadFrom(path).GetExportedTypes();
             host.PlugIn = (MRhinoPlugIn)Activator.CreateInstance(types.Single(t => Creatable(t, typeof(MRhinoPlugIn))));
-            Type attributes = types.FirstOrDefault(t => Creatable(t, typeof(MRhinoPlugInAttributes)));
-            host.Attributes = attributes == null ? null : (MRhinoPlugInAttributes)Activator.CreateInstance(attributes);
             host.LoadResult = host.PlugIn.OnLoadPlugIn();
             if (host.LoadResult < 0)
                 return host;
             foreach (Type type in types.Where(t => Creatable(t, typeof(MRhinoCommand))))
             {
                 var command = (MRhinoCommand)Activator.CreateInstance(type);
-                if (host.App.RegisterCommand(command))
-                    host.Commands.Add(command);
-                else
+                if (!host.App.RegisterCommand(command))
                     host.App.Print(string.Format("{0} ({1}) is not registered: its name or id is taken.\n", command.EnglishCommandName(), type.FullName));
             }
             return host;

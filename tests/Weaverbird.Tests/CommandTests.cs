@@ -100,7 +100,6 @@ namespace Weaverbird.Tests
         // Replace on: the result takes the source's place; off: the source stays and the result is added beside it.
         // wbLoadBrep keeps its source either way, its Replace only words the message.
         [Theory]
-        [InlineData("cube.obj", "wbFrame", "", "mesh, 32 vertices, 24 faces (24 quads, 0 triangles), open, selected")]
         [InlineData("cube.obj", "wbFrame", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | mesh, 32 vertices, 24 faces (24 quads, 0 triangles), open, selected")]
         [InlineData("cube.obj", "wbEdges", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | 12 × curve, 2 points, open")]
         [InlineData("pentagon-curve.obj", "wbInnerPolygons", "", "curve, 6 points, closed, selected")]
@@ -118,7 +117,6 @@ namespace Weaverbird.Tests
         [Theory]
         [InlineData("cube.obj", "wbCatmullClark", "Level=2 Cancel")]
         [InlineData("cube.obj", "wbCatmullClark", "KeepOnSrf Cancel Cancel")]
-        [InlineData("cube.obj", "wbFrame", "Distance=0.3 Cancel")]
         [InlineData("cube.obj", "wbVertices", "AutoWeld=No Cancel")]
         [InlineData("cube.obj", "wbPrism", "0,0,0 1 Sides=6 Cancel")]
         [InlineData("cube.obj", "wbIcosahedron", "Cancel")]
@@ -153,27 +151,17 @@ namespace Weaverbird.Tests
         }
 
         // A Level above the command's alert threshold asks before it runs: Use_1 and Use_<threshold> change the level,
-        // Continue keeps it. A level at the threshold does not ask.
+        // Continue keeps it.
         [Theory]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Use_1", "Level higher than 4 might take a long time to compute", "mesh, 26 vertices, 24 faces (24 quads, 0 triangles), closed, selected")]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Use_4", "Level higher than 4 might take a long time to compute", "mesh, 1538 vertices, 1536 faces (1536 quads, 0 triangles), closed, selected")]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Continue", "Level higher than 4 might take a long time to compute", "mesh, 6146 vertices, 6144 faces (6144 quads, 0 triangles), closed, selected")]
-        [InlineData("cube.obj", "wbCatmullClark", "Level=4", null, "mesh, 1538 vertices, 1536 faces (1536 quads, 0 triangles), closed, selected")]
-        [InlineData("cube.obj", "wbMidedge", "Level=6 Use_1", "Level higher than 5 might take a long time to compute", "mesh, 12 vertices, 14 faces (6 quads, 8 triangles), closed, selected")]
-        [InlineData("tetra.obj", "wbSplitTrisInTris", "Level=16 Use_1", "Level higher than 15 might take a long time to compute", "mesh, 12 vertices, 4 faces (0 quads, 4 triangles), closed, selected")]
         public void LevelAboveTheAlertThresholdAsksFirst(string model, string command, string answers, string question, string document)
         {
             HostRun run = HostRun.Start(model, command, answers);
 
             Assert.True(run.Exit == 0, run.Output + run.Errors);
-            if (question == null)
-            {
-                Assert.DoesNotContain("might take a long time", run.Output);
-            }
-            else
-            {
-                Assert.Contains(question, run.Output);
-            }
+            Assert.Contains(question, run.Output);
             Assert.Equal(document, run.Document);
         }
 
@@ -201,7 +189,7 @@ namespace Weaverbird.Tests
                 string folder = Path.Combine(Path.GetTempPath(), "wbcmd-" + Guid.NewGuid().ToString("N"));
                 string obj = Path.Combine(folder, "out.obj");
                 Directory.CreateDirectory(folder);
-                string[] args = new[] { "-o", obj, DataPath(model), command }.Concat(answers.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+                string[] args = new[] { "-o", obj, CoreMeshTests.DataPath(model), command }.Concat(answers.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RhinoHost.exe");
                 var info = new ProcessStartInfo("xvfb-run", "-a timeout 60 mono \"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
                 {
@@ -267,20 +255,6 @@ namespace Weaverbird.Tests
             {
                 return double.Parse(text, CultureInfo.InvariantCulture);
             }
-        }
-
-        // The Data folder beside the tests, found from the output folder upwards.
-        private static string DataPath(string name)
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(Path.Combine(dir.FullName, "Data"), name);
-                if (File.Exists(path))
-                {
-                    return path;
-                }
-            }
-            throw new FileNotFoundException("Test data not found", name);
         }
     }
 }

@@ -160,25 +160,11 @@ namespace Weaverbird.Tests
 
         private static Wesh ReadWesh(string name)
         {
-            using (var stream = File.OpenRead(DataPath(name)))
+            using (var stream = File.OpenRead(CoreMeshTests.DataPath(name)))
             {
                 IDocument document = ObjDocumentFormat.GroupingInstance.ReadDocument(stream);
                 return (Wesh)document[0].Geometry;
             }
-        }
-
-        // The Data folder beside the tests, found from the output folder upwards.
-        private static string DataPath(string name)
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(Path.Combine(dir.FullName, "Data"), name);
-                if (File.Exists(path))
-                {
-                    return path;
-                }
-            }
-            throw new FileNotFoundException("Test data not found", name);
         }
     }
 }

@@ -25,20 +25,9 @@ namespace Weaverbird.Tests
                 if (!a.EndsWith(".obj"))
                     return a;
                 int at = Math.Max(a.IndexOf('='), a.LastIndexOf(':')) + 1;
-                return a.Substring(0, at) + DataPath(a.Substring(at));
+                return a.Substring(0, at) + CoreMeshTests.DataPath(a.Substring(at));
             });
             return ComponentHost.Solve(component, list);
-        }
-
-        static string DataPath(string name)
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(Path.Combine(dir.FullName, "Data"), name);
-                if (File.Exists(path))
-                    return path;
-            }
-            throw new FileNotFoundException("Test data not found", name);
         }
 
         // "mesh V F", "turtle V F" or "curves N" for what came out.

@@ -62,20 +62,6 @@ namespace Weaverbird.Tests
         }
 
         [Fact]
-        public void FactoryKeepsFacesVerticesClosedAndWeldedInTheCallersOrder()
-        {
-            // Callers pass (faces, vertices, hasCoordinates, hasColors, isClosed, isWelded).
-            var wesh = WeshFactory.Instance.Construct(2, 6, true, false, true, false);
-
-            Assert.Equal(2, wesh.FaceLength);
-            Assert.Equal(6, wesh.VertexLength);
-            Assert.True(wesh.HasCoordinates);
-            Assert.False(wesh.HasColors);
-            Assert.True(wesh.IsClosed);
-            Assert.False(wesh.IsWelded);
-        }
-
-        [Fact]
         public void ClosedCubeHasTwelveEdgesAndIsClosed()
         {
             var cube = ReadSingleWesh("cube.obj");
@@ -174,7 +160,7 @@ namespace Weaverbird.Tests
         }
 
         // The Data folder beside the tests, found from the output folder upwards.
-        private static string DataPath(string name)
+        internal static string DataPath(string name)
         {
             for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
             {

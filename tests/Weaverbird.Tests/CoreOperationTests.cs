@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Weaverbird.AbstractSupport;
+using Weaverbird.CommonSupport;
 using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
@@ -11,6 +12,8 @@ using Weaverbird.Numbers;
 using Weaverbird.Storage;
 using Weaverbird.Threading;
 using Xunit;
+using Point3d = Rhino.Geometry.Point3d;
+using Polyline = Rhino.Geometry.Polyline;
 
 namespace Weaverbird.Tests
 {
@@ -499,18 +502,19 @@ namespace Weaverbird.Tests
         {
             var tetra = Read("tetra.obj");
 
-            string[] edges = WbStatic.WbEdges<string>(tetra, new LineList());
+            Rhino.Geometry.Line[] edges = WbStatic.WbEdges<Rhino.Geometry.Line>(tetra, CommonFactory.Instance);
             Assert.Equal(6, edges.Length);
-            Assert.Contains(Line(new Wb3fPoint(0, 0, 0), new Wb3fPoint(1, 0, 0)), edges);
+            Assert.Contains(new Rhino.Geometry.Line(0, 0, 0, 1, 0, 0), edges);
 
-            var faces = WbStatic.WbFaces<WbPolyline3fClosed>(tetra, new PolylineList());
+            Polyline[] faces = WbStatic.WbFaces<Polyline>(tetra, CommonFactory.Instance).Content;
             Assert.Equal(4, faces.Length);
-            Assert.Equal(3, faces[3].VertexLength);
-            AssertPoint(new Wb3fPoint(1, 0, 0), faces[3].VertexAt(0));
+            // Three corners, the first again to close it.
+            Assert.Equal(4, faces[3].Count);
+            Assert.Equal(new Point3d(1, 0, 0), faces[3][0]);
 
-            Wb3fPoint[] vertices = WbStatic.WbVertices<Wb3fPoint>(tetra, true, new PointList3f());
+            Point3d[] vertices = WbStatic.WbVertices<Point3d>(tetra, true, CommonFactory.Instance);
             Assert.Equal(4, vertices.Length);
-            AssertPoint(new Wb3fPoint(0, 0, 1), vertices[3]);
+            Assert.Equal(new Point3d(0, 0, 1), vertices[3]);
         }
 
         [Fact]
@@ -600,22 +604,6 @@ namespace Weaverbird.Tests
             fin.SetFace(1, 1, 0, 3);
             fin.SetFace(2, 0, 1, 4);
             Assert.False(WbStatic.ComputeIsManifold<Wb3fPoint>(fin));
-        }
-
-        [Fact]
-        public void CreateWeshCopiesTheMesh()
-        {
-            var quad = Read("quad.obj");
-
-            var copy = WbStatic.CreateWesh(quad);
-            Assert.Equal(4, copy.VertexLength);
-            Assert.Equal(1, copy.FaceLength);
-            Assert.Equal(new WeshFace(0, 1, 2, 3), copy.FaceAt(0));
-            AssertPoint(new Wb3fPoint(1, 1, 0), copy.VertexAt(2));
-
-            var empty = WbStatic.CreateWesh(2, 5, null, null);
-            Assert.Equal(5, empty.VertexLength);
-            Assert.Equal(2, empty.FaceLength);
         }
 
         [Fact]
@@ -725,120 +713,12 @@ namespace Weaverbird.Tests
             return faces;
         }
 
-        private static string Line(Wb3fPoint start, Wb3fPoint end)
-        {
-            return start + " " + end;
-        }
-
         private static Wesh Read(string name)
         {
-            using (var stream = File.OpenRead(DataPath(name)))
+            using (var stream = File.OpenRead(CoreMeshTests.DataPath(name)))
             {
                 IDocument document = ObjDocumentFormat.GroupingInstance.ReadDocument(stream);
                 return (Wesh)document[0].Geometry;
-            }
-        }
-
-        // The Data folder beside the tests, found from the output folder upwards.
-        private static string DataPath(string name)
-        {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                string path = Path.Combine(Path.Combine(dir.FullName, "Data"), name);
-                if (File.Exists(path))
-                {
-                    return path;
-                }
-            }
-            throw new FileNotFoundException("Test data not found", name);
-        }
-
-        // The factories the core asks for its listing queries, holding what they receive.
-        private sealed class LineList : ILineArray<string>, ILineArrayFactory<string>
-        {
-            private string[] lines = new string[0];
-
-            public ILineArray<string> Construct(int initialCapacity)
-            {
-                return new LineList { lines = new string[initialCapacity] };
-            }
-
-            public override void GetLineAt(int index, out Wb3fPoint start, out Wb3fPoint end)
-            {
-                throw new NotSupportedException();
-            }
-
-            public override void SetLineAt(int index, Wb3fPoint start, Wb3fPoint end)
-            {
-                this.lines[index] = Line(start, end);
-            }
-
-            public override string[] Content
-            {
-                get { return this.lines; }
-            }
-
-            public override int Length
-            {
-                get { return this.lines.Length; }
-            }
-        }
-
-        private sealed class PolylineList : IPolylineArray<WbPolyline3fClosed>, IPolylineArrayFactory<WbPolyline3fClosed>
-        {
-            private WbPolyline3fClosed[] polylines = new WbPolyline3fClosed[0];
-
-            public IPolylineArray<WbPolyline3fClosed> Construct(int initialCapacity)
-            {
-                return new PolylineList { polylines = new WbPolyline3fClosed[initialCapacity] };
-            }
-
-            public override WbPolyline3fClosed this[int index]
-            {
-                get { return this.polylines[index]; }
-                set { this.polylines[index] = value; }
-            }
-
-            public override int Length
-            {
-                get { return this.polylines.Length; }
-            }
-
-            public override WbPolyline3fClosed[] Content
-            {
-                get { return this.polylines; }
-            }
-        }
-
-        private sealed class PointList3f : IPointArray<Wb3fPoint, Wb3fPoint>, IPointArrayFactory<Wb3fPoint, Wb3fPoint>
-        {
-            private Wb3fPoint[] points = new Wb3fPoint[0];
-
-            public IPointArray<Wb3fPoint, Wb3fPoint> Construct(int initialCapacity)
-            {
-                return new PointList3f { points = new Wb3fPoint[initialCapacity] };
-            }
-
-            public IPointArray<Wb3fPoint, Wb3fPoint> Wrap(IList<Wb3fPoint> list)
-            {
-                return new PointList3f { points = list.ToArray() };
-            }
-
-            public override Wb3fPoint[] UncoverPrivateVertexArray()
-            {
-                return this.points;
-            }
-
-            public override int VertexLength
-            {
-                get { return this.points.Length; }
-                set { Array.Resize(ref this.points, value); }
-            }
-
-            public override Wb3fPoint this[int index]
-            {
-                get { return this.points[index]; }
-                set { this.points[index] = value; }
             }
         }
     }

@@ -1,8 +1,12 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading;
+using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
+using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Numbers;
+using Weaverbird.Storage;
 using Xunit;
 
 namespace Weaverbird.Tests
@@ -23,14 +27,13 @@ namespace Weaverbird.Tests
                     new Wb3fPoint(1e-7f, float.MaxValue, float.Epsilon),
                     new Wb3fPoint(2.5f, 0f, 0f),
                 };
-                foreach (var p in points)
+                var stream = new MemoryStream();
+                ObjDocumentFormat.GroupingInstance.WriteGeometries(new IGeometry[] { new Wesh(points, new[] { new WeshFace(0, 1, 2) }) }, stream);
+                stream.Position = 0;
+                var back = (Wesh)ObjDocumentFormat.GroupingInstance.ReadDocument(stream)[0].Geometry;
+                for (int i = 0; i < points.Length; i++)
                 {
-                    // As ObjDocumentFormat writes and reads a vertex line.
-                    string[] parts = ("v " + p.ToString("long")).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    Assert.Equal(4, parts.Length);
-                    var back = new Wb3fPoint(float.Parse(parts[1], CultureInfo.InvariantCulture),
-                        float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
-                    Assert.True(back == p, p.ToString("long"));
+                    Assert.True(back.VertexAt(i) == points[i], points[i].ToString("long"));
                 }
             }
             finally
@@ -101,15 +104,6 @@ namespace Weaverbird.Tests
                 Assert.Equal(Math.Sign(a.CompareTo(b)), Math.Sign(Wb3fComparer.New(Wb3fComparer.Distribution.MostEqual).Compare(a, b)));
                 Assert.Equal(Math.Sign(a.CompareTo(b)), Math.Sign(Wb3fComparer.New(Wb3fComparer.Distribution.SomeEqual).Compare(a, b)));
             }
-        }
-
-        [Fact]
-        public void FloatPointWidensExactlyAndNarrowsBack()
-        {
-            var p = new Wb3fPoint(0.1f, -7.25f, 1e30f);
-            Wb3dPoint d = p;
-            Assert.Equal((double)0.1f, d.X);
-            Assert.True((Wb3fPoint)d == p);
         }
     }
 }

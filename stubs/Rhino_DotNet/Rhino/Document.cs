@@ -512,7 +512,6 @@ namespace RMA.Rhino
 
         public OnColor m_color
         {
-            get { return color; }
             set { color = value; }
         }
 

@@ -35,7 +35,7 @@ namespace WeaverbirdBeakCommon.SubD
 
         protected override IEnumerable ExecuteOp( IGH_DataAccess DA, IReadOnlyWesh< Wb3fPoint > mesh, Int32 level, ENakedEdge naked )
         {
-            // The output form follows the input: an all-ngon wesh gives a Mesh, a turtle wesh
+            // The output form follows the input: a triangle-and-quad wesh gives a Mesh, a turtle wesh
             // gives goo, and anything else gives polylines.
             if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
                 return Support.Array( Weaverbird.Subdivisions.InnerPolygon< Mesh >( mesh, OperationSettings.Create( CommonFactory.Instance, level ) ) );

@@ -32,7 +32,7 @@ namespace WeaverbirdBeakCommon.SubD
 
         protected override IEnumerable ExecuteOp( IGH_DataAccess DA, IReadOnlyWesh< Wb3fPoint > mesh, Int32 level, ENakedEdge smoothNakedEdges )
         {
-            // The output type branches as in inner polygons: an all-ngon wesh gives a Mesh, a
+            // The output type branches as in inner polygons: a triangle-and-quad wesh gives a Mesh, a
             // turtle wesh gives goo, and anything else gives polylines. The naked-edge argument is
             // not passed on.
             if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)

@@ -46,7 +46,7 @@ namespace WeaverbirdBeakCommon.SubD
         protected override IEnumerable ExecuteOp( IGH_DataAccess DA, IReadOnlyWesh< Wb3fPoint > mesh, Int32 level, ENakedEdge naked )
         {
             Int32 diff_count;
-            // The result type follows the input kind: a Mesh for all-ngon input, goo for a turtle
+            // The result type follows the input kind: a Mesh for triangle-and-quad input, goo for a turtle
             // wesh, and polylines otherwise. Each result is prepared for the document before its
             // content is returned.
             if (mesh.FaceSupport == WeshFacesNgons.TrisAndQuads)

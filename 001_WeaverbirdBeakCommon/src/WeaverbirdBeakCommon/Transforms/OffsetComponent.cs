@@ -12,7 +12,7 @@ namespace WeaverbirdBeakCommon.Transforms
 	using Weaverbird.Numbers;
 
 	/// <summary>
-	/// Offsets meshes. Native-ngon input gives a Rhino mesh, turtle input gives goo, and anything
+	/// Offsets meshes. Triangle-and-quad input gives a Rhino mesh, turtle input gives goo, and anything
 	/// else gives polylines.
 	/// </summary>
 	public sealed class OffsetComponent : IWbThickeningComponent
@@ -27,7 +27,7 @@ namespace WeaverbirdBeakCommon.Transforms
 
 		protected sealed override IEnumerable ExecuteOp (IGH_DataAccess DA, IReadOnlyWesh<Wb3fPoint> m, INumberProvider d, EOffsetType mode)
 		{
-			// The FaceSupport check comes first, so a native-ngon Wesh always produces a Rhino
+			// The FaceSupport check comes first, so a triangle-and-quad Wesh always produces a Rhino
 			// mesh even if it is also a turtle.
 			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Spacing.Offset<Rhino.Geometry.Mesh>(m, mode, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));

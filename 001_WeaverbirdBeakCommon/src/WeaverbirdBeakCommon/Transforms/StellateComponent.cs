@@ -27,7 +27,7 @@ namespace WeaverbirdBeakCommon.Transforms
 		
 		protected override IEnumerable ExecuteOp (IGH_DataAccess DA, IReadOnlyWesh<Wb3fPoint> m, INumberProvider d, EInsetType t)
 		{
-			// The output kind follows the input. Native ngons give a mesh, turtle input gives goo,
+			// The output kind follows the input. Triangles and quads give a mesh, turtle input gives goo,
 			// and the rest give polylines. The inset type t is never passed.
 			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Spacing.Stellate<Rhino.Geometry.Mesh>(m, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));

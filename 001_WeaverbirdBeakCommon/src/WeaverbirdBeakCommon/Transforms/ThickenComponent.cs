@@ -27,7 +27,7 @@ namespace WeaverbirdBeakCommon.Transforms
 
 		protected sealed override IEnumerable ExecuteOp (IGH_DataAccess DA, IReadOnlyWesh<Wb3fPoint> m, INumberProvider d, EOffsetType mode)
 		{
-			// Checking native ngons before turtle input decides which factory builds the result.
+			// Checking triangles and quads before turtle input decides which factory builds the result.
 			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Spacing.Thicken<Rhino.Geometry.Mesh>(m, mode, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));
 			if(WeshWrapper.IsReadableWesh(m)) return GooExtensions.ToGooSequence(Spacing.Thicken<IGH_Goo>(m, mode, DistancingOperationSettings.Create<IGH_Goo>(global::WeshFactory.Instance, d)));

@@ -27,7 +27,7 @@ namespace WeaverbirdBeakCommon.Transforms
 		
 		protected override IEnumerable ExecuteOp (IGH_DataAccess DA, IReadOnlyWesh<Wb3fPoint> m, INumberProvider d, EInsetType t)
 		{
-			// Native-ngon input gives one Rhino mesh, turtle input gives goo, and any other input
+			// Triangle-and-quad input gives one Rhino mesh, turtle input gives goo, and any other input
 			// gives polyline arrays.
 			if(m.FaceSupport == WeshFacesNgons.TrisAndQuads)
 				return Support.Array(Movements.Window<Rhino.Geometry.Mesh>(m, t, DistancingOperationSettings.Create<Rhino.Geometry.Mesh>(CommonFactory.Instance, d) ));

@@ -33,12 +33,12 @@ namespace Weaverbird.DotNetSdkSupport
         }
 
         /// <summary>
-        /// All concave n-gons are accepted
+        /// Only triangles and quads are accepted
         /// </summary>
         public WeshFacesNgons FacesSupport
         {
-            // Faces with any number of sides, concave ones included, can be passed to Construct
-            // without triangulation.
+            // Only faces of three or four sides are passed to Construct; n-gons are triangulated
+            // first.
             get { 
                 return WeshFacesNgons.TrisAndQuads;
             }

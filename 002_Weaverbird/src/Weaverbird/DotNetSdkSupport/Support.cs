@@ -138,6 +138,14 @@ namespace Weaverbird.DotNetSdkSupport
                 .PrepareForDocument()).Content;
             return mesh;
         }
+
+        /// <summary>
+        /// Exports a mesh with the default tessellation strategy, as Export&lt;Tn&gt; does.
+        /// </summary>
+        public static OnMesh Export(this IReadOnlyWesh<Wb3fPoint> wesh)
+        {
+            return wesh.Export<Wb3fPoint>();
+        }
         #endregion
 
         #region Polyline
@@ -150,14 +158,6 @@ namespace Weaverbird.DotNetSdkSupport
         /// <param name="polyline"><para id="tagPolylineIn">Custom type containing an array
         /// of 3 float coordinates.</para></param>
         /// <returns><para id="tagOnPolyline">A polyline built from 3 double coordinates NURBS curve.</para></returns>
-        /// <summary>
-        /// Exports a mesh with the default tessellation strategy, as Export&lt;Tn&gt; does.
-        /// </summary>
-        public static OnMesh Export(this IReadOnlyWesh<Wb3fPoint> wesh)
-        {
-            return wesh.Export<Wb3fPoint>();
-        }
-
         public static OnPolyline Export(this PointArray<Wb3fPoint> polyline)
         {
             OnPolyline p = new OnPolyline();

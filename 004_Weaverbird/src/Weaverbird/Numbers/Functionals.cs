@@ -23,11 +23,6 @@ namespace Weaverbird.Numbers
 				yield return source.VertexAt( order[i] );
 		}
 
-		public static T[] GatherAsArray<T>(IEnumerable<T> items)
-		{
-			return new List<T>( items ).ToArray();
-		}
-
 		/// <summary>
 		/// Copies the items into a new list typed as their base type TOut.
 		/// </summary>

@@ -80,15 +80,6 @@ namespace Weaverbird.Numbers
 		}
 
 		/// <summary>
-		/// The vector from a to b, that is b - a.
-		/// </summary>
-		public static T Distance<T>(T a, T b) where T : struct, ICalculable<T>
-		{
-			b.Subtract( a );
-			return b;
-		}
-
-		/// <summary>
 		/// a at t = 0, b at t = 1, a + (b - a) t in between and beyond.
 		/// </summary>
 		public static T Interpolate<T>(T a, T b, float t) where T : struct, ICalculable<T>

@@ -272,7 +272,7 @@ namespace Weaverbird.Commands.Extrusion
 
 		internal override IOnBakeable CreateOffset(IReadOnlyWesh<Wb3fPoint> wesh, double distance, EOffsetType offsetType, Weaverbird.Threading.ThreadPolice police)
 		{
-            // Triangle-only meshes are baked as a mesh; other face layouts are baked as polyline
+            // Triangle-and-quad meshes are baked as a mesh; other face layouts are baked as polyline
             // arrays with an n-gon aware factory.
             if (wesh.FaceSupport == WeshFacesNgons.TrisAndQuads)
             {

@@ -26,7 +26,7 @@ namespace Weaverbird.Commands.Extrusion
         /// </summary>
         internal override IOnBakeable CreateOffset(IReadOnlyWesh<Wb3fPoint> self, double distance, EOffsetType offType, ThreadPolice police)
         {
-            // Only ngon-exact input is baked as a mesh; everything else becomes polylines.
+            // Only triangle-and-quad input is baked as a mesh; everything else becomes polylines.
             if (self.FaceSupport ==
                 WeshFacesNgons.TrisAndQuads)
                 return Spacing.Thicken<OnMeshBaker>(

@@ -1,4 +1,3 @@
-using System;
 using Weaverbird.Geometry.IPoints;
 using Weaverbird.Numbers;
 using Weaverbird.Storage;
@@ -36,10 +35,7 @@ namespace Weaverbird.Geometry.IWeshes
             }
             else if (!_isClosed.HasValue)
             {
-                IReadOnlyWesh<Wb3fPoint> wesh = this as IReadOnlyWesh<Wb3fPoint>;
-                if (wesh == null)
-                    throw new NotSupportedException("Closedness needs a mesh of Wb3fPoint vertices.");
-                _isClosed = TopologyBuilder.Build<Wb3fPoint>(wesh, true).SetOrComputeIsClosed(null);
+                _isClosed = TopologyBuilder.Build<Wb3fPoint>((IReadOnlyWesh<Wb3fPoint>)this, true).SetOrComputeIsClosed(null);
             }
             return _isClosed.Value;
         }
