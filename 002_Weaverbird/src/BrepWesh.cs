@@ -56,7 +56,7 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
     /// <summary>
     /// Scratch points are per thread so that concurrent pulls do not overwrite each other's query
     /// or result. A [ThreadStatic] initializer runs only on the first thread, so any other thread
-    /// sees null here; OnMeshWesh makes the query point where it finds null.
+    /// sees null here.
     /// </summary>
     [ThreadStatic]
     internal static RMA.OpenNURBS.On3dPoint areaQueryPoint = new RMA.OpenNURBS.On3dPoint();

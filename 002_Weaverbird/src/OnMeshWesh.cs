@@ -227,12 +227,8 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// </summary>
     Wb3fPoint IPointPullable.PullToArea(Wb3fPoint original)
     {
-        // Mono runs BrepWesh's initializers only when a BrepWesh is made, not when this
-        // thread-static field is read, so with a mesh to pull onto the point is made here.
-        if (BrepWesh.areaQueryPoint == null)
-            BrepWesh.areaQueryPoint = new RMA.OpenNURBS.On3dPoint();
-        Weaverbird.DotNetSdkSupport.Support.Export(original, BrepWesh.areaQueryPoint);
-        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, BrepWesh.areaQueryPoint, OnMeshWesh.onMESH_POINT_0);
+        RMA.OpenNURBS.On3dPoint query = Weaverbird.DotNetSdkSupport.Support.Export(original);
+        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, query, OnMeshWesh.onMESH_POINT_0);
         return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(OnMeshWesh.onMESH_POINT_0.m_P);
     }
 

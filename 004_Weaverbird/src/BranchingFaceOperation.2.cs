@@ -10,10 +10,6 @@ internal partial class BranchingFaceOperation<T, U, V>
   /// </summary>
   private void ComputeBoundaryEdgePoint(int index)
   {
-    HalfEdge edge = this.topology.GetEdge(index);
-    U point = this.topology.VertexAt(edge.VertexA);
-    point.Add(this.topology.VertexAt(edge.VertexB));
-    point.Multiply(0.5f);
-    this.output.SetVertex(this.Progress + index, point);
+    this.output.SetVertex(this.Progress + index, this.topology.GetEdge(index).MeasureLength<V, U>(this.topology));
   }
 }

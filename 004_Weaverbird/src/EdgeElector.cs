@@ -22,18 +22,7 @@ internal sealed class EdgeElector<T, U, V> : FaceTaskBase<T, U, V>
 
     public override int StorageSize
     {
-        get
-        {
-            int count = 0;
-            for (int i = 0; i < ((IWeshTopology)this.topology).VertexLength; i++)
-            {
-                if (this.IsElected(i))
-                {
-                    count++;
-                }
-            }
-            return count;
-        }
+        get { return ManifoldFaceBuilder<T, U, V>.CountManifoldFaces(this.topology); }
     }
 
     public override void ActOntoInternal(ThreadPolice threadPolice)
@@ -67,7 +56,6 @@ internal sealed class EdgeElector<T, U, V> : FaceTaskBase<T, U, V>
 
     private bool IsElected(int vertexIndex)
     {
-        TopologyVertex vertex = this.topology.GetVertex(vertexIndex);
-        return vertex.EdgeCount > 2 && TopologyExtensions.IsInteriorVertex(vertex, this.topology);
+        return ManifoldFaceBuilder<T, U, V>.IsManifoldFace(this.topology.GetVertex(vertexIndex), this.topology);
     }
 }

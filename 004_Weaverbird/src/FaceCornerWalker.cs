@@ -8,16 +8,6 @@ using Weaverbird.Geometry.IWeshes.Topology;
 internal static class FaceCornerWalker
 {
     /// <summary>
-    /// The vertex a face side starts from: the side at slot j runs from the face's corner j - 1 to
-    /// corner j.
-    /// </summary>
-    internal static int GetSideStart<V>(V topology, TopologyFace face, int slot) where V : IWeshTopology
-    {
-        HalfEdge edge = topology.GetEdge(face.GetEdgeRevIndex(slot, topology));
-        return edge.GetVertex(face.GetRevisionValue(slot, topology));
-    }
-
-    /// <summary>
     /// Finds the face and slot whose side is the given edge leaving the given vertex. Returns
     /// false when no face has that edge leaving the vertex, as at the last naked edge of a vertex.
     /// </summary>
@@ -30,7 +20,7 @@ internal static class FaceCornerWalker
             TopologyFace face = topology.GetFace(faceIndex);
             for (slot = 0; slot < face.EdgeRevLength; slot++)
             {
-                if (face.GetEdgeRevIndex(slot, topology) == edge && GetSideStart(topology, face, slot) == vertex)
+                if (face.GetEdgeRevIndex(slot, topology) == edge && face.GetEdgeIndex(slot, topology) == vertex)
                 {
                     return true;
                 }

@@ -16,20 +16,7 @@ internal partial class FaceLoopOperation<T, U, V>
     point.Add(this.topology.VertexAt(edge.VertexB));
     point.Multiply(EdgeVertexWeight);
     for (int i = 0; i < 2; i++)
-      point.Add(this.topology.VertexAt(this.FindOppositeVertex(edge, i)), OppositeVertexWeight);
+      point.Add(this.topology.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(edge.GetAdjacentFace(i, this.topology), index, this.topology)), OppositeVertexWeight);
     this.output.SetVertex(this.Progress + index, point);
-  }
-
-  private int FindOppositeVertex(HalfEdge edge, int position)
-  {
-    TopologyFace face = edge.GetAdjacentFace(position, this.topology);
-    int vertex = edge.VertexA;
-    for (int slot = 0; slot < face.EdgeRevLength; slot++)
-    {
-      vertex = FaceCornerWalker.GetSideStart(this.topology, face, slot);
-      if (vertex != edge.VertexA && vertex != edge.VertexB)
-        break;
-    }
-    return vertex;
   }
 }

@@ -31,9 +31,9 @@ internal sealed class FaceSidePointCopier<T, U, V> : WeaverTaskBase<T, U, V>
 
     public override int StorageSize
     {
-        // Two vertices per face corner, plus offset. FaceEdgesIndexCount is the sum of
-        // EdgeRevLength over all faces; for example, 5 quads give 20 corners and 40 slots plus
-        // offset.
+        // Two vertices per face corner, plus offset. This equals the write count only when
+        // FaceEdgesIndexCount is the sum of EdgeRevLength over all faces; for example, 5 quads give 20
+        // corners and 40 slots plus offset.
         get { return 2 * this.topology.FaceEdgesIndexCount + offset; }
     }
 

@@ -33,7 +33,7 @@ internal sealed class FaceStorageActivity<TFaces, TPoint, TTopology>
             TopologyFace face = topology.GetFace(i);
             for (int j = 0; j < face.EdgeRevLength; j++) {
                 output.SetFace(Progress + face.EdgeRevInfoStart + j,
-                    vertexPoints + FaceCornerWalker.GetSideStart(topology, face, j),
+                    vertexPoints + face.GetEdgeIndex(j, topology),
                     edgePoints + face.GetEdgeRevIndex(j, topology),
                     i,
                     edgePoints + FaceCornerWalker.GetReachingEdge(topology, face, j));

@@ -17,7 +17,7 @@ internal partial class InclusionFilteredOperation<T, U, V, W>
       TopologyFace face = this.topology.GetFace(i);
       U centre = default(U);
       for (int j = 0; j < face.EdgeRevLength; j++)
-        centre.Add(this.topology.VertexAt(FaceCornerWalker.GetSideStart(this.topology, face, j)));
+        centre.Add(this.topology.VertexAt(face.GetEdgeIndex(j, this.topology)));
       centre.Multiply(1f / face.EdgeRevLength);
       this.output.SetVertex(this.Progress + i, centre);
     }

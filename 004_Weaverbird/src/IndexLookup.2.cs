@@ -62,78 +62,28 @@ sealed partial class IndexLookup<T, U>
     sealed partial class Node
     {
         /// <summary>
-        /// Offers this subtree's keys to the queue, nearest side first. region bounds the keys of
-        /// this subtree and is narrowed in place for each side, then restored; the far side is
-        /// searched only when the region could hold a key nearer than the queue's worst. Distances
-        /// are squared.
+        /// Offers this subtree's keys to the queue, nearest side first; the far side is searched
+        /// only when the splitting plane is no farther than the queue's worst. Distances are
+        /// squared.
         /// </summary>
         public void NearestNeighbor(T target, PointPair<T> region, float maxDistance, int level, BoundedPriorityQueue<Node> queue)
         {
-            float split = this._key[this._axis];
-            bool leftIsNear = target[this._axis] <= split;
-            Node near = leftIsNear ? this.left : this.right;
-            Node far = leftIsNear ? this.right : this.left;
+            float gap = target[this._axis] - this._key[this._axis];
+            Node near = gap <= 0 ? this.left : this.right;
+            Node far = gap <= 0 ? this.right : this.left;
             if (near != null)
             {
-                this.SearchSide(near, leftIsNear, target, region, maxDistance, level, queue);
+                near.NearestNeighbor(target, region, maxDistance, level + 1, queue);
             }
             float distance = this._key.DistanceToSquared(target);
             if (distance <= maxDistance)
             {
                 queue.Offer(this, distance);
             }
-            if (far != null)
+            if (far != null && gap * gap <= (queue.IsFull ? queue.TopKey : maxDistance))
             {
-                this.SearchSide(far, !leftIsNear, target, region, maxDistance, level, queue);
+                far.NearestNeighbor(target, region, maxDistance, level + 1, queue);
             }
-        }
-
-        private void SearchSide(Node side, bool isLeft, T target, PointPair<T> region, float maxDistance, int level, BoundedPriorityQueue<Node> queue)
-        {
-            float split = this._key[this._axis];
-            float saved;
-            if (isLeft)
-            {
-                saved = region.End[this._axis];
-                region.End[this._axis] = split;
-            }
-            else
-            {
-                saved = region.Start[this._axis];
-                region.Start[this._axis] = split;
-            }
-            float bound = queue.IsFull ? queue.TopKey : maxDistance;
-            if (DistanceToRegion(target, region) <= bound)
-            {
-                side.NearestNeighbor(target, region, maxDistance, level + 1, queue);
-            }
-            if (isLeft)
-            {
-                region.End[this._axis] = saved;
-            }
-            else
-            {
-                region.Start[this._axis] = saved;
-            }
-        }
-
-        private static float DistanceToRegion(T target, PointPair<T> region)
-        {
-            float sum = 0f;
-            for (int axis = 0; axis < dimensions; axis++)
-            {
-                float outside = 0f;
-                if (target[axis] < region.Start[axis])
-                {
-                    outside = region.Start[axis] - target[axis];
-                }
-                else if (target[axis] > region.End[axis])
-                {
-                    outside = target[axis] - region.End[axis];
-                }
-                sum += outside * outside;
-            }
-            return sum;
         }
     }
 }

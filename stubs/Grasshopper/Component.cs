@@ -116,27 +116,14 @@ namespace Grasshopper.Kernel
             return true;
         }
 
-        /// <summary>Reads each input parameter from chunk "param_input" with its index, where present.</summary>
+        /// <summary>The base keeps nothing in a file of its own.</summary>
         public virtual bool Read(GH_IReader reader)
         {
-            for (int i = 0; i < Params.Input.Count; i++)
-            {
-                var chunk = reader.FindChunk("param_input", i);
-                var param = Params.Input[i] as GH_Param;
-                if (chunk != null && param != null && !param.Read(chunk))
-                    return false;
-            }
             return true;
         }
 
         public virtual bool Write(GH_IWriter writer)
         {
-            for (int i = 0; i < Params.Input.Count; i++)
-            {
-                var param = Params.Input[i] as GH_Param;
-                if (param != null && !param.Write(writer.CreateChunk("param_input", i)))
-                    return false;
-            }
             return true;
         }
 

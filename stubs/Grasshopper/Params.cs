@@ -202,39 +202,6 @@ namespace Grasshopper.Kernel.Parameters
             get { return _namedValues.AsReadOnly(); }
         }
 
-        /// <summary>
-        /// Reads the default data: item "PersistentCount", then that many chunks "Data" holding an
-        /// item "integer". A chunk without it throws, so nothing is replaced.
-        /// </summary>
-        public override bool Read(GH_IReader reader)
-        {
-            int count = -1;
-            if (!reader.TryGetInt32("PersistentCount", ref count))
-                return true;
-            var values = new List<GH_Integer>();
-            for (int i = 0; i < count; i++)
-            {
-                var chunk = reader.FindChunk("Data", i);
-                int value = 0;
-                if (chunk == null || !chunk.TryGetInt32("integer", ref value))
-                    throw new FormatException("Data " + i + " holds no integer.");
-                values.Add(new GH_Integer(value));
-            }
-            PersistentData.Clear();
-            foreach (var value in values)
-                PersistentData.Append(value);
-            return true;
-        }
-
-        public override bool Write(GH_IWriter writer)
-        {
-            var values = PersistentData.AllData();
-            writer.SetInt32("PersistentCount", 0, values.Count);
-            for (int i = 0; i < values.Count; i++)
-                writer.CreateChunk("Data", i).SetInt32("integer", 0, values[i].Value);
-            return true;
-        }
-
         protected override ToolStripMenuItem Menu_CustomMultiValueItem()
         {
             if (_namedValues.Count == 0)

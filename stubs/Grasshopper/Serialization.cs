@@ -1,7 +1,6 @@
-// Stand-in for the visual-programming host's file layer (namespace GH_IO.Serialization): a chunk of
-// named, indexed items and child chunks, kept in dictionaries, that serves as reader and writer.
-// Not the host's code; written from the calls.
-using System.Collections.Generic;
+// Stand-in for the visual-programming host's file layer (namespace GH_IO.Serialization): the reader
+// and writer the host hands to components when it opens or saves a file. The stand-in host saves no
+// files, so nothing here implements them. Not the host's code; written from the calls.
 
 namespace GH_IO.Serialization
 {
@@ -29,72 +28,5 @@ namespace GH_IO.Serialization
     public interface GH_IWriter
     {
         void SetInt32(string name, int index, int value);
-
-        void SetBoolean(string name, int index, bool value);
-
-        GH_IWriter CreateChunk(string name, int index);
-    }
-
-    public class GH_Chunk : GH_IReader, GH_IWriter
-    {
-        private readonly Dictionary<string, object> _items = new Dictionary<string, object>();
-        private readonly Dictionary<string, GH_Chunk> _chunks = new Dictionary<string, GH_Chunk>();
-
-        private static string Key(string name, int index)
-        {
-            return name + "\u0000" + index;
-        }
-
-        public GH_IReader FindChunk(string name, int index)
-        {
-            GH_Chunk chunk;
-            return _chunks.TryGetValue(Key(name, index), out chunk) ? chunk : null;
-        }
-
-        public GH_IWriter CreateChunk(string name, int index)
-        {
-            var chunk = new GH_Chunk();
-            _chunks[Key(name, index)] = chunk;
-            return chunk;
-        }
-
-        public bool TryGetInt32(string name, ref int value)
-        {
-            object item;
-            if (!_items.TryGetValue(Key(name, 0), out item) || !(item is int))
-                return false;
-            value = (int)item;
-            return true;
-        }
-
-        public int GetInt32(string name, int index)
-        {
-            object item;
-            return _items.TryGetValue(Key(name, index), out item) && item is int ? (int)item : 0;
-        }
-
-        public bool TryGetBoolean(string name, ref bool value)
-        {
-            object item;
-            if (!_items.TryGetValue(Key(name, 0), out item) || !(item is bool))
-                return false;
-            value = (bool)item;
-            return true;
-        }
-
-        public void SetInt32(string name, int index, int value)
-        {
-            _items[Key(name, index)] = value;
-        }
-
-        public void SetBoolean(string name, int index, bool value)
-        {
-            _items[Key(name, index)] = value;
-        }
-
-        /// <summary>No host reads the messages back here.</summary>
-        public void AddMessage(string message, GH_Message_Type type)
-        {
-        }
     }
 }

@@ -520,17 +520,15 @@ namespace RMA.OpenNURBS
     }
 
     /// <summary>
-    /// Topological vertices (vertices at the same position merged, or one per vertex index), the edges between
-    /// them with the faces each borders, and each topological vertex's edges.
+    /// Topological vertices (vertices at the same position merged, or one per vertex index) and the edges
+    /// between them with the faces each borders.
     /// </summary>
     internal sealed class OnMeshTopology : IOnMeshTopology
     {
         private readonly OnMesh mesh;
         private readonly int[] topVertexOf;
         private readonly int topVertexCount;
-        private readonly List<int[]> edges = new List<int[]>();
         internal readonly List<List<int>> edgeFaces = new List<List<int>>();
-        private readonly List<int>[] vertexEdges;
 
         internal OnMeshTopology(OnMesh mesh, bool mergeCoincident)
         {
@@ -550,11 +548,6 @@ namespace RMA.OpenNURBS
                 }
                 topVertexOf[v] = top;
             }
-            vertexEdges = new List<int>[topVertexCount];
-            for (int i = 0; i < topVertexCount; i++)
-            {
-                vertexEdges[i] = new List<int>();
-            }
             Dictionary<Tuple<int, int>, int> edgeIndex = new Dictionary<Tuple<int, int>, int>();
             for (int f = 0; f < mesh.m_F.Count(); f++)
             {
@@ -568,79 +561,28 @@ namespace RMA.OpenNURBS
                     int e;
                     if (!edgeIndex.TryGetValue(key, out e))
                     {
-                        e = edges.Count;
+                        e = edgeFaces.Count;
                         edgeIndex[key] = e;
-                        edges.Add(new[] { key.Item1, key.Item2 });
                         edgeFaces.Add(new List<int>());
-                        vertexEdges[key.Item1].Add(e);
-                        if (key.Item2 != key.Item1)
-                        {
-                            vertexEdges[key.Item2].Add(e);
-                        }
                     }
                     edgeFaces[e].Add(f);
                 }
             }
         }
 
-        /// <summary>Valid when every face refers to existing vertices.</summary>
+        /// <summary>Always valid: a face that refers to a missing vertex throws while the topology is built.</summary>
         public bool IsValid()
         {
-            foreach (OnMeshFace face in mesh.m_F.list.Items)
-            {
-                foreach (int v in face.vi)
-                {
-                    if (v < 0 || v >= topVertexOf.Length)
-                    {
-                        return false;
-                    }
-                }
-            }
             return true;
         }
 
-        public int TopEdgeCount() { return edges.Count; }
+        public int TopEdgeCount() { return edgeFaces.Count; }
         public int TopFaceCount() { return mesh.m_F.Count(); }
         public int TopVertexCount() { return topVertexCount; }
 
-        /// <summary>
-        /// Orders each topological vertex's edges by their angle around the vertex, measured in the plane normal to
-        /// the sum of the edge directions' cross products (any fixed reference when they are all in line).
-        /// </summary>
+        /// <summary>The stand-in keeps no edge lists per vertex, so there is nothing to order.</summary>
         public void SortVertexEdges()
         {
-            V3[] position = new V3[topVertexCount];
-            for (int v = 0; v < topVertexOf.Length; v++)
-            {
-                position[topVertexOf[v]] = mesh.Vertex(v);
-            }
-            for (int t = 0; t < topVertexCount; t++)
-            {
-                List<int> list = vertexEdges[t];
-                if (list.Count < 3)
-                {
-                    continue;
-                }
-                V3[] directions = new V3[list.Count];
-                V3 normal = new V3();
-                for (int i = 0; i < list.Count; i++)
-                {
-                    int[] e = edges[list[i]];
-                    directions[i] = (position[e[0] == t ? e[1] : e[0]] - position[t]).Unit();
-                    if (i > 0)
-                    {
-                        normal = normal + V3.Cross(directions[i - 1], directions[i]);
-                    }
-                }
-                V3 u = directions[0];
-                V3 w = V3.Cross(normal.Unit(), u);
-                Dictionary<int, double> angle = new Dictionary<int, double>();
-                for (int i = 0; i < list.Count; i++)
-                {
-                    angle[list[i]] = Math.Atan2(V3.Dot(directions[i], w), V3.Dot(directions[i], u));
-                }
-                list.Sort((a, b) => angle[a].CompareTo(angle[b]));
-            }
         }
     }
 }

@@ -51,11 +51,9 @@ namespace RMA.OpenNURBS
         }
     }
 
-    /// <summary>Filled by closest-point queries with the index of the face that holds the answer.</summary>
+    /// <summary>Handed to closest-point queries; the stand-in fills in nothing that the callers read.</summary>
     public class OnCOMPONENT_INDEX
     {
-        internal int faceIndex = -1;
-
         public OnCOMPONENT_INDEX() { }
     }
 
@@ -88,7 +86,6 @@ namespace RMA.OpenNURBS
                     {
                         best = d;
                         bestPoint = candidate;
-                        result.faceIndex = f;
                     }
                 }
             }
@@ -104,7 +101,6 @@ namespace RMA.OpenNURBS
     public class OnMESH_POINT
     {
         public On3dPoint m_P = new On3dPoint();
-        internal int faceIndex = -1;
 
         public OnMESH_POINT() { }
     }

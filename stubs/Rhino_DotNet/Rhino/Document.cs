@@ -28,11 +28,12 @@ namespace RMA.Rhino
             return args.Get(ref circle);
         }
 
-        /// <summary>The point of the brep's faces nearest p, with the face in ci and the point's plane coordinates on that face in s and t.</summary>
+        /// <summary>The point of the brep's faces nearest p, with the point's plane coordinates on its face in s and t.</summary>
         public static bool RhinoBrepClosestPoint(IOnBrep brep, IOn3dPoint p, OnCOMPONENT_INDEX ci, ref double s, ref double t, On3dPoint closest)
         {
             V3 point;
-            if (!((OnBrep)brep).ClosestPoint(new V3(p), out point, out ci.faceIndex, out s, out t))
+            int face;
+            if (!((OnBrep)brep).ClosestPoint(new V3(p), out point, out face, out s, out t))
             {
                 return false;
             }

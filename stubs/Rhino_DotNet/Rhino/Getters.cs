@@ -125,7 +125,6 @@ namespace RMA.Rhino
         internal bool hidden;
         internal string[] values;
         internal int current;
-        internal MRhinoGet.BooleanOption toggle;
         internal double number;
         internal bool integer;
         internal double lower, upper;
@@ -155,13 +154,11 @@ namespace RMA.Rhino
 
     public class MRhinoGet : IRhinoGet, IDisposable
     {
+        /// <summary>The command reads a toggle's state from its option index, so the stand-in keeps none here.</summary>
         public class BooleanOption
         {
-            internal bool value;
-
             public BooleanOption(bool v)
             {
-                value = v;
             }
         }
 
@@ -252,7 +249,7 @@ namespace RMA.Rhino
             return Add(new CommandOption
             {
                 kind = CommandOption.Kind.Toggle, name = name.english, values = new[] { off.english, on.english },
-                current = current ? 1 : 0, toggle = value
+                current = current ? 1 : 0
             });
         }
 
@@ -423,10 +420,6 @@ namespace RMA.Rhino
                         return false;
                     }
                     o.current = position;
-                    if (o.toggle != null)
-                    {
-                        o.toggle.value = position == 1;
-                    }
                     break;
                 case CommandOption.Kind.Number:
                     double d;

@@ -9,10 +9,10 @@ namespace Weaverbird.AbstractSupport
         where T : struct, Numbers.ICalculable<T>, Geometry.IPrecisionEquatable<T>
     {
         /// <summary>
-        /// The null isClosed and isWelded values mean unknown, to be settled later.
+        /// The null isWelded and hasColors values mean unknown, to be settled later.
         /// </summary>
-        IWrapperWesh<V, T> Construct(int faces, int vertices, bool hasCoords, bool hasColors,
-            bool? isClosed, bool? isWelded);
+        IWrapperWesh<V, T> Construct(int vLength, int fLength, bool hasExtras, bool isClosed,
+            bool? isWelded, bool? hasColors);
         /// <summary>
         /// This tells which face kinds the walls this factory builds can hold.
         /// </summary>

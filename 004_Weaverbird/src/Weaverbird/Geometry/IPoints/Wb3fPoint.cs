@@ -290,16 +290,7 @@ namespace Weaverbird.Geometry.IPoints
 		/// </summary>
 		public int CompareTo( Wb3fPoint other )
 		{
-			if( X < other.X ) return -1;
-			if( X > other.X ) return 1;
-
-			if( Y < other.Y ) return -1;
-			if( Y > other.Y ) return 1;
-
-			if( Z < other.Z ) return -1;
-			if( Z > other.Z ) return 1;
-
-			return 0;
+			return Wb3fComparerXYZ_FewEqual.Instance.Compare( this, other );
 		}
 
 		public float DistanceTo( Wb3fPoint value )

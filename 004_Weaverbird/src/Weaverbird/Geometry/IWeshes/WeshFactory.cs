@@ -29,15 +29,15 @@ namespace Weaverbird.Geometry.IWeshes
             get { return true; }
         }
 
-        public IWrapperWesh<Wesh, Wb3fPoint> Construct( int faceCount, int vertexCount )
+        public IWrapperWesh<Wesh, Wb3fPoint> Construct( int vertexCount, int faceCount )
         {
             // Both nullable options are left null.
-            return new Wesh( faceCount, vertexCount, default( bool? ), default( bool? ) );
+            return new Wesh( vertexCount, faceCount, default( bool? ), default( bool? ) );
         }
 
-        public IWrapperWesh<Wesh, Wb3fPoint> Construct( int faceCount, int vertexCount, bool hasCoordinates, bool hasColors, bool? isClosed, bool? isWelded )
+        public IWrapperWesh<Wesh, Wb3fPoint> Construct( int vertexCount, int faceCount, bool flag1, bool flag2, bool? option1, bool? option2 )
         {
-            return new Wesh( faceCount, vertexCount, false, hasCoordinates, hasColors, isClosed, isWelded );
+            return new Wesh( vertexCount, faceCount, false, flag1, flag2, option1, option2 );
         }
 
         public static WeshFactory Instance
