@@ -192,9 +192,8 @@ namespace Weaverbird.Tests
             // The answers are separated by spaces. A run that opened a window would wait for a user: timeout ends it.
             public static HostRun Start(string model, string command, string answers)
             {
-                string folder = Path.Combine(Path.GetTempPath(), "wbcmd-" + Guid.NewGuid().ToString("N"));
+                string folder = RegistratorTests.NewTempFolder();
                 string obj = Path.Combine(folder, "out.obj");
-                Directory.CreateDirectory(folder);
                 string[] args = new[] { "-o", obj, CoreMeshTests.DataPath(model), command }.Concat(answers.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
                 string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RhinoHost.exe");
                 var info = new ProcessStartInfo("xvfb-run", "-a timeout 60 mono \"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))

@@ -1,12 +1,8 @@
 using System;
-using System.IO;
 using Rhino;
 using Rhino.Geometry;
 using Weaverbird.CommonSupport;
-using Weaverbird.Geometry;
 using Weaverbird.Geometry.IPoints;
-using Weaverbird.Geometry.IWeshes;
-using Weaverbird.Storage;
 using Xunit;
 
 namespace Weaverbird.Tests
@@ -100,7 +96,7 @@ namespace Weaverbird.Tests
         {
             // Midedge on the pentagonal prism keeps the two pentagons, shrunk to the edge midpoints.
             PolylineCurve[] curves = Subdivisions.Midedge<PolylineCurve[]>(
-                ReadWesh("pentaprism.obj"), OperationSettings.Create(CommonPolylinesFactory.Instance, 1));
+                CoreMeshTests.Read("pentaprism.obj"), OperationSettings.Create(CommonPolylinesFactory.Instance, 1));
 
             Assert.Equal(17, curves.Length);
             int pentagons = 0;
@@ -133,38 +129,10 @@ namespace Weaverbird.Tests
             return mesh;
         }
 
-        // A host mesh with the vertices and faces of an OBJ file (triangles and quads only).
+        // A host mesh with the vertices and faces of an OBJ file, through the program's own export.
         private static Mesh HostMesh(string name)
         {
-            Wesh wesh = ReadWesh(name);
-            var mesh = new Mesh();
-            for (int i = 0; i < wesh.VertexLength; i++)
-            {
-                Wb3fPoint p = wesh.VertexAt(i);
-                mesh.Vertices.Add(p.X, p.Y, p.Z);
-            }
-            for (int i = 0; i < wesh.FaceLength; i++)
-            {
-                WeshFace f = wesh.FaceAt(i);
-                if (f.EdgesVerticesCount == 3)
-                {
-                    mesh.Faces.AddFace(f[0], f[1], f[2]);
-                }
-                else
-                {
-                    mesh.Faces.AddFace(f[0], f[1], f[2], f[3]);
-                }
-            }
-            return mesh;
-        }
-
-        private static Wesh ReadWesh(string name)
-        {
-            using (var stream = File.OpenRead(CoreMeshTests.DataPath(name)))
-            {
-                IDocument document = ObjDocumentFormat.GroupingInstance.ReadDocument(stream);
-                return (Wesh)document[0].Geometry;
-            }
+            return CoreMeshTests.Read(name).Export(ETessellation.Best, ETessellationApplyTo.PentaAndMore);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void AppendOffsetsFaceIndicesByTheVerticesBeforeAndForgetsClosedness()
         {
-            var first = Triangle(0f);
+            var first = Triangle();
             first.SetOrComputeIsClosed(false);
             var second = new Wesh(1, 4);
             for (int i = 0; i < 4; i++)
@@ -64,7 +64,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void ClosedCubeHasTwelveEdgesAndIsClosed()
         {
-            var cube = ReadSingleWesh("cube.obj");
+            var cube = Read("cube.obj");
             var topology = TopologyBuilder.Build<Wb3fPoint>(cube, true);
 
             Assert.Equal(8, topology.VertexCount);
@@ -77,7 +77,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void LoneQuadIsOpen()
         {
-            var quad = ReadSingleWesh("quad.obj");
+            var quad = Read("quad.obj");
             var topology = TopologyBuilder.Build<Wb3fPoint>(quad, true);
 
             Assert.Equal(4, topology.EdgeCount);
@@ -88,7 +88,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void SortedVertexEdgesRunAroundTheVertexFaceByFace()
         {
-            var topology = TopologyBuilder.Build<Wb3fPoint>(ReadSingleWesh("cube.obj"), true);
+            var topology = TopologyBuilder.Build<Wb3fPoint>(Read("cube.obj"), true);
 
             for (int v = 0; v < topology.VertexCount; v++)
             {
@@ -107,7 +107,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void ObjFileReadsIntoADocumentAndWritesTheSameMeshBack()
         {
-            var cube = ReadSingleWesh("cube.obj");
+            var cube = Read("cube.obj");
             var stream = new MemoryStream();
             ObjDocumentFormat.GroupingInstance.WriteGeometries(new IGeometry[] { cube }, stream);
             stream.Position = 0;
@@ -139,17 +139,18 @@ namespace Weaverbird.Tests
             return false;
         }
 
-        private static Wesh Triangle(float x)
+        internal static Wesh Triangle()
         {
             var wesh = new Wesh(1, 3);
-            wesh.SetVertex(0, new Wb3fPoint(x, 0, 0));
-            wesh.SetVertex(1, new Wb3fPoint(x + 1, 0, 0));
-            wesh.SetVertex(2, new Wb3fPoint(x, 1, 0));
+            wesh.SetVertex(0, new Wb3fPoint(0, 0, 0));
+            wesh.SetVertex(1, new Wb3fPoint(1, 0, 0));
+            wesh.SetVertex(2, new Wb3fPoint(0, 1, 0));
             wesh.SetFace(0, 0, 1, 2);
             return wesh;
         }
 
-        private static Wesh ReadSingleWesh(string name)
+        // The one mesh of an OBJ file in the Data folder, read by the core.
+        internal static Wesh Read(string name)
         {
             using (var stream = File.OpenRead(DataPath(name)))
             {

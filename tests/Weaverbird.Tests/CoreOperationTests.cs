@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Weaverbird.AbstractSupport;
 using Weaverbird.CommonSupport;
@@ -9,9 +8,9 @@ using Weaverbird.Geometry.IPoints;
 using Weaverbird.Geometry.IWeshes;
 using Weaverbird.Geometry.Solids;
 using Weaverbird.Numbers;
-using Weaverbird.Storage;
 using Weaverbird.Threading;
 using Xunit;
+using static Weaverbird.Tests.CoreMeshTests;
 using Point3d = Rhino.Geometry.Point3d;
 using Polyline = Rhino.Geometry.Polyline;
 
@@ -21,7 +20,7 @@ namespace Weaverbird.Tests
     // hand from the rule its tasks implement.
     public class CoreOperationTests
     {
-        private const float Tolerance = 1e-5f;
+        private static readonly IPrecision Tolerance = new Precision(1e-5f, 0);
 
         // ---- Subdivisions ----
 
@@ -30,8 +29,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.Midedge<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(12, result.VertexLength);
-            Assert.Equal(14, result.FaceLength);
+            AssertCounts(result, 12, 14);
             Assert.Equal(8, result.FacesWithNSides(3));
             Assert.Equal(6, result.FacesWithNSides(4));
             AssertHasVertex(result, 0.5f, 0f, 0f);
@@ -40,8 +38,7 @@ namespace Weaverbird.Tests
 
             // Level 2 works on the cuboctahedron: 24 edges, 12 vertices and 14 faces.
             var twice = Subdivisions.Midedge<Wesh>(Read("cube.obj"), OperationSettings.Create(2));
-            Assert.Equal(24, twice.VertexLength);
-            Assert.Equal(12 + 14, twice.FaceLength);
+            AssertCounts(twice, 24, 12 + 14);
             AssertHasVertex(twice, 0.25f, 0.25f, 0f);
             AssertWoundOutwards(twice, new Wb3fPoint(0.5f, 0.5f, 0.5f));
         }
@@ -51,8 +48,7 @@ namespace Weaverbird.Tests
         {
             // Fixed: the naked corners keep their place.
             var fixedResult = Subdivisions.Midedge<Wesh>(Read("quad.obj"), OperationSettings.Create(1, ENakedEdge.Fixed));
-            Assert.Equal(8, fixedResult.VertexLength);
-            Assert.Equal(5, fixedResult.FaceLength);
+            AssertCounts(fixedResult, 8, 5);
             Assert.Equal(4, fixedResult.FacesWithNSides(3));
             AssertHasVertex(fixedResult, 0f, 0f, 0f);
 
@@ -68,8 +64,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.CatmullClark<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(26, result.VertexLength);
-            Assert.Equal(24, result.FaceLength);
+            AssertCounts(result, 26, 24);
             Assert.Equal(24, result.FacesWithNSides(4));
             // Face point: the centre of the bottom face.
             AssertHasVertex(result, 0.5f, 0.5f, 0f);
@@ -87,8 +82,7 @@ namespace Weaverbird.Tests
             var result = Subdivisions.CatmullClark<Wesh>(Read("cube.obj"), OperationSettings.Create(2));
 
             // Level 1 has 26 vertices, 48 edges and 24 faces.
-            Assert.Equal(24 + 48 + 26, result.VertexLength);
-            Assert.Equal(96, result.FaceLength);
+            AssertCounts(result, 24 + 48 + 26, 96);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
         }
 
@@ -98,8 +92,7 @@ namespace Weaverbird.Tests
             var result = Subdivisions.CatmullClark<Wesh>(Read("pentaprism.obj"), OperationSettings.Create(1));
 
             // 2 pentagons and 5 quads: 30 corners, 15 edges.
-            Assert.Equal(7 + 15 + 10, result.VertexLength);
-            Assert.Equal(30, result.FaceLength);
+            AssertCounts(result, 7 + 15 + 10, 30);
             Assert.Equal(30, result.FacesWithNSides(4));
             // The face point of the lower pentagon is the average of its corners.
             AssertHasVertex(result, 1f, 1.4f, 0f);
@@ -109,8 +102,7 @@ namespace Weaverbird.Tests
         public void CatmullClarkOnAnOpenGridFollowsTheNakedEdgeMode()
         {
             var fixedResult = Subdivisions.CatmullClark<Wesh>(Read("grid.obj"), OperationSettings.Create(1, ENakedEdge.Fixed));
-            Assert.Equal(4 + 12 + 9, fixedResult.VertexLength);
-            Assert.Equal(16, fixedResult.FaceLength);
+            AssertCounts(fixedResult, 4 + 12 + 9, 16);
             AssertHasVertex(fixedResult, 0f, 0f, 0f);
             // Naked edges take their midpoint.
             AssertHasVertex(fixedResult, 0.5f, 0f, 0f);
@@ -128,8 +120,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.Honeycomb<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(24, result.VertexLength);
-            Assert.Equal(8, result.FaceLength);
+            AssertCounts(result, 24, 8);
             Assert.Equal(8, result.FacesWithNSides(3));
             // From the face centre toward an edge midpoint by 1 / (√3 · cos(π/4)).
             float t = (float)(1.0 / (Math.Sqrt(3.0) * Math.Cos(Math.PI / 4)));
@@ -142,8 +133,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.InnerPolygon<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(12, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 12, 6);
             Assert.Equal(6, result.FacesWithNSides(4));
             AssertHasVertex(result, 0f, 0.5f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
@@ -154,8 +144,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.AverageColor<Wesh>(RedCornerCube(1), OperationSettings.Create(1), 0.5f);
 
-            Assert.Equal(8, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 8, 6);
             AssertPoint(new Wb3fPoint(0, 0, 0), result.VertexAt(0));
             var colours = (IReadOnlyVertex3fAggregate<WbDeepRgbColor>)result;
             // 0.5 · own + 0.5 · average of the three neighbours.
@@ -194,8 +183,7 @@ namespace Weaverbird.Tests
         public void LaplacianMovesEachVertexTowardItsNeighbours()
         {
             var full = Subdivisions.Laplacian<Wesh>(Read("cube.obj"), OperationSettings.Create(1), 1f);
-            Assert.Equal(8, full.VertexLength);
-            Assert.Equal(6, full.FaceLength);
+            AssertCounts(full, 8, 6);
             AssertPoint(new Wb3fPoint(1f / 3f, 1f / 3f, 1f / 3f), full.VertexAt(0));
 
             var half = Subdivisions.Laplacian<Wesh>(Read("cube.obj"), OperationSettings.Create(1), 0.5f);
@@ -208,8 +196,7 @@ namespace Weaverbird.Tests
             var grid = Read("grid.obj");
             var result = Subdivisions.Laplacian<Wesh>(grid, OperationSettings.Create(1, ENakedEdge.Fixed), 1f);
 
-            Assert.Equal(9, result.VertexLength);
-            Assert.Equal(4, result.FaceLength);
+            AssertCounts(result, 9, 4);
             AssertPoint(new Wb3fPoint(0, 0, 0), result.VertexAt(0));
             AssertPoint(new Wb3fPoint(1, 1, 0), result.VertexAt(4));
         }
@@ -221,8 +208,7 @@ namespace Weaverbird.Tests
             // neighbour average (1/3) less the average of the neighbours' moves (1/9).
             var result = Subdivisions.LaplacianHC<Wesh>(Read("cube.obj"), OperationSettings.Create(1), 0.1f, 0f, 1f, 1f);
 
-            Assert.Equal(8, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 8, 6);
             AssertPoint(new Wb3fPoint(2f / 9f, 2f / 9f, 2f / 9f), result.VertexAt(0));
 
             // Without activation it is a plain Laplacian step.
@@ -240,16 +226,14 @@ namespace Weaverbird.Tests
         public void SplitPolygonsCutsACornerTriangleAtEachCorner()
         {
             var cube = Subdivisions.SplitPolygons<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
-            Assert.Equal(8 + 12, cube.VertexLength);
-            Assert.Equal(24 + 6, cube.FaceLength);
+            AssertCounts(cube, 8 + 12, 24 + 6);
             Assert.Equal(24, cube.FacesWithNSides(3));
             AssertHasVertex(cube, 0.5f, 0f, 0f);
             AssertWoundOutwards(cube, new Wb3fPoint(0.5f, 0.5f, 0.5f));
 
             // An n-gon keeps an inner n-gon of its edge midpoints.
             var prism = Subdivisions.SplitPolygons<Wesh>(Read("pentaprism.obj"), OperationSettings.Create(1));
-            Assert.Equal(10 + 15, prism.VertexLength);
-            Assert.Equal(30 + 7, prism.FaceLength);
+            AssertCounts(prism, 10 + 15, 30 + 7);
             Assert.Equal(2, prism.FacesWithNSides(5));
         }
 
@@ -271,8 +255,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.Loop<Wesh>(Read("tetra.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(10, result.VertexLength);
-            Assert.Equal(16, result.FaceLength);
+            AssertCounts(result, 10, 16);
             Assert.Equal(16, result.FacesWithNSides(3));
             // Warren-Weimer, valence 3: w = 3 / (3 · 5), v' = (1 - 3w) v + w Σn.
             AssertPoint(new Wb3fPoint(0.2f, 0.2f, 0.2f), result.VertexAt(0));
@@ -292,8 +275,7 @@ namespace Weaverbird.Tests
             AssertPoint(new Wb3fPoint(0.1875f, 0.1875f, 0.1875f), loop.VertexAt(0));
 
             var twice = Subdivisions.Loop<Wesh>(Read("tetra.obj"), OperationSettings.Create(2));
-            Assert.Equal(10 + 24, twice.VertexLength);
-            Assert.Equal(64, twice.FaceLength);
+            AssertCounts(twice, 10 + 24, 64);
         }
 
         [Fact]
@@ -302,8 +284,7 @@ namespace Weaverbird.Tests
             var result = Subdivisions.Loop<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
             // 12 triangles with 18 edges.
-            Assert.Equal(8 + 18, result.VertexLength);
-            Assert.Equal(48, result.FaceLength);
+            AssertCounts(result, 8 + 18, 48);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
         }
 
@@ -312,8 +293,7 @@ namespace Weaverbird.Tests
         {
             var triangle = Triangle();
             var smooth = Subdivisions.Loop<Wesh>(triangle, OperationSettings.Create(1, ENakedEdge.Smooth));
-            Assert.Equal(6, smooth.VertexLength);
-            Assert.Equal(4, smooth.FaceLength);
+            AssertCounts(smooth, 6, 4);
             // A naked corner: 3/4 of itself and 1/8 of each naked neighbour.
             AssertPoint(new Wb3fPoint(0.125f, 0.125f, 0f), smooth.VertexAt(0));
             AssertHasVertex(smooth, 0.5f, 0f, 0f);
@@ -327,8 +307,7 @@ namespace Weaverbird.Tests
         {
             var result = Subdivisions.SierpinskiTriangle<Wesh>(Read("tetra.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(10, result.VertexLength);
-            Assert.Equal(12, result.FaceLength);
+            AssertCounts(result, 10, 12);
             AssertHasVertex(result, 0.5f, 0.5f, 0f);
             AssertPoint(new Wb3fPoint(1, 0, 0), result.VertexAt(1));
         }
@@ -337,14 +316,12 @@ namespace Weaverbird.Tests
         public void SplitTrisInTrisCutsEachTriangleIntoAGrid()
         {
             var two = Subdivisions.SplitTrisInTris<Wesh>(Read("tetra.obj"), 2, OperationSettings.Create(1));
-            Assert.Equal(4 * 6, two.VertexLength);
-            Assert.Equal(4 * 4, two.FaceLength);
+            AssertCounts(two, 4 * 6, 4 * 4);
             AssertHasVertex(two, 0f, 0.5f, 0f);
             AssertWoundOutwards(two, new Wb3fPoint(0.25f, 0.25f, 0.25f));
 
             var three = Subdivisions.SplitTrisInTris<Wesh>(Read("tetra.obj"), 3, OperationSettings.Create(1));
-            Assert.Equal(4 * 10, three.VertexLength);
-            Assert.Equal(4 * 9, three.FaceLength);
+            AssertCounts(three, 4 * 10, 4 * 9);
             AssertHasVertex(three, 1f / 3f, 0f, 0f);
         }
 
@@ -352,15 +329,13 @@ namespace Weaverbird.Tests
         public void TriangulateSplitsTheChosenFaces()
         {
             var knit = Subdivisions.Triangulate<Wesh>(Read("pentaprism.obj"), ETessellation.TriangleKnit, ETessellationApplyTo.AllFaces, OperationSettings.Create(1));
-            Assert.Equal(10, knit.VertexLength);
-            Assert.Equal(2 * 3 + 5 * 2, knit.FaceLength);
+            AssertCounts(knit, 10, 2 * 3 + 5 * 2);
             Assert.Equal(knit.FaceLength, knit.FacesWithNSides(3));
             AssertWoundOutwards(knit, new Wb3fPoint(1f, 1.4f, 0.5f));
 
             // A fan adds the centre of each face.
             var fan = Subdivisions.Triangulate<Wesh>(Read("pentaprism.obj"), ETessellation.TriangleFan, ETessellationApplyTo.AllFaces, OperationSettings.Create(1));
-            Assert.Equal(10 + 7, fan.VertexLength);
-            Assert.Equal(30, fan.FaceLength);
+            AssertCounts(fan, 10 + 7, 30);
             AssertHasVertex(fan, 1f, 1.4f, 0f);
 
             // Only the pentagons, and Skip leaves them out.
@@ -379,8 +354,7 @@ namespace Weaverbird.Tests
         {
             var result = Movements.Window<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
 
-            Assert.Equal(24, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 24, 6);
             AssertHasVertex(result, 0.75f, 0.25f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
 
@@ -394,8 +368,7 @@ namespace Weaverbird.Tests
         {
             var result = Movements.Frame<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
 
-            Assert.Equal(8 + 24, result.VertexLength);
-            Assert.Equal(24, result.FaceLength);
+            AssertCounts(result, 8 + 24, 24);
             AssertHasVertex(result, 0f, 0f, 0f);
             AssertHasVertex(result, 0.25f, 0.25f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
@@ -406,8 +379,7 @@ namespace Weaverbird.Tests
         {
             var result = Movements.Carpet<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
 
-            Assert.Equal(8 + 24 + 24, result.VertexLength);
-            Assert.Equal(48, result.FaceLength);
+            AssertCounts(result, 8 + 24 + 24, 48);
             AssertHasVertex(result, 0.25f, 0f, 0f);
             AssertHasVertex(result, 0.25f, 0.25f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
@@ -420,8 +392,7 @@ namespace Weaverbird.Tests
         {
             var result = Movements.BevelVertices<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
 
-            Assert.Equal(24, result.VertexLength);
-            Assert.Equal(8, result.FaceLength);
+            AssertCounts(result, 24, 8);
             Assert.Equal(8, result.FacesWithNSides(3));
             AssertHasVertex(result, 0.25f, 0.25f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
@@ -431,15 +402,13 @@ namespace Weaverbird.Tests
         public void FenceAndBevelEdgesJoinTheVertexFacesWithOneQuadPerEdge()
         {
             var fence = Movements.Fence<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
-            Assert.Equal(24, fence.VertexLength);
-            Assert.Equal(8 + 12, fence.FaceLength);
+            AssertCounts(fence, 24, 8 + 12);
             Assert.Equal(12, fence.FacesWithNSides(4));
             AssertHasVertex(fence, 0f, 0.25f, 0.25f);
             AssertWoundOutwards(fence, new Wb3fPoint(0.5f, 0.5f, 0.5f));
 
             var bevel = Movements.BevelEdges<Wesh>(Read("cube.obj"), EInsetType.Parallelogram, Distance(0.25f));
-            Assert.Equal(24, bevel.VertexLength);
-            Assert.Equal(20, bevel.FaceLength);
+            AssertCounts(bevel, 24, 20);
         }
 
         // ---- Spacing ----
@@ -449,8 +418,7 @@ namespace Weaverbird.Tests
         {
             var result = Spacing.Offset<Wesh>(Read("cube.obj"), EOffsetType.DistanceOnDiagonals, Distance(0.25f));
 
-            Assert.Equal(8, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 8, 6);
             float d = 0.25f / (float)Math.Sqrt(3);
             AssertPoint(new Wb3fPoint(-d, -d, -d), result.VertexAt(0));
             AssertPoint(new Wb3fPoint(1 + d, 1 + d, 1 + d), result.VertexAt(6));
@@ -471,14 +439,13 @@ namespace Weaverbird.Tests
         {
             var result = Spacing.Thicken<Wesh>(Read("cube.obj"), EOffsetType.DistanceOnDiagonals, Distance(0.25f));
 
-            Assert.Equal(16, result.VertexLength);
-            Assert.Equal(12, result.FaceLength);
+            AssertCounts(result, 16, 12);
             float d = 0.25f / (float)Math.Sqrt(3);
             AssertPoint(new Wb3fPoint(0, 0, 0), result.VertexAt(0));
             AssertPoint(new Wb3fPoint(-d, -d, -d), result.VertexAt(8));
             // The inner copy faces inward: its bottom face now points up.
-            Assert.True(Normal(result, 0).Z > 0);
-            Assert.True(Normal(result, 6).Z < 0);
+            Assert.True(new NormalsArray(result).FaceNormalAt(0).Z > 0);
+            Assert.True(new NormalsArray(result).FaceNormalAt(6).Z < 0);
         }
 
         [Fact]
@@ -486,8 +453,7 @@ namespace Weaverbird.Tests
         {
             var result = Spacing.Stellate<Wesh>(Read("cube.obj"), Distance(0.25f));
 
-            Assert.Equal(8 + 6, result.VertexLength);
-            Assert.Equal(24, result.FaceLength);
+            AssertCounts(result, 8 + 6, 24);
             AssertPoint(new Wb3fPoint(0.5f, 0.5f, -0.25f), result.VertexAt(8));
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
         }
@@ -499,8 +465,7 @@ namespace Weaverbird.Tests
         {
             var result = WbStatic.Dual<Wesh>(Read("cube.obj"), OperationSettings.Create(1));
 
-            Assert.Equal(6, result.VertexLength);
-            Assert.Equal(8, result.FaceLength);
+            AssertCounts(result, 6, 8);
             Assert.Equal(8, result.FacesWithNSides(3));
             AssertHasVertex(result, 0.5f, 0.5f, 0f);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
@@ -511,13 +476,12 @@ namespace Weaverbird.Tests
         {
             var cube = Read("cube.obj");
             cube.ReverseFace(3);
-            Assert.True(Dot(Normal(cube, 3), FaceCentre(cube, 3) - new Wb3fPoint(0.5f, 0.5f, 0.5f)) < 0);
+            Assert.True(Wb3fPoint.DotProduct(new NormalsArray(cube).FaceNormalAt(3), FaceCentre(cube, 3) - new Wb3fPoint(0.5f, 0.5f, 0.5f)) < 0);
 
             int complications;
             var result = WbStatic.WbUnifyFaceWindings<Wesh>(cube, WeshFactory.Instance, ThreadPolice.HappyOne, out complications);
 
-            Assert.Equal(8, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 8, 6);
             AssertWoundOutwards(result, new Wb3fPoint(0.5f, 0.5f, 0.5f));
         }
 
@@ -566,8 +530,7 @@ namespace Weaverbird.Tests
 
             var result = WbStatic.WbWeaveBack<Wesh, LineCurve>(lines, 4, WeshFactory.Instance, ThreadPolice.HappyOne, 0.001);
 
-            Assert.Equal(8, result.VertexLength);
-            Assert.Equal(6, result.FaceLength);
+            AssertCounts(result, 8, 6);
             Assert.Equal(6, result.FacesWithNSides(4));
             AssertHasVertex(result, 1f, 1f, 1f);
         }
@@ -600,8 +563,7 @@ namespace Weaverbird.Tests
             AssertWoundOutwards(dipyramid, new Wb3fPoint(0, 0, 0));
 
             var icosahedron = WbStatic.WbIcosahedron(Plane.WorldXY, 1f).MakeWesh<Wesh>(WeshFactory.Instance);
-            Assert.Equal(12, icosahedron.VertexLength);
-            Assert.Equal(20, icosahedron.FaceLength);
+            AssertCounts(icosahedron, 12, 20);
             AssertHasVertex(icosahedron, 0f, 0f, 1f);
             AssertWoundOutwards(icosahedron, new Wb3fPoint(0, 0, 0));
 
@@ -635,8 +597,7 @@ namespace Weaverbird.Tests
         {
             var result = WbStatic.Triangulated<Wesh>(Read("pentaprism.obj"), WeshFactory.Instance, ThreadPolice.HappyOne);
 
-            Assert.Equal(10, result.VertexLength);
-            Assert.Equal(16, result.FaceLength);
+            AssertCounts(result, 10, 16);
             Assert.Equal(16, result.FacesWithNSides(3));
             AssertWoundOutwards(result, new Wb3fPoint(1f, 1.4f, 0.5f));
         }
@@ -648,21 +609,17 @@ namespace Weaverbird.Tests
             return DistancingOperationSettings.Create<Wesh>(WeshFactory.Instance, distance);
         }
 
-        private static Wesh Triangle()
+        private static void AssertCounts(IReadOnlyWesh<Wb3fPoint> wesh, int vertices, int faces)
         {
-            var wesh = new Wesh(1, 3);
-            wesh.SetVertex(0, new Wb3fPoint(0, 0, 0));
-            wesh.SetVertex(1, new Wb3fPoint(1, 0, 0));
-            wesh.SetVertex(2, new Wb3fPoint(0, 1, 0));
-            wesh.SetFace(0, 0, 1, 2);
-            return wesh;
+            Assert.Equal(vertices, wesh.VertexLength);
+            Assert.Equal(faces, wesh.FaceLength);
         }
 
         private static bool HasVertex(IReadOnlyWesh<Wb3fPoint> wesh, float x, float y, float z)
         {
             for (int i = 0; i < wesh.VertexLength; i++)
             {
-                if (Near(wesh.VertexAt(i), new Wb3fPoint(x, y, z)))
+                if (wesh.VertexAt(i).Equals(new Wb3fPoint(x, y, z), Tolerance))
                 {
                     return true;
                 }
@@ -677,37 +634,17 @@ namespace Weaverbird.Tests
 
         private static void AssertPoint(Wb3fPoint expected, Wb3fPoint actual)
         {
-            Assert.True(Near(expected, actual), string.Format("Expected {0}, got {1}", expected, actual));
-        }
-
-        private static bool Near(Wb3fPoint a, Wb3fPoint b)
-        {
-            return Math.Abs(a.X - b.X) < Tolerance && Math.Abs(a.Y - b.Y) < Tolerance && Math.Abs(a.Z - b.Z) < Tolerance;
+            Assert.True(expected.Equals(actual, Tolerance), string.Format("Expected {0}, got {1}", expected, actual));
         }
 
         // Every face of a convex result turns away from a point inside it.
         private static void AssertWoundOutwards(IReadOnlyWesh<Wb3fPoint> wesh, Wb3fPoint inside)
         {
+            var normals = new NormalsArray(wesh);
             for (int i = 0; i < wesh.FaceLength; i++)
             {
-                Assert.True(Dot(Normal(wesh, i), FaceCentre(wesh, i) - inside) > 0, "Face " + i + " " + wesh.FaceAt(i) + " is wound inwards");
+                Assert.True(Wb3fPoint.DotProduct(normals.FaceNormalAt(i), FaceCentre(wesh, i) - inside) > 0, "Face " + i + " " + wesh.FaceAt(i) + " is wound inwards");
             }
-        }
-
-        // Newell's normal, not unitized.
-        private static Wb3fPoint Normal(IReadOnlyWesh<Wb3fPoint> wesh, int face)
-        {
-            WeshFace f = wesh.FaceAt(face);
-            float x = 0, y = 0, z = 0;
-            for (int i = 0; i < f.EdgesVerticesCount; i++)
-            {
-                Wb3fPoint a = wesh.VertexAt(f[i]);
-                Wb3fPoint b = wesh.VertexAt(f[(i + 1) % f.EdgesVerticesCount]);
-                x += (a.Y - b.Y) * (a.Z + b.Z);
-                y += (a.Z - b.Z) * (a.X + b.X);
-                z += (a.X - b.X) * (a.Y + b.Y);
-            }
-            return new Wb3fPoint(x, y, z);
         }
 
         private static Wb3fPoint FaceCentre(IReadOnlyWesh<Wb3fPoint> wesh, int face)
@@ -721,11 +658,6 @@ namespace Weaverbird.Tests
             return sum / f.EdgesVerticesCount;
         }
 
-        private static float Dot(Wb3fPoint a, Wb3fPoint b)
-        {
-            return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        }
-
         private static List<List<Wb3fPoint>> Faces(IReadOnlyWesh<Wb3fPoint> wesh)
         {
             var faces = new List<List<Wb3fPoint>>();
@@ -735,15 +667,6 @@ namespace Weaverbird.Tests
                 faces.Add(Enumerable.Range(0, f.EdgesVerticesCount).Select(k => wesh.VertexAt(f[k])).ToList());
             }
             return faces;
-        }
-
-        private static Wesh Read(string name)
-        {
-            using (var stream = File.OpenRead(CoreMeshTests.DataPath(name)))
-            {
-                IDocument document = ObjDocumentFormat.GroupingInstance.ReadDocument(stream);
-                return (Wesh)document[0].Geometry;
-            }
         }
     }
 }

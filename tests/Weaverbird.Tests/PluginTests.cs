@@ -24,7 +24,7 @@ namespace Weaverbird.Tests
         [Fact]
         public void FirstLoadRunsTheFirstRunOnce_NextLoadDoesNot()
         {
-            string config = NewTempFolder(), data = NewTempFolder();
+            string config = RegistratorTests.NewTempFolder(), data = RegistratorTests.NewTempFolder();
 
             LoadReport first = LoadInNewHost(config, data);
 
@@ -95,13 +95,6 @@ namespace Weaverbird.Tests
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfig);
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
             }
-        }
-
-        private static string NewTempFolder()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "wbtest-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
         }
     }
 }

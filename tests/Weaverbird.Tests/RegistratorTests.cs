@@ -9,7 +9,7 @@ namespace Weaverbird.Tests
     // 005 and 006 started as a user starts them, with their folders pointed at temporary ones.
     public class RegistratorTests
     {
-        static string NewTempFolder()
+        internal static string NewTempFolder()
         {
             var dir = Path.Combine(Path.GetTempPath(), "wbtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
