@@ -26,9 +26,9 @@ internal class CombinationGenerator
         this.total = total;
         this.size = size;
         this.indices = new int[size];
-        long a = NumberUtil.Factorial(total);
-        long b = NumberUtil.Factorial(size);
-        long c = NumberUtil.Factorial(total - size);
+        long a = NumberUtil.smethod_8(total);
+        long b = NumberUtil.smethod_8(size);
+        long c = NumberUtil.smethod_8(total - size);
         // count = total! / (size! (total-size)!); for example 5 choose 2 = 120 / (2·6) = 10. Large
         // totals make the factorials overflow a long.
         this.count = a / (b * c);

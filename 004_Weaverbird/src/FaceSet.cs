@@ -49,8 +49,9 @@ internal class FaceSet
 	internal void AddFromIndices(Stack<int> indices)
 	{
 		WeshFace face = FaceSet.CreateFace(indices);
-		// The face is put in canonical order; whether it was reversed is kept as the orientation.
-		bool orReverseOrientation = face.MakeCanonical(true);
+		// The return value is kept as the orientation. Whether method_1 also changes face cannot
+		// be seen here.
+		bool orReverseOrientation = face.method_1(true);
 		this.AddFace(face, orReverseOrientation);
 	}
 	private void AddFace(WeshFace face, bool orientation)
@@ -90,7 +91,7 @@ internal class FaceSet
 					while (enumerator2.MoveNext())
 					{
 						WeshFace other = enumerator2.Current;
-						other.MakeCanonical(true);
+						other.method_1(true);
 						if (this.Contains(other))
 						{
 							list.Add(face);

@@ -326,7 +326,7 @@ namespace Weaverbird.Commands
                         interceptor.ContinueRequest = continueRequest;
                         // A handler is added for every shape and never removed during the loop;
                         // they are cleared together in the finally block.
-                        eventHandler.KeyIntercepted += new CancelKeyWatcher.CancelKeyHandler(interceptor.Instance_KeyIntercepted);
+                        eventHandler.Event_0 += new CancelKeyWatcher.CancelKeyHandler(interceptor.Instance_KeyIntercepted);
                         // Timing is reported only for levels above 3, where a run can be slow.
                         if (PluginSettings.Instance.Level > 3)
                         {
@@ -412,7 +412,7 @@ namespace Weaverbird.Commands
                 }
                 finally
                 {
-                    eventHandler.Stop();
+                    eventHandler.method_0();
                     eventHandler.Dispose();
                 }
 
@@ -480,7 +480,7 @@ namespace Weaverbird.Commands
             public void Instance_KeyIntercepted(CancelKeyWatcher.CancelKeyEventArgs e)
             {
                 // First press: ask the running job to stop and return. A second press, with the
-                // request already made, makes the watcher beep.
+                // request already made, calls the watcher's method_0.
                 if (this.ContinueRequest.AllowContinue)
                 {
                     this.ContinueRequest.AllowContinue = false;
@@ -490,7 +490,7 @@ namespace Weaverbird.Commands
                     });
                     return;
                 }
-                CancelKeyWatcher.Beep();
+                CancelKeyWatcher.Class267_0.method_0();
                 WbPrompt.Comment(new string[]
                 {
                 "This cancellation is already in progress, it should not take too long..."

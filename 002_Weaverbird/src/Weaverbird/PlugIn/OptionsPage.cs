@@ -3,9 +3,9 @@ namespace Weaverbird.PlugIn
     /// <summary>
     /// Weaverbird's page in the host's options dialog.
     /// </summary>
-    public class OptionsPage : RMA.UI.MRhinoOptionsDialogPage
+    public class Dialog0 : RMA.UI.MRhinoOptionsDialogPage
     {
-        public OptionsPage()
+        public Dialog0()
         {
         }
     }

@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace Weaverbird.Experience.Script
 {
     /// <summary>
-    /// Raises KeyIntercepted each time Escape is pressed while the host's message queue is pumped,
-    /// as the commands' police objects pump it during a bake, until Stop or Dispose.
+    /// Raises Event_0 each time Escape is pressed while the host's message queue is pumped,
+    /// as the commands' police objects pump it during a bake, until method_0 or Dispose.
     /// </summary>
     public sealed class CancelKeyWatcher : IMessageFilter, IDisposable
     {
@@ -20,7 +20,7 @@ namespace Weaverbird.Experience.Script
         {
         }
 
-        public event CancelKeyHandler KeyIntercepted;
+        public event CancelKeyHandler Event_0;
 
         public CancelKeyWatcher()
         {
@@ -33,7 +33,7 @@ namespace Weaverbird.Experience.Script
         /// </summary>
         bool IMessageFilter.PreFilterMessage(ref Message m)
         {
-            CancelKeyHandler handler = KeyIntercepted;
+            CancelKeyHandler handler = Event_0;
             if (m.Msg == WM_KEYDOWN && (Keys)(int)(long)m.WParam == Keys.Escape && handler != null)
             {
                 handler(new CancelKeyEventArgs());
@@ -44,27 +44,30 @@ namespace Weaverbird.Experience.Script
         /// <summary>
         /// Stops watching and forgets every handler.
         /// </summary>
-        public void Stop()
+        public void method_0()
         {
             if (watching)
             {
                 Application.RemoveMessageFilter(this);
                 watching = false;
             }
-            KeyIntercepted = null;
+            Event_0 = null;
         }
 
         public void Dispose()
         {
-            Stop();
+            method_0();
         }
 
-        /// <summary>
-        /// Tells the user that a press was heard while the cancellation already runs.
-        /// </summary>
-        public static void Beep()
+        public static class Class267_0
         {
-            SystemSounds.Beep.Play();
+            /// <summary>
+            /// Tells the user that a press was heard while the cancellation already runs.
+            /// </summary>
+            public static void method_0()
+            {
+                SystemSounds.Beep.Play();
+            }
         }
     }
 }
