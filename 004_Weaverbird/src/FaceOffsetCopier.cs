@@ -60,16 +60,16 @@ internal sealed class FaceSidePointCopier<T, U, V> : WeaverTaskBase<T, U, V>
                 int currentSide = face.GetRevisionValue(current, this.topology);
                 int previousSide = face.GetRevisionValue(previous, this.topology);
 
-                // Debug-only checks that GetTwin maps each edge and side back to its corner
+                // Debug-only checks that smethod_23 maps each edge and side back to its corner
                 // index.
-                System.Diagnostics.Debug.Assert(TopologyEdge.GetTwin(previousEdge, previousSide) == previous);
-                System.Diagnostics.Debug.Assert(TopologyEdge.GetTwin(currentEdge, currentSide) == current);
+                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(previousEdge, previousSide) == previous);
+                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(currentEdge, currentSide) == current);
 
                 TopologyEdge previousTopologyEdge = new TopologyEdge(faceIndex, previous, previousEdge,
-                    TopologyEdge.GetHalfEdge(previousEdge, previousSide), TopologyEdge.GetTwin(previousEdge, previousSide));
+                    TopologyEdge.smethod_22(previousEdge, previousSide), TopologyEdge.smethod_23(previousEdge, previousSide));
 
                 TopologyEdge currentTopologyEdge = new TopologyEdge(faceIndex, current, currentEdge,
-                    TopologyEdge.GetHalfEdge(currentEdge, currentSide), TopologyEdge.GetTwin(currentEdge, currentSide));
+                    TopologyEdge.smethod_22(currentEdge, currentSide), TopologyEdge.smethod_23(currentEdge, currentSide));
 
                 this.output.SetVertex(vertexIndex++, previousTopologyEdge.LeftPoint(this.topology));
                 this.output.SetVertex(vertexIndex++, currentTopologyEdge.LeftPoint(this.topology));
