@@ -224,9 +224,9 @@ namespace WeaverbirdBeakCommon
                     "Smooth Naked Edges", "S",
                     "Defines how to treat the naked edges");
                 pManager.RegisterParam(goo);
-                // Index 2 assumes the Level input was registered; with ShowLevelField false this
-                // param sits at index 1.
-                pManager.get_Param(2).Optional = true;
+                // The param sits at index 2 after a Level input; with ShowLevelField false it
+                // sits at index 1.
+                pManager.get_Param(ShowLevelField ? 2 : 1).Optional = true;
 
             }
         }
