@@ -79,6 +79,11 @@ namespace WeaverbirdBeakCommon.Special
                     // as O and R and at least as many items.
                     Curve c1 = groupT[indx1];
                     Curve c2 = groupT[indx2];
+                    if (c1 == null || c2 == null)
+                    {
+                        AddRuntimeMessage( GH_RuntimeMessageLevel.Remark, "A curve was already merged and this pair was skipped." );
+                        continue;
+                    }
 
                     Polyline R_1;
                     Polyline R_2;
