@@ -217,6 +217,14 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
 
     public Wb3fPoint PullToArea(Wb3fPoint original)
     {
+        if (areaQueryPoint == null)
+        {
+            areaQueryPoint = new RMA.OpenNURBS.On3dPoint();
+        }
+        if (areaResultPoint == null)
+        {
+            areaResultPoint = new RMA.OpenNURBS.On3dPoint();
+        }
         areaQueryPoint.Set((double)original.X, (double)original.Y, (double)original.Z);
         ClosestPointOnBrep(areaQueryPoint, areaResultPoint);
         return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(areaResultPoint);
@@ -244,6 +252,14 @@ internal sealed class BrepWesh : IEquatableWeshBase, IReadOnlyWesh<Wb3fPoint>, I
                 }
                 nakedEdges = list.ToArray();
             }
+        }
+        if (edgeQueryPoint == null)
+        {
+            edgeQueryPoint = new RMA.OpenNURBS.On3dPoint();
+        }
+        if (edgeResultPoint == null)
+        {
+            edgeResultPoint = new RMA.OpenNURBS.On3dPoint();
         }
         edgeQueryPoint.Set((double)original.X, (double)original.Y, (double)original.Z);
         double closestDistance = double.PositiveInfinity;

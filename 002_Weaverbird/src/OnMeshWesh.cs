@@ -228,6 +228,10 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     Wb3fPoint IPointPullable.PullToArea(Wb3fPoint original)
     {
         RMA.OpenNURBS.On3dPoint query = Weaverbird.DotNetSdkSupport.Support.Export(original);
+        if (OnMeshWesh.onMESH_POINT_0 == null)
+        {
+            OnMeshWesh.onMESH_POINT_0 = new RMA.OpenNURBS.OnMESH_POINT();
+        }
         RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, query, OnMeshWesh.onMESH_POINT_0);
         return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(OnMeshWesh.onMESH_POINT_0.m_P);
     }
