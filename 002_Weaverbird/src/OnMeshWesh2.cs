@@ -216,7 +216,7 @@ sealed class OnMeshWesh2 : IEquatableWeshBase, IWesh<Wb3fPoint>, IWesh<Wb2fPoint
 	}
 
 	public int VertexLength{
-		get{return meshVertices.Capacity();}
+		get{return meshVertices.Count();}
 	}
 
 	#endregion Properties
@@ -263,21 +263,22 @@ sealed class OnMeshWesh2 : IEquatableWeshBase, IWesh<Wb3fPoint>, IWesh<Wb2fPoint
 			// A triangle is stored as a quad whose last two indices are equal, so index 3 repeats
 			// index 2. The face object is reused for every append, so each face must set all four
 			// indices.
-			OnMeshFace onMeshFace=new OnMeshFace(meshFaces.First());
+			OnMeshFace onMeshFace=new OnMeshFace();
+			int vertexOffset=meshVertices.Count();
 			for(int i=0;i<weshToAdd.FaceLength;i++){
 				WeshFace face=weshToAdd.FaceAt(i);
 				if(face.EdgesVerticesCount==3){
-					onMeshFace.set_vi(0,face[0]);
-					onMeshFace.set_vi(1,face[1]);
-					onMeshFace.set_vi(2,face[2]);
-					onMeshFace.set_vi(3,face[2]);
+					onMeshFace.set_vi(0,face[0]+vertexOffset);
+					onMeshFace.set_vi(1,face[1]+vertexOffset);
+					onMeshFace.set_vi(2,face[2]+vertexOffset);
+					onMeshFace.set_vi(3,face[2]+vertexOffset);
 					meshFaces.Append(onMeshFace);
 					continue;
 				}
-				onMeshFace.set_vi(0,face[0]);
-				onMeshFace.set_vi(1,face[1]);
-				onMeshFace.set_vi(2,face[2]);
-				onMeshFace.set_vi(3,face[3]);
+				onMeshFace.set_vi(0,face[0]+vertexOffset);
+				onMeshFace.set_vi(1,face[1]+vertexOffset);
+				onMeshFace.set_vi(2,face[2]+vertexOffset);
+				onMeshFace.set_vi(3,face[3]+vertexOffset);
 				meshFaces.Append(onMeshFace);
 			}
 			onMeshFace.Dispose();

@@ -17,7 +17,7 @@ namespace RMA.OpenNURBS
     {
         internal readonly int[] vi = new int[4];
 
-        internal OnMeshFace() { }
+        public OnMeshFace() { }
 
         public OnMeshFace(IOnMeshFace f)
         {
