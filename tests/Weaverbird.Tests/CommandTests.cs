@@ -62,7 +62,7 @@ namespace Weaverbird.Tests
         [InlineData("covering-joined.obj", "wbVertices", "AutoWeld=No", "8 × point", "2,1,0")]
         [InlineData("grid.obj", "wbNakedBorder", "", "curve, 9 points, closed, selected", "2,2,0")]
         [InlineData("cube.obj", "wbDual", "", "8 × curve, 4 points, closed, selected", "0.5,0.5,0")]
-        [InlineData("brep-pentaprism.obj", "wbLoadBrep", "", "brep_object | mesh, 10 vertices, 16 faces (0 quads, 16 triangles), closed", "-1,2,1")]
+        [InlineData("brep-pentaprism.obj", "wbLoadBrep", "", "mesh, 10 vertices, 16 faces (0 quads, 16 triangles), closed", "-1,2,1")]
         [InlineData("grid-lines.obj", "wbMeshFromLines", "", "12 × curve, 2 points, open | mesh, 9 vertices, 4 faces (4 quads, 0 triangles), open", "1,1,0")]
         public void CommandGivesItsResult(string model, string command, string answers, string document, string point)
         {
@@ -104,7 +104,6 @@ namespace Weaverbird.Tests
         }
 
         // Replace on: the result takes the source's place; off: the source stays and the result is added beside it.
-        // wbLoadBrep keeps its source either way, its Replace only words the message.
         [Theory]
         [InlineData("cube.obj", "wbFrame", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | mesh, 32 vertices, 24 faces (24 quads, 0 triangles), open, selected")]
         [InlineData("cube.obj", "wbEdges", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | 12 × curve, 2 points, open")]

@@ -94,7 +94,10 @@ namespace Weaverbird.Commands.Extract {
                         // The brep is wrapped as a Wesh and exported to a mesh; a
                         // WbConsideredImplementationException marks this object as failed.
                         OnMesh output = Support.Export<Wb3fPoint>(new Wesh(new BrepWesh(argBrep)));
-                        context.m_doc.AddMeshObject(output);
+                        if (PluginSettings.Instance.Replace)
+                            context.m_doc.ReplaceObject(rs, output);
+                        else
+                            context.m_doc.AddMeshObject(output);
                     }
                     catch (WbConsideredImplementationException ex)
                     {
