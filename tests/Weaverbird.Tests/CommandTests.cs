@@ -156,11 +156,12 @@ namespace Weaverbird.Tests
         }
 
         // A Level above the command's alert threshold asks before it runs: Use_1 and Use_<threshold> change the level,
-        // Continue keeps it.
+        // Continue keeps it, Cancel goes back to the selection with the earlier level.
         [Theory]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Use_1", "Level higher than 4 might take a long time to compute", "mesh, 26 vertices, 24 faces (24 quads, 0 triangles), closed, selected")]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Use_4", "Level higher than 4 might take a long time to compute", "mesh, 1538 vertices, 1536 faces (1536 quads, 0 triangles), closed, selected")]
         [InlineData("cube.obj", "wbCatmullClark", "Level=5 Continue", "Level higher than 4 might take a long time to compute", "mesh, 6146 vertices, 6144 faces (6144 quads, 0 triangles), closed, selected")]
+        [InlineData("cube.obj", "wbCatmullClark", "Level=5 Cancel", "Level higher than 4 might take a long time to compute", "mesh, 26 vertices, 24 faces (24 quads, 0 triangles), closed, selected")]
         public void LevelAboveTheAlertThresholdAsksFirst(string model, string command, string answers, string question, string document)
         {
             HostRun run = HostRun.Start(model, command, answers);

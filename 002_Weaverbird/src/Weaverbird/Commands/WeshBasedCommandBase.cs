@@ -160,9 +160,9 @@ namespace Weaverbird.Commands
                                     level.AddCommandOption(name);
                                     int use_1_option = level.AddCommandOption(new MRhinoCommandOptionName("Use_1"));
                                     int use_x_option = level.AddCommandOption(new MRhinoCommandOptionName(string.Format("Use_{0}", this.MaximumThresholdAlertLevel.ToString())));
-                                    // Anything but an option pick, including Continue, sets
-                                    // proceed and leaves the loop; the chosen level is then never
-                                    // stored, so the earlier setting stays.
+                                    // Anything but an option pick sets proceed and goes back to
+                                    // the option prompt; the chosen level is then never stored,
+                                    // so the earlier setting stays.
                                     IRhinoGet.result result = level.GetOption();
                                     if (result != IRhinoGet.result.option)
                                     {
@@ -186,7 +186,7 @@ namespace Weaverbird.Commands
                                 }
                                 if (proceed)
                                 {
-                                    break;
+                                    continue;
                                 }
                             }
                             PluginSettings.Instance.Level = chosenLevel;
