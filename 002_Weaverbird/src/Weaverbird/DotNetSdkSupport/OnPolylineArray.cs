@@ -31,9 +31,9 @@ namespace Weaverbird.DotNetSdkSupport
 			get
 			{
 				OnPolyline onPolyline = this.onPolyline_0[index];
-				// m_count includes the closing duplicate, so the returned closed polyline carries
-				// that point too; a 4-corner face reads back as 5 points.
-				Wb3fPoint[] array = new Wb3fPoint[onPolyline.m_count];
+				// m_count includes the closing duplicate, which the returned closed polyline leaves
+				// out; a 4-corner face reads back as 4 points.
+				Wb3fPoint[] array = new Wb3fPoint[onPolyline.m_count - 1];
 				for (int i = 0; i < array.Length; i++)
 				{
 					On3dPoint onPoint = onPolyline[i];
