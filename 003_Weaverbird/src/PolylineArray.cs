@@ -20,9 +20,9 @@ internal sealed class PolylineArray : IPolylineArray<Polyline>
         get
         {
             var v = polyline[index];
-            // Every stored vertex is copied, so a host polyline that already repeats its first
-            // point yields that point twice here.
-            var f = new Wb3fPoint[v.Count];
+            // Every stored vertex is copied, except the closing point of a host polyline that
+            // already repeats its first point.
+            var f = new Wb3fPoint[v.IsClosed ? v.Count - 1 : v.Count];
             for (int i = 0; i < f.Length; i++)
             {
                 var p = v[i];

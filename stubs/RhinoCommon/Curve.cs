@@ -16,6 +16,12 @@ namespace Rhino.Geometry
             : base(initialCapacity)
         {
         }
+
+        /// <summary>Closed when the last of at least four points repeats the first.</summary>
+        public bool IsClosed
+        {
+            get { return Count > 3 && this[0] == this[Count - 1]; }
+        }
     }
 
     public abstract class Curve : GeometryBase
