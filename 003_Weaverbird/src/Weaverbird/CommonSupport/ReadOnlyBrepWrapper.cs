@@ -168,8 +168,6 @@ namespace Weaverbird.CommonSupport
         /// </summary>
         public WeshFace FaceAt(int index)
         {
-            var result = new WeshFace();
-
             System.Reflection.MethodInfo getMI = brepFacesType.GetProperty("Item").GetGetMethod();
             Type onBrepFaceTyp = Type.GetType("RMA.OpenNURBS.OnBrepFace, Rhino_DotNet", true);
             var onBrepFace = getMI.Invoke(brepFacesEnumerator, new object[] { index });
@@ -189,7 +187,7 @@ namespace Weaverbird.CommonSupport
             int[] vertexIndexList = (int[])onBrepLoopType.GetMethod("VertexIndexList", Type.EmptyTypes).Invoke(loop, null);
             var ret = new WeshFace(vertexIndexList);
 
-            return result;
+            return ret;
           
         }
 
