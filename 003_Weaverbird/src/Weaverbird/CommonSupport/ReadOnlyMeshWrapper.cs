@@ -286,9 +286,9 @@ namespace Weaverbird.CommonSupport
         public IReadOnlyWesh<Wb3fPoint> WithUnifiedFacesDirections()
         {
             mesh = mesh.DuplicateMesh();
-            // UnifyNormals runs twice, and either call returning zero or less throws; cached
+            // UnifyNormals runs once, and only a negative result throws; cached
             // normal aggregates are not reset.
-            if (mesh.UnifyNormals() <= 0 || mesh.UnifyNormals() <= 0)
+            if (mesh.UnifyNormals() < 0)
                 throw new WbProcessingException("Unify failed");
             return new MeshWrapper(mesh);
         }
