@@ -293,14 +293,15 @@ namespace Weaverbird.CommonSupport
                         _content.Append((m as ReadOnlyMeshWrapper).GetSourceMesh());
                         continue;
                     }
-                    // Faces from other sources are added with their indices unchanged, so they are
-                    // not offset by the vertices already held; vertices follow after the faces.
+                    // Faces from other sources have their indices offset by the vertices already
+                    // held; vertices follow after the faces.
+                    int offset = _meshVertexList.Count;
                     for (int k = 0; k < m.FaceLength; k++)
                     {
                         WeshFace cf = m.FaceAt(k);
                         if (cf.EdgesVerticesCount == 3)
-                            _meshFaceList.AddFace(cf[0], cf[1], cf[2]);
-                        else _meshFaceList.AddFace(cf[0], cf[1], cf[2], cf[3]);
+                            _meshFaceList.AddFace(cf[0] + offset, cf[1] + offset, cf[2] + offset);
+                        else _meshFaceList.AddFace(cf[0] + offset, cf[1] + offset, cf[2] + offset, cf[3] + offset);
                     }
                     for (int i = 0; i < m.VertexLength; i++)
                     {
