@@ -26,12 +26,15 @@ internal class CombinationGenerator
         this.total = total;
         this.size = size;
         this.indices = new int[size];
-        long a = NumberUtil.smethod_8(total);
-        long b = NumberUtil.smethod_8(size);
-        long c = NumberUtil.smethod_8(total - size);
-        // count = total! / (size! (total-size)!); for example 5 choose 2 = 120 / (2·6) = 10. Large
-        // totals make the factorials overflow a long.
-        this.count = a / (b * c);
+        long k = Math.Min(size, total - size);
+        long c = 1L;
+        for (long i = 1L; i <= k; i++)
+        {
+            c = (c * ((total - k) + i)) / i;
+        }
+        // count = total! / (size! (total-size)!); for example 5 choose 2 = 120 / (2·6) = 10. It is
+        // built up term by term, so no factorial is formed.
+        this.count = c;
         this.Reset();
     }
 

@@ -59,17 +59,6 @@ namespace Weaverbird.Numbers
 		}
 
 		/// <summary>
-		/// n!, with 0! = 1. It overflows a long above 20.
-		/// </summary>
-		public static long smethod_8(int n)
-		{
-			long result = 1;
-			for( int i = 2; i <= n; i++ )
-				result *= i;
-			return result;
-		}
-
-		/// <summary>
 		/// Midpoint of a and b.
 		/// </summary>
 		public static T Average<T>(T a, T b) where T : struct, ICalculable<T>
