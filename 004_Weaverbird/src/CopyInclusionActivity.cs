@@ -38,11 +38,11 @@ internal sealed class CopyInclusionActivity : MeshOperationBase {
     }
 
     /// <summary>
-    /// Closedness is taken from the input wesh as it stands, before any faces are filtered out.
+    /// Closedness cannot be known before the faces are filtered, so it is left unknown.
     /// </summary>
     public override bool? OutputIsClosed<TPoint, TWesh, TTopology>(
         WeshContext<TPoint, TWesh, TTopology> context) {
-        return context.Wesh.IsClosed;
+        return null;
     }
 
     /// <summary>
