@@ -197,10 +197,10 @@ internal class CurveTopology<T> : IReadOnlyVertex3fAggregate<Wb3fPoint> where T 
 				for (int k = j + 1; k < length; k++)
 				{
 					CurveTopology<T>.Adjacency adjacency = CurveTopology<T>.Classify(point, points[k], tolerance, squaredTolerance);
-					if (adjacency == CurveTopology<T>.Adjacency.Coincident)
+					if (adjacency == CurveTopology<T>.Adjacency.Coincident && vertexIndices[k] == -1)
 					{
-						// A later seed cannot take a point already claimed, because the outer loop
-						// skips assigned points but this inner loop may still overwrite.
+						// A later seed cannot take a point already claimed, because both the outer
+						// loop and this inner loop skip assigned points.
 						vertexIndices[k] = vertex;
 						count++;
 					}
