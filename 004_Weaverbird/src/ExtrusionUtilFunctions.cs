@@ -129,10 +129,12 @@ internal static class PlaneIntersectionOffset
                     eachVertLocat = (Wb3fPoint) intersectLineTwoPlanes.ClosestPointTo((Wb3dPoint) vertexLocation);
                     break;
                 case 3:
-                    // With three planes the result of TryIntersectPlanes is not checked; the out
-                    // point is used as it comes.
-                    Plane.TryIntersectPlanes(planes[0], planes[1], planes[2], out intersectPointThreePlanes);
-                    eachVertLocat = (Wb3fPoint) intersectPointThreePlanes;
+                    // With three planes their common point is taken, and the first offset origin
+                    // is the fallback when they do not meet in one point.
+                    if (Plane.TryIntersectPlanes(planes[0], planes[1], planes[2], out intersectPointThreePlanes))
+                        eachVertLocat = (Wb3fPoint) intersectPointThreePlanes;
+                    else
+                        eachVertLocat = (Wb3fPoint) planes[0].Origin;
                     break;
             }
 
