@@ -95,9 +95,9 @@ internal class FaceAdjacencyBuilder<T, U, V> : FaceTaskBase<T, U, V>
                     {
                         face = new WeshFace(vertex.EdgeCount - 1);
                     }
-                    // The write goes to counter + Progress while the reads later use slots[v]
-                    // alone, so the two agree only when Progress is zero.
-                    faces[counter + this.Progress] = face;
+                    // The local array is indexed from zero, matching the later reads through
+                    // slots[v]; Progress is applied only when writing to the output.
+                    faces[counter] = face;
                     slots[v] = counter++;
                 }
                 else
