@@ -41,13 +41,13 @@ internal class IcosahedronSolid : ISolid
 	/// are only valid during one build.
 	/// </summary>
 	[ThreadStatic]
-	private int vertexIndex;
+	private static int vertexIndex;
 
 	[ThreadStatic]
-	private IWesh<Wb3fPoint> targetWesh;
+	private static IWesh<Wb3fPoint> targetWesh;
 
 	[ThreadStatic]
-	private IWesh<Wb2fPoint> coordinatesWesh;
+	private static IWesh<Wb2fPoint> coordinatesWesh;
 
 	public IcosahedronSolid(Plane plane, double sphereRadius)
 	{
@@ -75,9 +75,9 @@ internal class IcosahedronSolid : ISolid
 
 	private void BuildIcosahedron(IWesh<Wb3fPoint> wesh)
 	{
-		this.vertexIndex = 0;
-		this.targetWesh = wesh;
-		this.coordinatesWesh = wesh.CoordinatesWesh;
+		vertexIndex = 0;
+		targetWesh = wesh;
+		coordinatesWesh = wesh.CoordinatesWesh;
 		this.AddVertex(0.0, 0.0, (float)this.radius, 0f, 1f);
 		double num = 0.0;
 		for (int i = 1; i < 6; i++)
@@ -125,10 +125,10 @@ internal class IcosahedronSolid : ISolid
 	private void AddVertex(double x, double y, double z, float u, float v)
 	{
 		Wb3fPoint value = (Wb3fPoint)this.plane.PointAt(x, y, z, this.normal);
-		this.targetWesh.SetVertex(this.vertexIndex, value);
-		IWesh<Wb2fPoint> coordinates = this.coordinatesWesh;
-		int num = this.vertexIndex;
-		this.vertexIndex = num + 1;
+		targetWesh.SetVertex(vertexIndex, value);
+		IWesh<Wb2fPoint> coordinates = coordinatesWesh;
+		int num = vertexIndex;
+		vertexIndex = num + 1;
 		coordinates.SetVertex(num, new Wb2fPoint(u, v));
 	}
 

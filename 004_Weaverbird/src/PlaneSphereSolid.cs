@@ -18,17 +18,17 @@ internal class PlaneSphereSolid : ISolid
 	private float radius;
 
 	/// <summary>
-	/// Fill state is kept in fields between FillWesh and AddVertex; a single instance filling two
-	/// meshes at once on one thread would mix vertex counters.
+	/// Fill state is kept per thread between FillWesh and AddVertex, so one instance can fill
+	/// meshes on several threads at once.
 	/// </summary>
 	[ThreadStatic]
-	private int vertexIndex;
+	private static int vertexIndex;
 
 	[ThreadStatic]
-	private IWesh<Wb3fPoint> targetWesh;
+	private static IWesh<Wb3fPoint> targetWesh;
 
 	[ThreadStatic]
-	private IWesh<Wb2fPoint> coordinatesWesh;
+	private static IWesh<Wb2fPoint> coordinatesWesh;
 
 	public PlaneSphereSolid(Plane plane, float sphereRadius)
 	{
@@ -56,9 +56,9 @@ internal class PlaneSphereSolid : ISolid
 
 	private void FillWesh(IWesh<Wb3fPoint> wesh)
 	{
-		this.vertexIndex = 0;
-		this.targetWesh = wesh;
-		this.coordinatesWesh = wesh.CoordinatesWesh;
+		vertexIndex = 0;
+		targetWesh = wesh;
+		coordinatesWesh = wesh.CoordinatesWesh;
 		double num = 0.0;
 		// Four rings of five vertices, 1.2566 rad (72 degrees) apart; the two lower rings start
 		// 0.6283 rad (36 degrees) further round so they sit between the upper ones.
@@ -192,10 +192,10 @@ internal class PlaneSphereSolid : ISolid
 		// Local x, y, z are mapped through the plane's frame, with the normal as the third axis; u
 		// and v are not used here.
 		Wb3dPoint wb3dPoint = this.plane.PointAt(x, y, z, (Wb3dPoint)this.normal);
-		this.targetWesh.SetVertex(this.vertexIndex, (Wb3fPoint)wb3dPoint);
+		targetWesh.SetVertex(vertexIndex, (Wb3fPoint)wb3dPoint);
 		// Indices are given out in call order, so the face tables above depend on the order of the
 		// four loops.
-		this.vertexIndex++;
+		vertexIndex++;
 	}
 
 	public IWesh<Wb3fPoint> MakeWesh()
