@@ -345,7 +345,7 @@ sealed partial class IndexLookup<T, U> : IEnumerable, IDictionary<T, U>, ICollec
 	    }
 
 	    public override string ToString() {
-		    return string.Format( "Node: {0} -> {1}, {2}", _value.ToString(), this.left.ToString(), this.right.ToString() );
+		    return string.Format( "Node: {0} -> {1}, {2}", _value.ToString(), this.left, this.right );
 	    }
 
 	    public string ToString( int depth ) {
