@@ -110,8 +110,8 @@ internal static class MeshQueries
             start = current;
             current = startEdge.GetOppositeVertex(previous);
             MeshQueries.AddPoint<T>(current, list, list2, topology);
-            // This marks the visited flag by a vertex index, not by an edge index.
-            visited[current] = true;
+            // This marks startEdge as visited by its edge index.
+            visited[topology.GetVertex(current).GetEdgeIndex(TopologyExtensions.FindEdgeIndexTo(topology.GetVertex(current), previous, topology), topology)] = true;
             reversed = true;
         }
         // A reversed walk is flipped back so the loop keeps its first direction.
