@@ -76,6 +76,7 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
         // Sums, per vertex, the dot product of its normal with each face normal it belongs to;
         // this scales the offset below.
         float[] MeshFaceStorageOfDotProducts = new float[firstMesh.VertexLength];
+        int[] MeshFaceCountOfDotProducts = new int[firstMesh.VertexLength];
 
         for (int i = 0; i < firstMesh.FaceLength; i++)
         {
@@ -86,6 +87,7 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
                 int curVert = cf[j];
 
                 MeshFaceStorageOfDotProducts[curVert] += Wb3fPoint.DotProduct(_normals.VertexNormalAt(curVert), _normals.FaceNormalAt(i));
+                MeshFaceCountOfDotProducts[curVert]++;
             }
         }
 
@@ -108,9 +110,10 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
                 magnitudeOfThe /= l;
 
             thirdVector.Unitize();
-            // The offset length is the mean distance times the summed dot products, so vertices
+            // The offset length is the mean distance divided by the mean dot product, so vertices
             // where faces bend sharply move further.
-            thirdVector.Multiply(magnitudeOfThe * MeshFaceStorageOfDotProducts[topology.GetVertexVertexIndex(i)]);
+            int dotIndex = topology.GetVertexVertexIndex(i);
+            thirdVector.Multiply(magnitudeOfThe * MeshFaceCountOfDotProducts[dotIndex] / MeshFaceStorageOfDotProducts[dotIndex]);
 
             for (l = 0; l < adjacencies.VertexCount;)
                 output.SetVertex(Progress + adjacencies.GetVertexIndexAt<U>(l++, topology),

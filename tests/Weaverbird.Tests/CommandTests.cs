@@ -48,6 +48,7 @@ namespace Weaverbird.Tests
         [InlineData("cube.obj", "wbWindow", "", "mesh, 24 vertices, 6 faces (6 quads, 0 triangles), open, selected", "0.995,0.995,1")]
         [InlineData("cube.obj", "wbOffset", "", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "-0.1154701,-0.1154701,-0.1154701")]
         [InlineData("grid.obj", "wbThicken", "Distance=0.5 Offset=PlanesIntersections", "mesh, 18 vertices, 16 faces (16 quads, 0 triangles), closed, selected", "2,2,0.5")]
+        [InlineData("grid.obj", "wbThicken", "Distance=0.5 Offset=HypotenuseAverage", "mesh, 18 vertices, 16 faces (16 quads, 0 triangles), closed, selected", "1,1,0.5")]
         [InlineData("cube.obj", "wbStellate", "Distance=1", "mesh, 14 vertices, 24 faces (0 quads, 24 triangles), closed, selected", "0.5,0.5,-1")]
         // Solids: a circle (centre, then radius or diameter), then the height or a top point.
         [InlineData("empty.obj", "wbPrism", "0,0,0 1 2", "mesh, 24 vertices, 6 faces (6 quads, 0 triangles), closed", "1,0,2")]
