@@ -210,14 +210,15 @@ internal class ObjDocumentFormat : IGeometryFileCodec
 				}
 				else if (c != 'o')
 				{
-					// Matches any line starting with 'v', such as "vn" or "vt" as well as "v".
-					if (c == 'v')
+					// Matches only "v" lines; "vn" and "vt" lines are ignored.
+					if (c == 'v' && (text.Length == 1 || char.IsWhiteSpace(text[1])))
 					{
 						// In grouping mode, vertices that come after faces start a new vertex
 						// list; otherwise one list is shared by all objects, matching global
 						// indices.
 						if (this.groupObjects && state == ObjDocumentFormat.ParseState.Faces)
 						{
+							this.FlushWesh(ref list, ref list2, document);
 							list = new List<Wb3fPoint>();
 						}
 						string[] array = text.Split(new char[]

@@ -119,6 +119,12 @@ namespace Weaverbird.Tests
             Assert.Equal(8, again.VertexLength);
             Assert.Equal(6, again.FaceLength);
             Assert.True(IEquatableWeshBase.ValueEquals(cube, again, Precision.ZeroToleranceInstance));
+
+            // Normal and texture lines are not vertices.
+            string text = System.Text.Encoding.ASCII.GetString(stream.ToArray());
+            text = text.Insert(text.IndexOf("\nv ") + 1, "vn 0 0 1\nvt 0 0 0\n");
+            var withNormals = (Wesh)ObjDocumentFormat.GroupingInstance.ReadDocument(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(text)))[0].Geometry;
+            Assert.True(IEquatableWeshBase.ValueEquals(cube, withNormals, Precision.ZeroToleranceInstance));
         }
 
         private static bool LeavesAndReachesInOneFace(WeshTopology topology, int vertex, int leaving, int reaching)
