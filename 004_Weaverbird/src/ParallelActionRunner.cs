@@ -109,11 +109,16 @@ internal class ParallelActionRunner<T, TPoint>
                     temp.CheckPoint();
                 }
                 Activity.Execute(temp);
-                // The inline task keeps the caller responsive until only its own count remains.
+                // The inline task keeps the caller responsive until only its own count remains or the
+                // thread timeout elapses.
                 if (Indexer.Index == 0) {
+                    DateTime start = DateTime.Now;
                     while (Thread.VolatileRead(ref Pending.Remaining) > 1) {
                         temp.ProcessEventsIfRequired();
                         temp.CheckPoint();
+                        if (CoreSettings.Default.ThreadTimeout != -1 && (DateTime.Now - start).TotalMilliseconds > CoreSettings.Default.ThreadTimeout) {
+                            break;
+                        }
                         Thread.Sleep(10);
                     }
                 }
