@@ -30,7 +30,7 @@ internal sealed class PointPair<T> where T : struct, ICalculable<T>, IEquatable<
 
   public PointPair<T> Reverse()
   {
-    return new PointPair<T>(this.Start, this.End);
+    return new PointPair<T>(this.End, this.Start);
   }
 
   public override string ToString()
