@@ -174,8 +174,6 @@ internal static class SubdivisionOperations
                 var p_6 = tempBox_2;
                 var creaseDefiner = p.CreaseDefiner;
 
-                var tempBox3 = BuildTopologyState<Wb3fPoint, WeshTopology>(p_9, p_8, p_7, ref p_6, creaseDefiner);
-
                 if (settings.HasBrep)
                 {
                     if (settings.Align == true)
@@ -191,6 +189,8 @@ internal static class SubdivisionOperations
                 {
                     tempBox_1.Compact();
                 }
+
+                var tempBox3 = BuildTopologyState<Wb3fPoint, WeshTopology>(p_9, p_8, p_7, ref p_6, creaseDefiner);
 
                 // Texture coordinates and colours are not woven on this path.
                 return new TessellationWeaver(ETessellation.TriangleKnit, ETessellationApplyTo.PentaAndMore).ConstructOutput<T, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(tempBox3, settings.Factory, settings.ContinueRequest);
@@ -249,7 +249,7 @@ internal static class SubdivisionOperations
                 var p_2 = settings.ContinueRequest;
                 var p_1 = colors;
                 var p_0 = settings;
-                var p = (IWrapperWesh<T, WbDeepRgbColor>)output;
+                var p = (IWrapperWesh<T, WbDeepRgbColor>)output.ColorsWesh;
 
                 WeaveTranslatedColors<T, WbDeepHsvColor, WbDeepHsvColorInstantiator, WeshTopology>(p_3, p_2, p_1, p_0, p);
             }
