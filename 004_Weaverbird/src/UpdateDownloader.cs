@@ -15,6 +15,8 @@ internal class UpdateDownloader
 
     private Stream file = null;
 
+    private volatile bool done = false;
+
     public UpdateDownloader() { }
 
     public Stream DownloadStream(string url)
@@ -46,11 +48,12 @@ internal class UpdateDownloader
                 buildDate,
                 (Weaverbird.EThreadSettings)Weaverbird.Properties.CoreSettings.Default.ThreadMode));
             w.OpenReadCompleted += new OpenReadCompletedEventHandler(w_OpenReadCompleted);
+            done = false;
             w.OpenReadAsync(new Uri(url));
             int z = 0;
             // Polls once a second and cancels after Max waits, so a call blocks for roughly Max
             // seconds at most.
-            while (w.IsBusy)
+            while (!done)
             {
                 WbLog.Instance.Add("Updates", string.Format("Retrieving information from server ({0}/{1})...", z, Max));
                 System.Threading.Thread.Sleep(1000);
@@ -105,6 +108,10 @@ internal class UpdateDownloader
         {
             ex.Source = "Updates";
             WbLog.Instance.Add(ex);
+        }
+        finally
+        {
+            done = true;
         }
     }
 }
