@@ -27,14 +27,17 @@ class VertexSampler
     {
         List<int> list = new List<int>(this.sampleCount);
         // Slice width, e.g. 1000 vertices and 5 samples give 200.
-        int num = this.vertexCount / this.sampleCount;  // num = number of vertices in mesh / number of landmarks
-        for (int i = 0; i < this.sampleCount; i++)
+        int samples = Math.Min(this.sampleCount, this.vertexCount);
+        int num = samples == 0 ? 0 : this.vertexCount / samples;  // num = number of vertices in mesh / number of landmarks
+        for (int i = 0; i < samples; i++)
         {
             int index = VertexSampler.random.Next(i * num, (i + 1) * num - 1);
             if (!mesh.dictionary_0.ContainsKey(this.vertexKeys[index]))
             {
                 // A picked key is gone, so rebuild the key list and retry this same slice.
                 this.Update(mesh, true);
+                samples = Math.Min(this.sampleCount, this.vertexCount);
+                num = samples == 0 ? 0 : this.vertexCount / samples;
                 i--;
             }
             else
