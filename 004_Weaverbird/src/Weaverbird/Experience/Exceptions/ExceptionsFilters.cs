@@ -81,7 +81,7 @@ namespace Weaverbird.Experience.Exceptions
                 success = false;
                 // If ConfigurationManager or RefreshSection cannot be resolved, the result is
                 // false even though the file is already deleted.
-                Type configManager = Type.GetType("System.Configuration.ConfigurationManager, System.Configuration, Version=0.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+                Type configManager = Type.GetType("System.Configuration.ConfigurationManager, System.Configuration, Version=" + typeof(object).Assembly.GetName().Version + ", Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
                 if (configManager != null)
                 {
                     MethodInfo refreshSection = configManager.GetMethod("RefreshSection", BindingFlags.Static | BindingFlags.Public | BindingFlags.InvokeMethod, null, new Type[] { typeof(string) }, null);
