@@ -12,7 +12,7 @@ namespace Weaverbird.Experience
 	{
 		private IContainer components;
 		private WebBrowser webBrowser1;
-        object documentLock = new object();
+        System.Threading.Semaphore documentLock = new System.Threading.Semaphore(1, 1);
 
 		public HtmlVisualizer()
 		{
@@ -69,7 +69,7 @@ namespace Weaverbird.Experience
 			{
                 // The lock taken here is released only in completed, after the browser reports
                 // that the document loaded. Setting the text from another thread waits until then.
-                System.Threading.Monitor.Enter(documentLock);
+                documentLock.WaitOne();
                 webBrowser1.DocumentCompleted += completed;
                 webBrowser1.DocumentText = value;
 			}
@@ -87,7 +87,7 @@ namespace Weaverbird.Experience
 		/// </summary>
 		public void completed(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
-            System.Threading.Monitor.Exit(documentLock);
+            documentLock.Release();
 
 			// All done. Don't cause more trouble.
 			webBrowser1.DocumentCompleted -= completed;
