@@ -35,7 +35,7 @@ namespace Weaverbird.Tests
         [InlineData("tetra.obj", "wbSierpinskiTriangle", "", "mesh, 10 vertices, 12 faces (0 quads, 12 triangles), open, selected", "0.5,0.5,0")]
         [InlineData("cube.obj", "wbTessellate", "FillBase=TriangleFan", "mesh, 14 vertices, 24 faces (0 quads, 24 triangles), closed, selected", "0.5,0.5,1")]
         [InlineData("cube.obj", "wbLaplacian", "Thin=0.5", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "0.1666667,0.1666667,0.1666667")]
-        [InlineData("cube.obj", "wbLaplacianHC", "", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "0.0204444,0.0204444,0.0204444")]
+        [InlineData("cube.obj", "wbLaplacianHC", "", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "0.0417778,0.0417778,0.0417778")]
         [InlineData("cube-red-corner.obj", "wbBlurMesh", "", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed, selected", "0,0,0,0.8,0,0")]
         [InlineData("grid-over-plane.obj", "wbCatmullClark", "KeepOnSrf @2 Yes @1", "mesh, 25 vertices, 16 faces (16 quads, 0 triangles), open, selected | mesh, 4 vertices, 1 faces (1 quads, 0 triangles), open", "0.5,0,1")]
         [InlineData("grid-over-plane.obj", "wbCatmullClark", "KeepOnSrf @2 No @1", "mesh, 25 vertices, 16 faces (16 quads, 0 triangles), open, selected | mesh, 4 vertices, 1 faces (1 quads, 0 triangles), open", "0.5,-1,1")]

@@ -69,7 +69,10 @@ namespace Weaverbird.Geometry.IPointMakers
             {
                 U neighbour = sources[vertex.GetEdgeAt(i, this.topology).GetOppositeVertex(index)];
                 neighbour.Multiply(weight);
-                neighbour.Add(own);
+                if (i == 0)
+                {
+                    neighbour.Add(own);
+                }
                 neighbour.Multiply(this._strength);
                 targets[index].Subtract(neighbour);
             }
