@@ -78,7 +78,9 @@ namespace Weaverbird.Geometry.IPoints
                 return this.Start.DistanceTo(this.End);
             }
             set {
-                this._line.End = this._line.Start + this._line.Direction * value;
+                Double length = this.Length;
+                if (length != 0)
+                    this._line.End = this._line.Start + this._line.Direction * (value / length);
             }
         }
 
