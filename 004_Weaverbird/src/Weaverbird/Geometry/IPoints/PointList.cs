@@ -33,6 +33,10 @@ namespace Weaverbird.Geometry.IPoints
         public PointList(int size)
         {
             this._array = new T();
+            for (int i = 0; i < size; i++)
+            {
+                this._array.Add(default(U));
+            }
         }
 
         T _array;
@@ -105,7 +109,7 @@ namespace Weaverbird.Geometry.IPoints
 
         public bool Equals(object other, IPrecision precision)
         {
-            return (other is PointArray<U>) && this.Equals((PointArray<U>)other, precision);
+            return (other is IReadOnlyVertex3fAggregate<U>) && this.Equals((IReadOnlyVertex3fAggregate<U>)other, precision);
 
         }
         #region IEquatable<IReadOnlyVertex3fAggregate<T>> Members
