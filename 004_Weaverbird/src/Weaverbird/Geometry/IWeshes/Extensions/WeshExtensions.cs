@@ -232,9 +232,11 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			// vertex placed at slot i.
 			ImmutableSorter.SortIndices<Wb3fPoint>(orig.UncoverPrivateVertexArray(), order, wb3fComparer, ImmutableSorter.SorterAlgorithm.QuickSort);
 			IWrapperWesh<T, Wb3fPoint> mesh = orig.GetConstructor().Construct(orig.FaceLength, orig.VertexLength, false, false, null, null);
+			int[] inverse = new int[orig.VertexLength];
 			for (int i = 0; i < orig.VertexLength; i++)
 			{
 				mesh.SetVertex(i, orig.VertexAt(order[i]));
+				inverse[order[i]] = i;
 			}
 			for (int j = 0; j < orig.FaceLength; j++)
 			{
@@ -242,7 +244,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				WeshFace reorderedFace = new WeshFace(weshFace.EdgesVerticesCount, true);
 				for (int k = 0; k < weshFace.EdgesVerticesCount; k++)
 				{
-					reorderedFace[k] = order[weshFace[k]];
+					reorderedFace[k] = inverse[weshFace[k]];
 				}
 				reorderedFace.method_1(false);
 				((IFacesAggregate)mesh).SetFace(j, reorderedFace);
