@@ -216,7 +216,7 @@ namespace Weaverbird.Geometry.IWeshes
         public override int GetHashCode()
         {
             int hash_ = 0;
-            for (int i = 0; i < _vertices.Length; i++)
+            for (int i = 0; i < _size; i++)
             {
                 // Rotating by position lets vertex order change the hash; rotations repeat every 8
                 // positions.
@@ -564,6 +564,10 @@ namespace Weaverbird.Geometry.IWeshes
                 }
                 _vertices = newv_;
             }
+            for (int i = _size; i < index_; i++)
+            {
+                _vertices[i] = -1;
+            }
             _vertices[index_] = value_;
 
             _size = Math.Max( _size, index_ + 1 );
@@ -657,7 +661,7 @@ namespace Weaverbird.Geometry.IWeshes
             where T : struct, ICalculable<T>, IPrecisionEquatable<T>
         {
             int[] a_ = this._vertices;
-            for (int i = 0; i < a_.Length; i++)
+            for (int i = 0; i < _size; i++)
             {
                 int idx_ = a_[i];
                 yield return wesh.VertexAt( idx_ );
