@@ -400,6 +400,12 @@ namespace Weaverbird.Geometry
         internal static bool IntersectToLine(Plane first, Plane second, out Line line)
         {
             Wb3dPoint a = Wb3dPoint.CrossProduct(second.Normal, first.Normal);
+            Wb3dPoint direction = a;
+            if (!direction.TryUnitize())
+            {
+                line = default(Line);
+                return false;
+            }
             Wb3dPoint b = Wb3dPoint.Avarage(second.Origin, first.Origin);
             Plane plane = new Plane(b, a);
             Wb3dPoint point;
@@ -452,15 +458,17 @@ namespace Weaverbird.Geometry
                     unsafe
                     {
                         Wb3dPoint center;
-                        // This stack buffer grows with the point count, so very large arrays can
-                        // overflow the stack.
-                        double* data = stackalloc double[points.Length * 3];
+                        // This buffer grows with the point count, so it is taken from the heap
+                        // and pinned rather than placed on the stack.
+                        double[] buffer = new double[points.Length * 3];
+                        fixed (double* data = buffer)
+                        {
+                            center = CopyCenteredCoordinates(points, data);
 
-                        center = CopyCenteredCoordinates(points, data);
-
-                        // With createOrigin set, the returned origin is filled with the singular
-                        // values, not a point in space.
-                        PlaneSolver.SingularValueDecomposition(data, 3, points.Length, createOrigin ? _s : null, _u, null, _w);
+                            // With createOrigin set, the returned origin is filled with the singular
+                            // values, not a point in space.
+                            PlaneSolver.SingularValueDecomposition(data, 3, points.Length, createOrigin ? _s : null, _u, null, _w);
+                        }
                         if (createOrigin)
                         {
                             origin = new Wb3dPoint(_s[0], _s[1], _s[2]);
@@ -482,7 +490,7 @@ namespace Weaverbird.Geometry
                     {
                         point = Wb3fPoint.XOne;
                     }
-                    else if (point == Wb3dPoint.YOne)
+                    else if (Wb3dPoint.CrossProduct((Wb3dPoint)point, Wb3dPoint.YOne) == Wb3dPoint.Origin)
                     {
                         point = -Wb3fPoint.XOne;
                     }
