@@ -165,9 +165,9 @@ namespace Weaverbird.Numbers
         /// </summary>
         /// <param name="a">first number</param>
         /// <param name="b">second number</param>
-        /// <returns>if (abs(a - b) &lt; <seealso cref="FloatPrecision"/> </returns>
+        /// <returns>if (abs(a - b) &lt; <seealso cref="DoublePrecision"/> </returns>
         public bool DoubleCompare(double a, double b) {
-            return Math.Abs(a - b) < precisionFloat;
+            return Math.Abs(a - b) < precisionDouble;
         }
 
         /// <summary>
