@@ -59,7 +59,7 @@ namespace Weaverbird.Storage
                         }
                         // Casts the stored geometry to IPrecisionEquatable, so geometry that does
                         // not implement it throws here instead of comparing unequal.
-                        if (!((IPrecisionEquatable) this[current].Geometry).Equals(idocument_0[current], iprecision_0))
+                        if (!((IPrecisionEquatable) this[current].Geometry).Equals(idocument_0[current].Geometry, iprecision_0))
                         {
                             a = false;
                             break;
