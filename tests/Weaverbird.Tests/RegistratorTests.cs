@@ -58,12 +58,14 @@ namespace Weaverbird.Tests
             Assert.Contains(">/opt/other|<", File.ReadAllText(SettingsFile(config)));
         }
 
-        [Fact]
-        public void EmptySettingsFileGetsTheMinimalStructure()
+        [Theory]
+        [InlineData("")]
+        [InlineData("<Fragment name=\"Settings\"><items count=\"1\"><item name=\"Other\" type_name=\"gh_string\" type_code=\"10\">x</item></items></Fragment>")]
+        public void SettingsFileWithoutTheFoldersItemGetsIt(string settings)
         {
             string config = NewTempFolder(), pf = NewTempFolder();
             Directory.CreateDirectory(Path.Combine(config, "Grasshopper"));
-            File.WriteAllText(SettingsFile(config), "");
+            File.WriteAllText(SettingsFile(config), settings);
             Assert.Equal(0, Gh(config, pf, "add"));
             Assert.Contains("<item name=\"Assemblies:Folders\"", File.ReadAllText(SettingsFile(config)));
         }

@@ -150,9 +150,10 @@ namespace GhRegistrator
                 doc.LoadXml(xm);
                 // Gets all nodes
                 XmlNodeList ns = doc.GetElementsByTagName("item");
-                // Stays all false when no matching item exists, so the call then returns false and
-                // nothing is written.
+                // When no matching item exists, one is added to the first items list before the
+                // operation runs.
                 Results res = default(Results);
+                bool found = false;
 
                 // We select the item named "Assemblies:Folders"
                 foreach (XmlNode n in ns)
@@ -166,8 +167,26 @@ namespace GhRegistrator
                         if (attrs["name"].Value == "Assemblies:Folders")
                         {
                             res = predicate.Invoke(n, containedFolder);
+                            found = true;
                             break;
                         }
+                    }
+                }
+                if (!found)
+                {
+                    XmlNodeList lists = doc.GetElementsByTagName("items");
+                    if (lists.Count > 0)
+                    {
+                        XmlElement item = doc.CreateElement("item");
+                        item.SetAttribute("name", "Assemblies:Folders");
+                        item.SetAttribute("type_name", "gh_string");
+                        item.SetAttribute("type_code", "10");
+                        lists[0].AppendChild(item);
+                        XmlAttribute count = lists[0].Attributes != null ? lists[0].Attributes["count"] : null;
+                        int c;
+                        if (count != null && int.TryParse(count.Value, out c))
+                            count.Value = (c + 1).ToString();
+                        res = predicate.Invoke(item, containedFolder);
                     }
                 }
                 // We test whether the xml was revisioned, in order to write only if so.
