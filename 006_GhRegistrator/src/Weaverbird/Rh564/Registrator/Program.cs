@@ -21,9 +21,9 @@ namespace Weaverbird.Rh564.Registrator
             }
             catch
             {
-                // Any exception, such as lacking rights to write the LocalMachine hive, yields 0,
-                // the value of Ok.
-                return 0;
+                // Any exception, such as lacking rights to write the LocalMachine hive, yields
+                // Failure rather than Ok.
+                return (int)GrasshopperLinkStatus.Failure;
             }
         }
 
