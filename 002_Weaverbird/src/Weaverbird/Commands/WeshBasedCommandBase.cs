@@ -326,7 +326,7 @@ namespace Weaverbird.Commands
                         interceptor.ContinueRequest = continueRequest;
                         // A handler is added for every shape and never removed during the loop;
                         // they are cleared together in the finally block.
-                        eventHandler.Event_0 += new CancelKeyWatcher.CancelKeyHandler(interceptor.Instance_KeyIntercepted);
+                        eventHandler.KeyIntercepted += new CancelKeyWatcher.CancelKeyHandler(interceptor.Instance_KeyIntercepted);
                         // Timing is reported only for levels above 3, where a run can be slow.
                         if (PluginSettings.Instance.Level > 3)
                         {
@@ -412,7 +412,7 @@ namespace Weaverbird.Commands
                 }
                 finally
                 {
-                    eventHandler.method_0();
+                    eventHandler.Stop();
                     eventHandler.Dispose();
                 }
 
@@ -480,7 +480,7 @@ namespace Weaverbird.Commands
             public void Instance_KeyIntercepted(CancelKeyWatcher.CancelKeyEventArgs e)
             {
                 // First press: ask the running job to stop and return. A second press, with the
-                // request already made, calls the watcher's method_0.
+                // request already made, calls the watcher's Feedback.Beep.
                 if (this.ContinueRequest.AllowContinue)
                 {
                     this.ContinueRequest.AllowContinue = false;
@@ -490,7 +490,7 @@ namespace Weaverbird.Commands
                     });
                     return;
                 }
-                CancelKeyWatcher.Class267_0.method_0();
+                CancelKeyWatcher.Feedback.Beep();
                 WbPrompt.Comment(new string[]
                 {
                 "This cancellation is already in progress, it should not take too long..."

@@ -3,9 +3,9 @@ namespace Weaverbird.PlugIn
     /// <summary>
     /// Weaverbird's page in the host's options dialog.
     /// </summary>
-    public class Dialog0 : RMA.UI.MRhinoOptionsDialogPage
+    public class OptionsPage : RMA.UI.MRhinoOptionsDialogPage
     {
-        public Dialog0()
+        public OptionsPage()
         {
         }
     }

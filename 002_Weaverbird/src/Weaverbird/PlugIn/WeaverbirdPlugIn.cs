@@ -25,7 +25,7 @@ namespace Weaverbird.PlugIn
             {
                 // Any failure while building the options page is logged, so the options dialog
                 // still opens without it.
-                pages.Add(new Dialog0());
+                pages.Add(new OptionsPage());
             }
             catch (Exception ex)
             {

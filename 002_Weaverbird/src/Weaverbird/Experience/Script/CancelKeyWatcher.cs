@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace Weaverbird.Experience.Script
 {
     /// <summary>
-    /// Raises Event_0 each time Escape is pressed while the host's message queue is pumped,
-    /// as the commands' police objects pump it during a bake, until method_0 or Dispose.
+    /// Raises KeyIntercepted each time Escape is pressed while the host's message queue is pumped,
+    /// as the commands' police objects pump it during a bake, until Stop or Dispose.
     /// </summary>
     public sealed class CancelKeyWatcher : IMessageFilter, IDisposable
     {
@@ -20,7 +20,7 @@ namespace Weaverbird.Experience.Script
         {
         }
 
-        public event CancelKeyHandler Event_0;
+        public event CancelKeyHandler KeyIntercepted;
 
         public CancelKeyWatcher()
         {
@@ -33,7 +33,7 @@ namespace Weaverbird.Experience.Script
         /// </summary>
         bool IMessageFilter.PreFilterMessage(ref Message m)
         {
-            CancelKeyHandler handler = Event_0;
+            CancelKeyHandler handler = KeyIntercepted;
             if (m.Msg == WM_KEYDOWN && (Keys)(int)(long)m.WParam == Keys.Escape && handler != null)
             {
                 handler(new CancelKeyEventArgs());
@@ -44,27 +44,27 @@ namespace Weaverbird.Experience.Script
         /// <summary>
         /// Stops watching and forgets every handler.
         /// </summary>
-        public void method_0()
+        public void Stop()
         {
             if (watching)
             {
                 Application.RemoveMessageFilter(this);
                 watching = false;
             }
-            Event_0 = null;
+            KeyIntercepted = null;
         }
 
         public void Dispose()
         {
-            method_0();
+            Stop();
         }
 
-        public static class Class267_0
+        public static class Feedback
         {
             /// <summary>
             /// Tells the user that a press was heard while the cancellation already runs.
             /// </summary>
-            public static void method_0()
+            public static void Beep()
             {
                 SystemSounds.Beep.Play();
             }
