@@ -70,7 +70,7 @@ internal partial class NormalsInclusionActivity<TAggregate, TPoint, TWesh, TTopo
     }
 
     public override void ActOntoInternal(ThreadPolice threadPolice) {
-        method_0(inclusionPredicate);
+        WriteMovedCentres(inclusionPredicate);
     }
 }
 

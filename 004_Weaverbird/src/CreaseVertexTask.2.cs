@@ -9,7 +9,7 @@ internal partial class CreaseVertexTask<T, U, V>
     /// A crease vertex follows its naked edges only: 3/4 of itself and 1/8 of each naked
     /// neighbour.
     /// </summary>
-    private void method_2(TopologyVertex vertex, int index)
+    private void SmoothCreaseVertex(TopologyVertex vertex, int index)
     {
         this.output.SetVertex(this.Progress + index, VertexTaskBase<T, U, V>.AverageNeighbours(index, vertex, null, this.topology));
     }

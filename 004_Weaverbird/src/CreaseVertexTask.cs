@@ -33,11 +33,11 @@ internal partial class CreaseVertexTask<T, U, V> : VertexAverageTask<T, U, V> wh
             TopologyVertex vertex = this.topology.GetVertex(i);
             if (this.creaseDefiner.IsStandardInternalVertex<V>(this.topology, i))
             {
-                this.method_0(vertex, i);
+                this.SmoothVertex(vertex, i);
             }
             else if (this.creaseDefiner.IsCreaseVertex<V>(this.topology, i))
             {
-                this.method_2(vertex, i);
+                this.SmoothCreaseVertex(vertex, i);
             }
             else
             {

@@ -10,7 +10,7 @@ internal static class FaceAccumulator
     /// Splits a face into a fan of triangles around its vertex 0. The first triangle takes slot
     /// faceIndex + extraFaces; extraFaces then grows by the number of triangles beyond one.
     /// </summary>
-    internal static void smethod_2<T>(ref T faces, WeshFace face, int faceIndex, ref int extraFaces) where T : IFacesAggregate
+    internal static void AddTriangleFan<T>(ref T faces, WeshFace face, int faceIndex, ref int extraFaces) where T : IFacesAggregate
     {
         for (int i = 1; i < face.EdgesVerticesCount - 1; i++)
         {

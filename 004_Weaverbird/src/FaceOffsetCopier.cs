@@ -60,16 +60,16 @@ internal sealed class FaceSidePointCopier<T, U, V> : WeaverTaskBase<T, U, V>
                 int currentSide = face.GetRevisionValue(current, this.topology);
                 int previousSide = face.GetRevisionValue(previous, this.topology);
 
-                // Debug-only checks that smethod_23 maps each edge and side back to its corner
+                // Debug-only checks that HalfEdgeAgainst maps each edge and side back to its corner
                 // index.
-                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(previousEdge, previousSide) == previous);
-                System.Diagnostics.Debug.Assert(TopologyEdge.smethod_23(currentEdge, currentSide) == current);
+                System.Diagnostics.Debug.Assert(TopologyEdge.HalfEdgeAgainst(previousEdge, previousSide) == previous);
+                System.Diagnostics.Debug.Assert(TopologyEdge.HalfEdgeAgainst(currentEdge, currentSide) == current);
 
                 TopologyEdge previousTopologyEdge = new TopologyEdge(faceIndex, previous, previousEdge,
-                    TopologyEdge.smethod_22(previousEdge, previousSide), TopologyEdge.smethod_23(previousEdge, previousSide));
+                    TopologyEdge.HalfEdgeAlong(previousEdge, previousSide), TopologyEdge.HalfEdgeAgainst(previousEdge, previousSide));
 
                 TopologyEdge currentTopologyEdge = new TopologyEdge(faceIndex, current, currentEdge,
-                    TopologyEdge.smethod_22(currentEdge, currentSide), TopologyEdge.smethod_23(currentEdge, currentSide));
+                    TopologyEdge.HalfEdgeAlong(currentEdge, currentSide), TopologyEdge.HalfEdgeAgainst(currentEdge, currentSide));
 
                 this.output.SetVertex(vertexIndex++, previousTopologyEdge.LeftPoint(this.topology));
                 this.output.SetVertex(vertexIndex++, currentTopologyEdge.LeftPoint(this.topology));

@@ -49,9 +49,9 @@ internal class FaceSet
 	internal void AddFromIndices(Stack<int> indices)
 	{
 		WeshFace face = FaceSet.CreateFace(indices);
-		// The return value is kept as the orientation. Whether method_1 also changes face cannot
-		// be seen here.
-		bool orReverseOrientation = face.method_1(true);
+		// Canonicalize reorders the face in place; whether it reversed the face is kept as the
+		// orientation.
+		bool orReverseOrientation = face.Canonicalize(true);
 		this.AddFace(face, orReverseOrientation);
 	}
 	private void AddFace(WeshFace face, bool orientation)
@@ -91,7 +91,7 @@ internal class FaceSet
 					while (enumerator2.MoveNext())
 					{
 						WeshFace other = enumerator2.Current;
-						other.method_1(true);
+						other.Canonicalize(true);
 						if (this.Contains(other))
 						{
 							list.Add(face);

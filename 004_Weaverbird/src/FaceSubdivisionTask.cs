@@ -24,7 +24,7 @@ internal class FaceSubdivisionTask<T, U, V, W> : VertexTaskBase<T, U, W>
         faces = faceSource;
         // pointsPerFace is derived from divisions + 1; SubdivideFace writes
         // (divisions+1)(divisions+2)/2 points per face, for example 6 for 2 divisions.
-        pointsPerFace = NumberUtil.smethod_7(divisions + 1);
+        pointsPerFace = NumberUtil.TriangularNumber(divisions + 1);
     }
 
     public override int StorageSize

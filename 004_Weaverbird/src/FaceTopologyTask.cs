@@ -38,8 +38,8 @@ internal sealed class FaceTopologyTask<T, U, V> : WeaverTaskBase<T, U, V>
                 // One corner triangle per side, at the corner the side starts from; the side
                 // before it is looked up by Fill.
                 new TopologyEdge(faceIndex, current, currentEdge,
-                    TopologyEdge.smethod_22(currentEdge, currentSide),
-                    TopologyEdge.smethod_23(currentEdge, currentSide)).Fill<T, U>(this.output, ref vertexIndex, this.topology);
+                    TopologyEdge.HalfEdgeAlong(currentEdge, currentSide),
+                    TopologyEdge.HalfEdgeAgainst(currentEdge, currentSide)).Fill<T, U>(this.output, ref vertexIndex, this.topology);
             }
         }
     }

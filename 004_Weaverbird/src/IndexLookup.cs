@@ -133,7 +133,7 @@ sealed partial class IndexLookup<T, U> : IEnumerable, IDictionary<T, U>, ICollec
 	    }
 	    result = new U[ n ];
 	    BoundedPriorityQueue<IndexLookup<T, U>.Node> queue = new BoundedPriorityQueue<IndexLookup<T, U>.Node>( n );
-	    PointPair<T> pointPair = PointPair<T>.smethod_0();
+	    PointPair<T> pointPair = PointPair<T>.Unbounded();
 	    float maxDistance = float.MaxValue;
 	    if ( this.root != null ) 
 		{

@@ -10,7 +10,7 @@ internal partial class NormalsInclusionActivity<TAggregate, TPoint, TWesh, TTopo
     /// Writes, for each admitted face, its centre moved along the face normal by the provider's
     /// number for that face; the points are packed one after another.
     /// </summary>
-    private void method_0(InclusionPredicate<int> predicate)
+    private void WriteMovedCentres(InclusionPredicate<int> predicate)
     {
         int position = Progress;
         for (int i = 0; i < wesh.FaceLength; i++)

@@ -20,7 +20,7 @@ internal sealed class PointPair<T> where T : struct, ICalculable<T>, IEquatable<
   /// <summary>
   /// The region without bounds: Start is minus infinity and End plus infinity on every axis.
   /// </summary>
-  public static PointPair<T> smethod_0()
+  public static PointPair<T> Unbounded()
   {
     PointPair<T> pair = new PointPair<T>();
     pair.Start.SetAllCoordinates(float.NegativeInfinity);

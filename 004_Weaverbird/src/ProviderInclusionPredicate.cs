@@ -15,7 +15,7 @@ internal sealed class ProviderInclusionPredicate : InclusionPredicate<int>
 
 	public override bool IsIn(int x)
 	{
-		return NumberUtil.smethod_3(numberProvider[x]);
+		return NumberUtil.NonZero(numberProvider[x]);
 	}
 
 	public override bool IsOut(int x)

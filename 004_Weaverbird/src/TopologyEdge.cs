@@ -27,7 +27,7 @@ internal struct TopologyEdge
     /// <summary>
     /// The directed half of an edge that runs like a side with the given direction flag.
     /// </summary>
-    public static int smethod_22(int edge, int direction)
+    public static int HalfEdgeAlong(int edge, int direction)
     {
         return edge * 2 + direction;
     }
@@ -35,7 +35,7 @@ internal struct TopologyEdge
     /// <summary>
     /// The directed half of an edge that runs against a side with the given direction flag.
     /// </summary>
-    public static int smethod_23(int edge, int direction)
+    public static int HalfEdgeAgainst(int edge, int direction)
     {
         return edge * 2 + (direction ^ 1);
     }

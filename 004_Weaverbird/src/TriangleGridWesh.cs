@@ -25,9 +25,9 @@ internal class TriangleGridWesh<T, U, V, W> : FaceTaskBase<T, U, W> where T : IF
 		this.levels = levels;
 		this.facesPerFace = levels * levels;
 		this.verticesPerFace = levels + 1;
-		// verticesPerFace becomes smethod_7(levels + 1) and is used as the stride between the
+		// verticesPerFace becomes TriangularNumber(levels + 1) and is used as the stride between the
 		// vertex blocks of consecutive faces.
-		this.verticesPerFace = NumberUtil.smethod_7(this.verticesPerFace);
+		this.verticesPerFace = NumberUtil.TriangularNumber(this.verticesPerFace);
 	}
 
 	public override int StorageSize
@@ -55,7 +55,7 @@ internal class TriangleGridWesh<T, U, V, W> : FaceTaskBase<T, U, W> where T : IF
 		{
 			// num3 is the first vertex of row i and num4 the first vertex of row i + 1, which
 			// holds one more vertex.
-			int num3 = NumberUtil.smethod_7(i) + num2;
+			int num3 = NumberUtil.TriangularNumber(i) + num2;
 			int num4 = num3 + i + 1;
 			// Row i yields 1 + 2i triangles, so levels rows give levels * levels in total; for
 			// example, 3 levels give 1 + 3 + 5 = 9.

@@ -9,7 +9,7 @@ internal partial class VertexAverageTask<T, U, V>
     /// Loop's vertex rule: (1 - n * w) * vertex + w * sum of the n neighbours, with w read from
     /// the number provider at the valence n.
     /// </summary>
-    protected void method_0(TopologyVertex vertex, int index)
+    protected void SmoothVertex(TopologyVertex vertex, int index)
     {
         U point = this.topology.VertexAt(index);
         int valence = vertex.EdgeCount;

@@ -17,7 +17,7 @@ internal partial class VertexAverageTask<T, U, V> : VertexTaskBase<T, U, V>
     }
 
     /// <summary>
-    /// One output vertex per topology vertex; method_0 does the per-vertex work.
+    /// One output vertex per topology vertex; SmoothVertex does the per-vertex work.
     /// </summary>
     public override int StorageSize
     {
@@ -29,7 +29,7 @@ internal partial class VertexAverageTask<T, U, V> : VertexTaskBase<T, U, V>
         for (int vertexIndex = 0; vertexIndex < ((IWeshTopology)this.topology).VertexLength; vertexIndex++)
         {
             TopologyVertex vertex = this.topology.GetVertex(vertexIndex);
-            method_0(vertex, vertexIndex);
+            SmoothVertex(vertex, vertexIndex);
         }
     }
 }

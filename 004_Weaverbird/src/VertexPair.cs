@@ -95,7 +95,7 @@ internal struct VertexPair
         vector = this.EndpointVector<T>(towardFirst, curveTopology);
         // Measures the angle of the edge vector against reference about normal, and hands the
         // vector back through the out parameter.
-        return VectorMath.smethod_2(reference, vector, normal);
+        return VectorMath.TurnAngle(reference, vector, normal);
     }
 
     /// <summary>

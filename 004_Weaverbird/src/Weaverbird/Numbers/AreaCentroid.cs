@@ -21,7 +21,7 @@ namespace Weaverbird.Numbers
 
 	internal static class CentroidCalculator
 	{
-		public static AreaCentroid<T, U> smethod_0<T, U>(T centroid, U area)
+		public static AreaCentroid<T, U> Create<T, U>(T centroid, U area)
 			where T : struct, ICalculable<T>
 			where U : struct, ICalculable<U>
 		{

@@ -8,7 +8,7 @@ namespace Weaverbird.Numbers
 	internal static class NumberUtil
 	{
 		/// <summary>
-		/// Below this magnitude a double counts as zero in Zero and smethod_3.
+		/// Below this magnitude a double counts as zero in Zero and NonZero.
 		/// </summary>
 		private const double ZeroTolerance = 1E-12;
 
@@ -33,7 +33,7 @@ namespace Weaverbird.Numbers
 		/// <summary>
 		/// The exact complement of Zero; NaN counts as non-zero.
 		/// </summary>
-		public static bool smethod_3(double value)
+		public static bool NonZero(double value)
 		{
 			return !Zero( value );
 		}
@@ -53,7 +53,7 @@ namespace Weaverbird.Numbers
 		/// <summary>
 		/// n(n + 1) / 2, the count of points in a triangle with n rows; for example 6 for n = 3.
 		/// </summary>
-		public static int smethod_7(int n)
+		public static int TriangularNumber(int n)
 		{
 			return n * (n + 1) / 2;
 		}

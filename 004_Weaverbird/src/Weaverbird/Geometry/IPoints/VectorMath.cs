@@ -25,7 +25,7 @@ namespace Weaverbird.Geometry.IPoints
 		/// The angle by which vector turns from reference, counterclockwise seen from the tip of
 		/// normal, from 0 up to 2 pi. Both are first projected onto the plane normal to normal.
 		/// </summary>
-		public static double smethod_2(Wb3fPoint reference, Wb3fPoint vector, Wb3fPoint normal)
+		public static double TurnAngle(Wb3fPoint reference, Wb3fPoint vector, Wb3fPoint normal)
 		{
 			Wb3dPoint n = normal;
 			n.Unitize();

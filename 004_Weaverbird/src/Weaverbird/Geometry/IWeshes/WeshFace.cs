@@ -238,7 +238,7 @@ namespace Weaverbird.Geometry.IWeshes
         /// walks it the other way when the last index is less than the second, so equal faces of
         /// either orientation read the same. Returns true when the face was reversed.
         /// </summary>
-        internal bool method_1( bool allowReverse )
+        internal bool Canonicalize( bool allowReverse )
         {
             int first = 0;
             for (int i = 1; i < _size; i++)

@@ -44,7 +44,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				// Single-precision one third, so centroid = (v0 + v1 + v2) / 3.
 				centroid.Multiply(0.333333343f);
 				double length = Math.Sqrt((double)(normal.X * normal.X + normal.Y * normal.Y + normal.Z * normal.Z));
-				return CentroidCalculator.smethod_0<Wb3fPoint, WbDouble>(centroid, new WbDouble(length));
+				return CentroidCalculator.Create<Wb3fPoint, WbDouble>(centroid, new WbDouble(length));
 			};
 			WeshExtensions._centroidCalc = centroidCalc;
 		}
@@ -65,7 +65,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.AddTriangleFan<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			// The accumulated lengths are doubled areas, hence the factor 0.5.
 			return (float)(0.5 * triangleInversor.GetResult().X);
@@ -83,7 +83,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<PointSumCombiner<Wb3fPoint>, AreaCentroid<Wb3fPoint, WbDouble>>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.AddTriangleFan<TriangleInversor<PointSumCombiner<Wb3fPoint>, AreaCentroid<Wb3fPoint, WbDouble>>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			AreaCentroid<Wb3fPoint, WbDouble> areaCentroid = triangleInversor.GetResult();
 			// Divides the weighted point sum by the total weight; with no faces the weight is zero
@@ -108,7 +108,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.AddTriangleFan<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 				// Reads the sum after only face i was added, because the previous step cleared it.
 				areas[i] = (float)(0.5 * triangleInversor.GetResult().X);
 				// Clears the sum so the next face's value is not added to this one.
@@ -153,7 +153,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 			for (int i = 0; i < thisWesh.FaceLength; i++)
 			{
 				WeshFace weshFace = thisWesh.FaceAt(i);
-				FaceAccumulator.smethod_2<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
+				FaceAccumulator.AddTriangleFan<TriangleInversor<SumCombiner<WbDouble>, WbDouble>>(ref triangleInversor, weshFace, i, ref counter);
 			}
 			// 1/6 turns the summed triple products into volume. Example: the unit right
 			// tetrahedron gives 1, so 1/6.
@@ -246,7 +246,7 @@ namespace Weaverbird.Geometry.IWeshes.Extensions
 				{
 					reorderedFace[k] = inverse[weshFace[k]];
 				}
-				reorderedFace.method_1(false);
+				reorderedFace.Canonicalize(false);
 				((IFacesAggregate)mesh).SetFace(j, reorderedFace);
 			}
 			return mesh;
