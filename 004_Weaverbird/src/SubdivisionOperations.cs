@@ -63,11 +63,11 @@ internal static class SubdivisionOperations
         // colours reuse one topology within a level.
         WeshTopology boundaryHost_ = null;
 
-        WeshContext<Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology> tempBox__ = BuildTopologyState<Wb3fPoint, WeshTopology>(source, weaver, settings, ref boundaryHost_, null);
+        WeshContext<Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology> positions = BuildTopologyState<Wb3fPoint, WeshTopology>(source, weaver, settings, ref boundaryHost_, null);
         // The coordinate and colour contexts take the crease definer built for positions, so all
         // attributes crease at the same vertices.
-        WeshContext<Wb2fPoint, IReadOnlyWesh<Wb2fPoint>, WeshTopology> tempBox___ = BuildTopologyState<Wb2fPoint, WeshTopology>(source as IReadOnlyWesh<Wb2fPoint>, weaver, settings, ref boundaryHost_, tempBox__.CreaseDefiner);
-        WeshContext<WbDeepRgbColor, IReadOnlyWesh<WbDeepRgbColor>, WeshTopology> tempBox____ = BuildTopologyState<WbDeepRgbColor, WeshTopology>(source as IReadOnlyWesh<WbDeepRgbColor>, weaver, settings, ref boundaryHost_, tempBox__.CreaseDefiner);
+        WeshContext<Wb2fPoint, IReadOnlyWesh<Wb2fPoint>, WeshTopology> coordinates = BuildTopologyState<Wb2fPoint, WeshTopology>(source as IReadOnlyWesh<Wb2fPoint>, weaver, settings, ref boundaryHost_, positions.CreaseDefiner);
+        WeshContext<WbDeepRgbColor, IReadOnlyWesh<WbDeepRgbColor>, WeshTopology> colors = BuildTopologyState<WbDeepRgbColor, WeshTopology>(source as IReadOnlyWesh<WbDeepRgbColor>, weaver, settings, ref boundaryHost_, positions.CreaseDefiner);
 
         IWesh<Wb3fPoint> wesh;
 
@@ -84,11 +84,11 @@ internal static class SubdivisionOperations
             // Kept so the previous level's mesh can be disposed once the new one exists.
             wesh_old_ = wesh;
 
-            wesh = weaver.ConstructOutput<Wesh, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(tempBox__, WeshFactory.Instance, settings.ContinueRequest);
+            wesh = weaver.ConstructOutput<Wesh, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(positions, WeshFactory.Instance, settings.ContinueRequest);
 
             if (source.HasCoordinates)
             {
-                weaver.WeaveInto<Wesh, Wb2fPoint, IReadOnlyWesh<Wb2fPoint>, WeshTopology>(tempBox___, (Wesh)wesh, settings.ContinueRequest);
+                weaver.WeaveInto<Wesh, Wb2fPoint, IReadOnlyWesh<Wb2fPoint>, WeshTopology>(coordinates, (Wesh)wesh, settings.ContinueRequest);
             }
 
             if (source.HasColors)
@@ -97,17 +97,11 @@ internal static class SubdivisionOperations
                 // happens in HSV rather than RGB.
                 if (CoreSettings.Default.ColorScheme == HsvColorScheme)
                 {
-                    var p_3 = weaver;
-                    var p_2 = settings.ContinueRequest;
-                    var p_1 = tempBox____;
-                    var p_0 = settings;
-                    var p = (Wesh)wesh;
-
-                    WeaveTranslatedColors<Wesh, WbDeepHsvColor, WbDeepHsvColorInstantiator, WeshTopology>(p_3, p_2, p_1, p_0, p);
+                    WeaveTranslatedColors<Wesh, WbDeepHsvColor, WbDeepHsvColorInstantiator, WeshTopology>(weaver, settings.ContinueRequest, colors, settings, (Wesh)wesh);
                 }
                 else
                 {
-                    weaver.WeaveInto<Wesh, WbDeepRgbColor, IReadOnlyWesh<WbDeepRgbColor>, WeshTopology>(tempBox____, (Wesh)wesh, settings.ContinueRequest);
+                    weaver.WeaveInto<Wesh, WbDeepRgbColor, IReadOnlyWesh<WbDeepRgbColor>, WeshTopology>(colors, (Wesh)wesh, settings.ContinueRequest);
                 }
             }
             if (wesh == null)
@@ -145,9 +139,9 @@ internal static class SubdivisionOperations
             {
                 boundaryHost_ = null;
             }
-            tempBox__ = BuildTopologyState<Wb3fPoint, WeshTopology>(wesh, weaver, settings, ref boundaryHost_, tempBox__.CreaseDefiner);
-            tempBox___ = BuildTopologyState<Wb2fPoint, WeshTopology>(wesh as IReadOnlyWesh<Wb2fPoint>, weaver, settings, ref boundaryHost_, tempBox__.CreaseDefiner);
-            tempBox____ = BuildTopologyState<WbDeepRgbColor, WeshTopology>(wesh as IReadOnlyWesh<WbDeepRgbColor>, weaver, settings, ref boundaryHost_, tempBox__.CreaseDefiner);
+            positions = BuildTopologyState<Wb3fPoint, WeshTopology>(wesh, weaver, settings, ref boundaryHost_, positions.CreaseDefiner);
+            coordinates = BuildTopologyState<Wb2fPoint, WeshTopology>(wesh as IReadOnlyWesh<Wb2fPoint>, weaver, settings, ref boundaryHost_, positions.CreaseDefiner);
+            colors = BuildTopologyState<WbDeepRgbColor, WeshTopology>(wesh as IReadOnlyWesh<WbDeepRgbColor>, weaver, settings, ref boundaryHost_, positions.CreaseDefiner);
         }
 
         // Runs when the factory cannot hold arbitrary n-gons and the weaver output may contain
@@ -157,58 +151,43 @@ internal static class SubdivisionOperations
         {
             // Skipped only when the weaver keeps the input face kinds and the current mesh is
             // already triangles and quads.
-            if (weaver.NgonOutput != WeshFacesNgons.SameAsInput || tempBox__.Wesh.FaceSupport != WeshFacesNgons.TrisAndQuads)
+            if (weaver.NgonOutput != WeshFacesNgons.SameAsInput || positions.Wesh.FaceSupport != WeshFacesNgons.TrisAndQuads)
             {
-                var p = tempBox__;
-                var p_0 = settings.ContinueRequest;
-                var p_1 = WeshFactory.Instance;
-                var p_2 = weaver;
-
-                var tempBox_1 = p_2.ConstructOutput<Wesh, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(p, p_1, p_0);
+                var intermediate = weaver.ConstructOutput<Wesh, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(positions, WeshFactory.Instance, settings.ContinueRequest);
                 // Null forces a new topology for the intermediate mesh instead of reusing the
                 // level's one.
-                WeshTopology tempBox_2 = null;
-                var p_9 = tempBox_1;
-                var p_8 = weaver;
-                var p_7 = settings;
-                var p_6 = tempBox_2;
-                var creaseDefiner = p.CreaseDefiner;
+                WeshTopology intermediateTopology = null;
 
                 if (settings.HasBrep)
                 {
                     if (settings.Align == true)
                     {
-                        tempBox_1.PullOnBrep(settings.Brep);
+                        intermediate.PullOnBrep(settings.Brep);
                     }
                     else
                     {
-                        tempBox_1.PullOnBrepAndStretchEdges(settings.Brep);
+                        intermediate.PullOnBrepAndStretchEdges(settings.Brep);
                     }
                 }
                 if (weaver.MayLeaveUnusedVertices)
                 {
-                    tempBox_1.Compact();
+                    intermediate.Compact();
                 }
 
-                var tempBox3 = BuildTopologyState<Wb3fPoint, WeshTopology>(p_9, p_8, p_7, ref p_6, creaseDefiner);
+                var intermediateContext = BuildTopologyState<Wb3fPoint, WeshTopology>(intermediate, weaver, settings, ref intermediateTopology, positions.CreaseDefiner);
 
                 // Texture coordinates and colours are not woven on this path.
-                return new TessellationWeaver(ETessellation.TriangleKnit, ETessellationApplyTo.PentaAndMore).ConstructOutput<T, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(tempBox3, settings.Factory, settings.ContinueRequest);
+                return new TessellationWeaver(ETessellation.TriangleKnit, ETessellationApplyTo.PentaAndMore).ConstructOutput<T, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(intermediateContext, settings.Factory, settings.ContinueRequest);
             }
         }
 
-        var p_11 = tempBox__;
-        var p_10 = settings.ContinueRequest;
-        var p_12 = settings.Factory;
-        var p_13 = weaver;
-
         IWrapperWesh<T, Wb3fPoint> iwrapperWesh;
 
-        iwrapperWesh = p_13.ConstructOutput<T, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(p_11, p_12, p_10);
+        iwrapperWesh = weaver.ConstructOutput<T, Wb3fPoint, IReadOnlyWesh<Wb3fPoint>, WeshTopology>(positions, settings.Factory, settings.ContinueRequest);
 
         // Attributes are woven before the Brep pull and compaction, while vertex indices still
         // match the contexts.
-        WeaveAttributes<T>(weaver, settings, tempBox__, tempBox___, tempBox____, iwrapperWesh);
+        WeaveAttributes<T>(weaver, settings, positions, coordinates, colors, iwrapperWesh);
 
         if (settings.HasBrep)
         {
@@ -245,13 +224,7 @@ internal static class SubdivisionOperations
         {
             if (CoreSettings.Default.ColorScheme == HsvColorScheme)
             {
-                var p_3 = weaver;
-                var p_2 = settings.ContinueRequest;
-                var p_1 = colors;
-                var p_0 = settings;
-                var p = (IWrapperWesh<T, WbDeepRgbColor>)output.ColorsWesh;
-
-                WeaveTranslatedColors<T, WbDeepHsvColor, WbDeepHsvColorInstantiator, WeshTopology>(p_3, p_2, p_1, p_0, p);
+                WeaveTranslatedColors<T, WbDeepHsvColor, WbDeepHsvColorInstantiator, WeshTopology>(weaver, settings.ContinueRequest, colors, settings, (IWrapperWesh<T, WbDeepRgbColor>)output.ColorsWesh);
             }
             else
             {
@@ -279,11 +252,8 @@ internal static class SubdivisionOperations
             translatedTopology = null;
         }
 
-        var p_0 = new ReadOnlyTypeConverterWeshDecorator<WbDeepRgbColor, U, V>(colors.Wesh);
-
-        WeshContext<U, IReadOnlyWesh<U>, TranslatedVertexTopology<WbDeepRgbColor, U, V>> tempBox__ = BuildTopologyState<U, TranslatedVertexTopology<WbDeepRgbColor, U, V>>(p_0, weaver, settings, ref translatedTopology, colors.CreaseDefiner);
-        WeshTypeTranslatorDecorator<WbDeepRgbColor, U, V, T> p_1 = new WeshTypeTranslatorDecorator<WbDeepRgbColor, U, V, T>(output);
-        weaver.WeaveInto<T, U, IReadOnlyWesh<U>, TranslatedVertexTopology<WbDeepRgbColor, U, V>>(tempBox__, p_1, police);
+        WeshContext<U, IReadOnlyWesh<U>, TranslatedVertexTopology<WbDeepRgbColor, U, V>> translated = BuildTopologyState<U, TranslatedVertexTopology<WbDeepRgbColor, U, V>>(new ReadOnlyTypeConverterWeshDecorator<WbDeepRgbColor, U, V>(colors.Wesh), weaver, settings, ref translatedTopology, colors.CreaseDefiner);
+        weaver.WeaveInto<T, U, IReadOnlyWesh<U>, TranslatedVertexTopology<WbDeepRgbColor, U, V>>(translated, new WeshTypeTranslatorDecorator<WbDeepRgbColor, U, V, T>(output), police);
     }
 
     /// <summary>
@@ -296,13 +266,13 @@ internal static class SubdivisionOperations
     {
         // Find and allocate topology
 
-        WeshContext<T, IReadOnlyWesh<T>, U> tempBox__;
+        WeshContext<T, IReadOnlyWesh<T>, U> context;
 
-        tempBox__ = new WeshContext<T, IReadOnlyWesh<T>, U>();
+        context = new WeshContext<T, IReadOnlyWesh<T>, U>();
 
         if (source != null)
         {
-            tempBox__.Wesh = source;
+            context.Wesh = source;
 
             if (weaver.NeedsTopology)
             {
@@ -312,29 +282,25 @@ internal static class SubdivisionOperations
                 {
                     // Topology is always built from positions, so this cast requires source to be
                     // a Wb3fPoint mesh when topology is null.
-                    var tempBox_0 = new ToleranceTopology((IReadOnlyWesh<Wb3fPoint>)tempBox__.Wesh, TopologyStep.Full);
+                    topology = (U)(object)new ToleranceTopology((IReadOnlyWesh<Wb3fPoint>)context.Wesh, TopologyStep.Full);
 
-                    topology = (U)(object)tempBox_0;
-
-                    tempBox__.Topology = topology;
+                    context.Topology = topology;
                     // A fresh topology takes a crease definer from the Smooth setting; the
                     // passed-in creaseDefiner is used only when reusing a topology.
-                    tempBox__.CreaseDefiner = ICreaseDefiner.ConstructFrom(settings.Smooth, (IReadOnlyWesh<Wb3fPoint>)null);
-
-                    U tempBox_1 = tempBox__.Topology;
+                    context.CreaseDefiner = ICreaseDefiner.ConstructFrom(settings.Smooth, (IReadOnlyWesh<Wb3fPoint>)null);
 
                     // Closedness is computed here because weavers read IsClosed.Value when picking
                     // tasks.
-                    tempBox_1.SetOrComputeIsClosed(null);
+                    context.Topology.SetOrComputeIsClosed(null);
                 }
                 else
                 {
-                    tempBox__.Topology = topology;
-                    tempBox__.CreaseDefiner = creaseDefiner;
+                    context.Topology = topology;
+                    context.CreaseDefiner = creaseDefiner;
                 }
             }
         }
-        return tempBox__;
+        return context;
     }
 
     /// <summary>
@@ -376,11 +342,11 @@ internal static class SubdivisionOperations
 
         ethreadSettings__ = (EThreadSettings)CoreSettings.Default.ThreadMode;
 
-        TaskRunner<T, U> tempBox_;
+        TaskRunner<T, U> runner;
 
-        tempBox_ = CreateThreadPilot<T, U>(tasks, null, ethreadSettings__, totalStorage);
+        runner = CreateThreadPilot<T, U>(tasks, null, ethreadSettings__, totalStorage);
 
-        tempBox_.ExecuteActions(police);
+        runner.ExecuteActions(police);
 
         int resultIndex;
 
