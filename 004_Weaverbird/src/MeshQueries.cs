@@ -136,7 +136,7 @@ internal static class MeshQueries
         int i = 0;
         while (i < array.Length)
         {
-            int index = topology.GetVertexValence(array[i]);
+            int index = topology.GetTopologyVertexIndex(array[i]);
             TopologyVertex vertex = topology.GetVertex(index);
             Wb3fPoint pt = points[i];
             double best = double.PositiveInfinity;

@@ -67,9 +67,9 @@ class ToleranceTopology : WeldedTopology
       WeshFace weshFace = this._facesAggregate.FaceAt(index2);
       for (int index3 = 0; index3 < weshFace.EdgesVerticesCount; ++index3)
       {
-        int num2 = this.GetVertexValence(weshFace[index3]);
+        int num2 = this.GetTopologyVertexIndex(weshFace[index3]);
         // Side from this vertex to the next, wrapping from the last vertex to the first.
-        int num3 = this.GetVertexValence(weshFace[(index3 + 1) % weshFace.EdgesVerticesCount]);
+        int num3 = this.GetTopologyVertexIndex(weshFace[(index3 + 1) % weshFace.EdgesVerticesCount]);
         if (num2 == num3)
         {
           // A collapsed side gets -1 so the second pass skips it, and it is removed from the count

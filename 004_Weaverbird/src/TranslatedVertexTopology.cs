@@ -29,9 +29,9 @@ internal class TranslatedVertexTopology<T, U, V> : Weaverbird.Geometry.IWeshes.T
 		return ((Weaverbird.Geometry.IWeshes.Topology.IWeshTopology)this.source).SetOrComputeIsClosed(isClosed);
 	}
 
-	public sealed override int GetVertexValence(int vertex)
+	public sealed override int GetTopologyVertexIndex(int vertex)
 	{
-		return this.sourceTopology.GetVertexValence(vertex);
+		return this.sourceTopology.GetTopologyVertexIndex(vertex);
 	}
 
 	public sealed override int GetVertexNeighbourAt(int vertex, int position)

@@ -46,7 +46,7 @@ class WeldedTopology : WeshTopology
     Array.Resize<TopologyVertex>(ref this._vertices, count);
   }
 
-  public override int GetVertexValence(int vertexIndex)
+  public override int GetTopologyVertexIndex(int vertexIndex)
   {
     return this.vertexRemap[vertexIndex];
   }

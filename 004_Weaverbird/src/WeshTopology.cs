@@ -123,7 +123,7 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
     }
   }
 
-  public override int GetVertexValence(int vertexIndex)
+  public override int GetTopologyVertexIndex(int vertexIndex)
   {
     // Without welding each input vertex is its own topology vertex, so this is the identity map;
     // subclasses override it to return the welded index.
@@ -391,8 +391,8 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
         // whether the edge is stored in the same direction as the face (0) or reversed (1).
         for (int current = 0; current < topologyFace.EdgeRevLength; previous = current++)
         {
-          int previousVertex = this.GetVertexValence(weshFace[previous]);
-          int currentVertex = this.GetVertexValence(weshFace[current]);
+          int previousVertex = this.GetTopologyVertexIndex(weshFace[previous]);
+          int currentVertex = this.GetTopologyVertexIndex(weshFace[current]);
           if (vertexA == previousVertex && vertexB == currentVertex)
           {
             this.SetFaceEdgeIndex(topologyFace.EdgeRevInfoStart + current, edgeIndex, 0);
@@ -416,7 +416,7 @@ class WeshTopology : IWeshTopology, IReadOnlyVertex3fAggregate<Wb3fPoint>, IRead
       // Works on a copy so remapping to welded indices does not change the source face.
       WeshFace weshFace = new WeshFace(faces.FaceAt(faceIndex));
       for (int index = 0; index < weshFace.EdgesVerticesCount; ++index)
-        weshFace[index] = this.GetVertexValence(weshFace[index]);
+        weshFace[index] = this.GetTopologyVertexIndex(weshFace[index]);
       int lastVertexIndex = weshFace.LastVertexIndex;
       for (int index = 0; index < weshFace.EdgesVerticesCount; ++index)
       {

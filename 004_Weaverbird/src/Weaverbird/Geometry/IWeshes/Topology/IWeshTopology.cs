@@ -51,7 +51,7 @@ namespace Weaverbird.Geometry.IWeshes.Topology
         /// <summary>
         /// Maps an input vertex index to its topology vertex.
         /// </summary>
-        public abstract int GetVertexValence(int vertex);
+        public abstract int GetTopologyVertexIndex(int vertex);
 
         /// <summary>
         /// The topology vertex at the given corner of a face.
