@@ -7,11 +7,11 @@ using Weaverbird.Numbers;
 
 internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2fPoint>, IReadOnlyWesh<WbDeepRgbColor>, IPointPullable
 {
-    private RMA.OpenNURBS.IOnMesh ionMesh_0;
-    private RMA.OpenNURBS.IArrayOnColor iarrayOnColor_0;
-    private RMA.OpenNURBS.IOn2fPointArray ion2fPointArray_0;
-    private RMA.OpenNURBS.IArrayOnMeshFace iarrayOnMeshFace_0;
-    private RMA.OpenNURBS.IOn3fPointArray ion3fPointArray_0;
+    private RMA.OpenNURBS.IOnMesh wrappedMesh;
+    private RMA.OpenNURBS.IArrayOnColor vertexColors;
+    private RMA.OpenNURBS.IOn2fPointArray textureCoordinates;
+    private RMA.OpenNURBS.IArrayOnMeshFace meshFaces;
+    private RMA.OpenNURBS.IOn3fPointArray vertexPositions;
 
     public OnMeshWesh(RMA.OpenNURBS.IOnMesh mesh)
     {
@@ -21,19 +21,19 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
             throw new System.ArgumentNullException("mesh");
         }
 
-        this.ionMesh_0 = mesh;
-        this.ion3fPointArray_0 = mesh.m_V;
-        this.iarrayOnMeshFace_0 = mesh.m_F;
+        this.wrappedMesh = mesh;
+        this.vertexPositions = mesh.m_V;
+        this.meshFaces = mesh.m_F;
         // Texture and colour arrays are kept only when the mesh reports having them; a null field
         // is what HasCoordinates and HasColors test.
         if (mesh.HasTextureCoordinates())
         {
-            this.ion2fPointArray_0 = this.ionMesh_0.m_T;
+            this.textureCoordinates = this.wrappedMesh.m_T;
         }
 
         if (mesh.HasVertexColors())
         {
-            this.iarrayOnColor_0 = this.ionMesh_0.m_C;
+            this.vertexColors = this.wrappedMesh.m_C;
         }
     }
 
@@ -41,7 +41,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.iarrayOnMeshFace_0.Count();
+            return this.meshFaces.Count();
         }
     }
 
@@ -49,7 +49,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return new NormalVertexAggregate(this.ionMesh_0.m_FN);
+            return new NormalVertexAggregate(this.wrappedMesh.m_FN);
         }
     }
 
@@ -66,7 +66,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.iarrayOnColor_0 != null;
+            return this.vertexColors != null;
         }
     }
 
@@ -74,7 +74,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.ion2fPointArray_0 != null;
+            return this.textureCoordinates != null;
         }
     }
 
@@ -82,7 +82,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.ionMesh_0.HasFaceNormals();
+            return this.wrappedMesh.HasFaceNormals();
         }
     }
 
@@ -90,7 +90,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.ionMesh_0.HasVertexNormals();
+            return this.wrappedMesh.HasVertexNormals();
         }
     }
 
@@ -98,7 +98,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.ionMesh_0.IsValid();
+            return this.wrappedMesh.IsValid();
         }
     }
 
@@ -106,7 +106,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return new NormalVertexAggregate(this.ionMesh_0.m_N);
+            return new NormalVertexAggregate(this.wrappedMesh.m_N);
         }
     }
 
@@ -114,7 +114,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     {
         get
         {
-            return this.ion3fPointArray_0.Count();
+            return this.vertexPositions.Count();
         }
     }
 
@@ -147,12 +147,12 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
 
     public WeshFace FaceAt(int index)
     {
-        return Weaverbird.DotNetSdkSupport.Support.Import(this.iarrayOnMeshFace_0[index]);
+        return Weaverbird.DotNetSdkSupport.Support.Import(this.meshFaces[index]);
     }
 
     public int FacesWithNSides(int n)
     {
-        return Weaverbird.DotNetSdkSupport.Support.CountMeshFaces(this.ionMesh_0, n);
+        return Weaverbird.DotNetSdkSupport.Support.CountMeshFaces(this.wrappedMesh, n);
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// </summary>
     Wb2fPoint IReadOnlyVertex3fAggregate<Wb2fPoint>.VertexAt(int index)
     {
-        return Weaverbird.DotNetSdkSupport.Support.Import(this.ion2fPointArray_0[index]);
+        return Weaverbird.DotNetSdkSupport.Support.Import(this.textureCoordinates[index]);
     }
 
     /// <summary>
@@ -168,15 +168,15 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// </summary>
     WbDeepRgbColor IReadOnlyVertex3fAggregate<WbDeepRgbColor>.VertexAt(int index)
     {
-        return Weaverbird.DotNetSdkSupport.Support.Import(this.iarrayOnColor_0[index]);
+        return Weaverbird.DotNetSdkSupport.Support.Import(this.vertexColors[index]);
     }
 
     Wb2fPoint[] IReadOnlyWesh<Wb2fPoint>.UncoverPrivateVertexArray()
     {
-        Wb2fPoint[] ptarr = new Wb2fPoint[this.ion2fPointArray_0.Count()];
+        Wb2fPoint[] ptarr = new Wb2fPoint[this.textureCoordinates.Count()];
         for (int i = 0; i < ptarr.Length; i++)
         {
-            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.ion2fPointArray_0[i]);
+            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.textureCoordinates[i]);
         }
 
         return ptarr;
@@ -184,10 +184,10 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
 
     WbDeepRgbColor[] IReadOnlyWesh<WbDeepRgbColor>.UncoverPrivateVertexArray()
     {
-        WbDeepRgbColor[] ptarr = new WbDeepRgbColor[this.iarrayOnColor_0.Count()];
+        WbDeepRgbColor[] ptarr = new WbDeepRgbColor[this.vertexColors.Count()];
         for (int i = 0; i < ptarr.Length; i++)
         {
-            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.iarrayOnColor_0[i]);
+            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.vertexColors[i]);
         }
 
         return ptarr;
@@ -195,10 +195,10 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
 
     public Wb3fPoint[] UncoverPrivateVertexArray()
     {
-        Wb3fPoint[] ptarr = new Wb3fPoint[this.ion3fPointArray_0.Count()];
+        Wb3fPoint[] ptarr = new Wb3fPoint[this.vertexPositions.Count()];
         for (int i = 0; i < ptarr.Length; i++)
         {
-            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.ion3fPointArray_0[i]);
+            ptarr[i] = Weaverbird.DotNetSdkSupport.Support.Import(this.vertexPositions[i]);
         }
 
         return ptarr;
@@ -206,12 +206,12 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
 
     public Wb3fPoint VertexAt(int index)
     {
-        return Weaverbird.DotNetSdkSupport.Support.Import(this.ion3fPointArray_0[index]);
+        return Weaverbird.DotNetSdkSupport.Support.Import(this.vertexPositions[index]);
     }
 
     internal RMA.OpenNURBS.IOnMesh GetMesh()
     {
-        return this.ionMesh_0;
+        return this.wrappedMesh;
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// other's closest point.
     /// </summary>
     [System.ThreadStaticAttribute]
-    private static RMA.OpenNURBS.OnMESH_POINT onMESH_POINT_0 = new RMA.OpenNURBS.OnMESH_POINT();
+    private static RMA.OpenNURBS.OnMESH_POINT closestPoint = new RMA.OpenNURBS.OnMESH_POINT();
 
     /// <summary>
     /// Reuses shared scratch objects, so the returned value must be taken before another pull on
@@ -228,12 +228,12 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     Wb3fPoint IPointPullable.PullToArea(Wb3fPoint original)
     {
         RMA.OpenNURBS.On3dPoint query = Weaverbird.DotNetSdkSupport.Support.Export(original);
-        if (OnMeshWesh.onMESH_POINT_0 == null)
+        if (OnMeshWesh.closestPoint == null)
         {
-            OnMeshWesh.onMESH_POINT_0 = new RMA.OpenNURBS.OnMESH_POINT();
+            OnMeshWesh.closestPoint = new RMA.OpenNURBS.OnMESH_POINT();
         }
-        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.ionMesh_0, query, OnMeshWesh.onMESH_POINT_0);
-        return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(OnMeshWesh.onMESH_POINT_0.m_P);
+        RMA.OpenNURBS.OnUtil.ON_MeshGetClosestPoint(this.wrappedMesh, query, OnMeshWesh.closestPoint);
+        return Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(OnMeshWesh.closestPoint.m_P);
     }
 
     bool IPointPullable.IsClosed
@@ -256,18 +256,18 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
     /// Naked-border polylines, built on the first edge pull and cached afterwards; later changes to
     /// the mesh are not reflected.
     /// </summary>
-    private RMA.OpenNURBS.OnPolyline[] onPolyline_0;
+    private RMA.OpenNURBS.OnPolyline[] nakedBorderPolylines;
 
     Wb3fPoint IPointPullable.PullToEdge(Wb3fPoint original)
     {
-        if (this.onPolyline_0 == null)
+        if (this.nakedBorderPolylines == null)
         {
             IList<int[]> list;
             IList<PointArray<Wb3fPoint>> list2 = Weaverbird.WbStatic.WbNakedBorders(this, out list);
-            this.onPolyline_0 = new RMA.OpenNURBS.OnPolyline[list2.Count];
-            for (int i = 0; i < this.onPolyline_0.Length; i++)
+            this.nakedBorderPolylines = new RMA.OpenNURBS.OnPolyline[list2.Count];
+            for (int i = 0; i < this.nakedBorderPolylines.Length; i++)
             {
-                this.onPolyline_0[i] = Weaverbird.DotNetSdkSupport.Support.Export(list2[i]);
+                this.nakedBorderPolylines[i] = Weaverbird.DotNetSdkSupport.Support.Export(list2[i]);
             }
         }
 
@@ -276,9 +276,9 @@ internal sealed partial class OnMeshWesh : IEquatableWeshBase, IReadOnlyWesh<Wb2
         double num = double.PositiveInfinity;
         Wb3fPoint result = Wb3fPoint.NaN;
         RMA.OpenNURBS.On3dPoint on3dPoint = Weaverbird.DotNetSdkSupport.Support.Export(original);
-        for (int i = 0; i < this.onPolyline_0.Length; i++)
+        for (int i = 0; i < this.nakedBorderPolylines.Length; i++)
         {
-            RMA.OpenNURBS.OnPolyline onPolyline = this.onPolyline_0[i];
+            RMA.OpenNURBS.OnPolyline onPolyline = this.nakedBorderPolylines[i];
             RMA.OpenNURBS.On3dPoint pt = onPolyline.ClosestPointTo(on3dPoint);
             Wb3fPoint wb3fPoint = Weaverbird.DotNetSdkSupport.Support.ImportAsFloat(pt);
             // Squared distance is enough for comparing candidates and avoids a square root per

@@ -13,8 +13,8 @@ using Weaverbird.Storage;
 /// </summary>
 internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
 {
-    private OnPolylineArray onPolylineArray_0;
-    private IWrapperWesh<Wesh, Wb3fPoint> iwrapperWesh_0;
+    private OnPolylineArray preparedPolylines;
+    private IWrapperWesh<Wesh, Wb3fPoint> innerWesh;
 
     /// <summary>
     /// Both counts go straight to the inner Wesh, so faces and vertices are sized here and filled
@@ -22,14 +22,14 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     /// </summary>
     public PolylineWeshWrapper(int faceLength, int vertexLength)
     {
-        this.iwrapperWesh_0 = new Wesh(faceLength, vertexLength);
+        this.innerWesh = new Wesh(faceLength, vertexLength);
     }
 
     public IWesh<Weaverbird.Numbers.WbDeepRgbColor> ColorsWesh
     {
         get
         {
-            return this.iwrapperWesh_0.ColorsWesh;
+            return this.innerWesh.ColorsWesh;
         }
     }
 
@@ -37,7 +37,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.CoordinatesWesh;
+            return this.innerWesh.CoordinatesWesh;
         }
     }
 
@@ -45,7 +45,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.FaceLength;
+            return this.innerWesh.FaceLength;
         }
     }
 
@@ -53,7 +53,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.FaceNormals;
+            return this.innerWesh.FaceNormals;
         }
     }
 
@@ -61,7 +61,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.FaceSupport;
+            return this.innerWesh.FaceSupport;
         }
     }
 
@@ -92,11 +92,11 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.HasFaceNormals;
+            return this.innerWesh.HasFaceNormals;
         }
         set
         {
-            this.iwrapperWesh_0.HasFaceNormals = value;
+            this.innerWesh.HasFaceNormals = value;
         }
     }
 
@@ -104,11 +104,11 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.HasNormals;
+            return this.innerWesh.HasNormals;
         }
         set
         {
-            this.iwrapperWesh_0.HasNormals = value;
+            this.innerWesh.HasNormals = value;
         }
     }
 
@@ -116,7 +116,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.InstanceHasImplementation;
+            return this.innerWesh.InstanceHasImplementation;
         }
     }
 
@@ -124,7 +124,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.IsClosed;
+            return this.innerWesh.IsClosed;
         }
     }
 
@@ -132,7 +132,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.IsValid;
+            return this.innerWesh.IsValid;
         }
     }
 
@@ -140,7 +140,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.IsWelded;
+            return this.innerWesh.IsWelded;
         }
     }
 
@@ -148,7 +148,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.Normals;
+            return this.innerWesh.Normals;
         }
     }
 
@@ -156,7 +156,7 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            return this.iwrapperWesh_0.VertexLength;
+            return this.innerWesh.VertexLength;
         }
     }
 
@@ -168,48 +168,48 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         get
         {
-            if (this.onPolylineArray_0 == null)
+            if (this.preparedPolylines == null)
             {
                 throw new System.ApplicationException("PrepareForDocument must be called prior to retrieving content");
             }
 
-            return this.onPolylineArray_0;
+            return this.preparedPolylines;
         }
     }
 
     public void Append(IEnumerable<IReadOnlyWesh<Wb3fPoint>> wesh)
     {
-        this.iwrapperWesh_0.Append(wesh);
+        this.innerWesh.Append(wesh);
     }
 
     public void CommitPrivateVertexArray(Wb3fPoint[] vertices)
     {
-        this.iwrapperWesh_0.CommitPrivateVertexArray(vertices);
+        this.innerWesh.CommitPrivateVertexArray(vertices);
     }
 
     public void Compact()
     {
-        this.iwrapperWesh_0.Compact();
+        this.innerWesh.Compact();
     }
 
     public bool SetOrComputeIsClosed(bool? whatIsKnown)
     {
-        return this.iwrapperWesh_0.SetOrComputeIsClosed(whatIsKnown);
+        return this.innerWesh.SetOrComputeIsClosed(whatIsKnown);
     }
 
     public bool Equals(object other, Weaverbird.Numbers.IPrecision precision)
     {
-        return this.iwrapperWesh_0.Equals(other, precision);
+        return this.innerWesh.Equals(other, precision);
     }
 
     public WeshFace FaceAt(int index)
     {
-        return this.iwrapperWesh_0.FaceAt(index);
+        return this.innerWesh.FaceAt(index);
     }
 
     public int FacesWithNSides(int n)
     {
-        return this.iwrapperWesh_0.FacesWithNSides(n);
+        return this.innerWesh.FacesWithNSides(n);
     }
 
     public IWeshFactory<OnPolylineArray, Wb3fPoint> GetConstructor()
@@ -225,10 +225,10 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
     {
         // The array length equals the face count, so the loop below visits each face exactly once;
         // zero faces gives an empty array.
-        this.onPolylineArray_0 = new OnPolylineArray(this.iwrapperWesh_0.FaceLength);
-        for (int i = 0; i < this.onPolylineArray_0.Length; i = i + 1)
+        this.preparedPolylines = new OnPolylineArray(this.innerWesh.FaceLength);
+        for (int i = 0; i < this.preparedPolylines.Length; i = i + 1)
         {
-            var weshFace = this.iwrapperWesh_0.FaceAt(i);
+            var weshFace = this.innerWesh.FaceAt(i);
             // Sized by the face's edge-vertex count, so a triangle gives three points and a quad
             // four; the closed type supplies the return to the start.
             var wbPolyline3fClosed = new WbPolyline3fClosed(weshFace.EdgesVerticesCount);
@@ -236,10 +236,10 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
             // follows face winding.
             for (int j = 0; j < ((IPointArrayBase<Wb3fPoint>)wbPolyline3fClosed).VertexLength; j = j + 1)
             {
-                ((IPointArrayBase<Wb3fPoint>)wbPolyline3fClosed)[j] = this.iwrapperWesh_0.VertexAt(weshFace[j]);
+                ((IPointArrayBase<Wb3fPoint>)wbPolyline3fClosed)[j] = this.innerWesh.VertexAt(weshFace[j]);
             }
 
-            this.onPolylineArray_0[i] = wbPolyline3fClosed;
+            this.preparedPolylines[i] = wbPolyline3fClosed;
         }
 
         return this;
@@ -247,41 +247,41 @@ internal class PolylineWeshWrapper : IWrapperWesh<OnPolylineArray, Wb3fPoint>
 
     public void ReverseFace(int i)
     {
-        this.iwrapperWesh_0.ReverseFace(i);
+        this.innerWesh.ReverseFace(i);
     }
 
     public void SendToDocument(IDocument document)
     {
-        this.iwrapperWesh_0.SendToDocument(document);
+        this.innerWesh.SendToDocument(document);
     }
 
     public void SetFace(int i, int A, int B, int C, int D)
     {
-        this.iwrapperWesh_0.SetFace(i, A, B, C, D);
+        this.innerWesh.SetFace(i, A, B, C, D);
     }
 
     public void SetFace(int i, int A, int B, int C)
     {
-        this.iwrapperWesh_0.SetFace(i, A, B, C);
+        this.innerWesh.SetFace(i, A, B, C);
     }
 
     public void SetFace(int i, WeshFace weshFace)
     {
-        this.iwrapperWesh_0.SetFace(i, weshFace);
+        this.innerWesh.SetFace(i, weshFace);
     }
 
     public void SetVertex(int index, Wb3fPoint location)
     {
-        this.iwrapperWesh_0.SetVertex(index, location);
+        this.innerWesh.SetVertex(index, location);
     }
 
     public Wb3fPoint[] UncoverPrivateVertexArray()
     {
-        return this.iwrapperWesh_0.UncoverPrivateVertexArray();
+        return this.innerWesh.UncoverPrivateVertexArray();
     }
 
     public Wb3fPoint VertexAt(int index)
     {
-        return this.iwrapperWesh_0.VertexAt(index);
+        return this.innerWesh.VertexAt(index);
     }
 }

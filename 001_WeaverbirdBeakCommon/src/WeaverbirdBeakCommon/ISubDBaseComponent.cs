@@ -21,7 +21,7 @@ namespace WeaverbirdBeakCommon
         #region iVars
 
         /// <summary>Refers to the way the dynamicpreviewmethod is functionning</summary>
-        private DynamicPreviewMethods dynamicPreviewMethods_0;
+        private DynamicPreviewMethods dynamicPreviewMode;
 
         #endregion
 
@@ -121,7 +121,7 @@ namespace WeaverbirdBeakCommon
             // it; a missing key falls back to 0, which is Unset.
             if(IsEnhancedByDynamicPreview == true)
             {
-                dynamicPreviewMethods_0 = (DynamicPreviewMethods)reader.GetInt32(
+                dynamicPreviewMode = (DynamicPreviewMethods)reader.GetInt32(
                     "DynamicPreview", 0);
             }
             // The dynamic preview setting is read before the base state, and the first input's
@@ -141,11 +141,11 @@ namespace WeaverbirdBeakCommon
             MessageBoxDefaultButton buttonInitialized;
             // The default button marks the current choice: No for ContinueAnyways, Cancel for
             // BlockAndCancel, Yes for LowerDown and Unset.
-            if(this.dynamicPreviewMethods_0 == DynamicPreviewMethods.ContinueAnyways)
+            if(this.dynamicPreviewMode == DynamicPreviewMethods.ContinueAnyways)
             {
                 buttonInitialized = MessageBoxDefaultButton.Button2;
             }
-            else if (this.dynamicPreviewMethods_0 == DynamicPreviewMethods.BlockAndCancel)
+            else if (this.dynamicPreviewMode == DynamicPreviewMethods.BlockAndCancel)
             {
                 buttonInitialized = MessageBoxDefaultButton.Button3;
             }
@@ -160,13 +160,13 @@ namespace WeaverbirdBeakCommon
                 "\nShould it be automatically lowered to a more" + 
                 " suiting level?\n\n" +
                 "\t[Yes - recommanded" +
-                (this.dynamicPreviewMethods_0 == DynamicPreviewMethods.LowerDown ? 
+                (this.dynamicPreviewMode == DynamicPreviewMethods.LowerDown ? 
                 " - current" : "") + 
                 "]. The level is lowered automatically." + 
-                "\n\t[No" + (this.dynamicPreviewMethods_0 == 
+                "\n\t[No" + (this.dynamicPreviewMode == 
                 DynamicPreviewMethods.ContinueAnyways ? " - current" : "")+ "] might " +
                 "slow down the preview on your system.\n\t[Cancel" + 
-                (this.dynamicPreviewMethods_0 == DynamicPreviewMethods.BlockAndCancel ? 
+                (this.dynamicPreviewMode == DynamicPreviewMethods.BlockAndCancel ? 
                 " - current" : "") + "] always stops any excessive request.\n", 
                 this.MadeUpClassName + " Dynamic Preview",
                 MessageBoxButtons.YesNoCancel, 
@@ -174,15 +174,15 @@ namespace WeaverbirdBeakCommon
             // prend la décision de l'utilisateur
             if (dialogResult == DialogResult.Yes)
             {
-                dynamicPreviewMethods_0 = DynamicPreviewMethods.LowerDown;
+                dynamicPreviewMode = DynamicPreviewMethods.LowerDown;
             }
             else if (dialogResult == DialogResult.No)
             {
-                dynamicPreviewMethods_0 = DynamicPreviewMethods.ContinueAnyways;
+                dynamicPreviewMode = DynamicPreviewMethods.ContinueAnyways;
             }
             else
             {
-                dynamicPreviewMethods_0 = DynamicPreviewMethods.BlockAndCancel;
+                dynamicPreviewMode = DynamicPreviewMethods.BlockAndCancel;
             }
             // A boolean sender of false changes the setting without recomputing; any other sender,
             // including a menu item, expires the solution.
@@ -196,7 +196,7 @@ namespace WeaverbirdBeakCommon
             if (IsEnhancedByDynamicPreview == true)
             {
                 // sauve les particularités
-                writer.SetInt32("DynamicPreview", 0, (int)this.dynamicPreviewMethods_0);
+                writer.SetInt32("DynamicPreview", 0, (int)this.dynamicPreviewMode);
             }
             bool result = base.Write(writer);
             return result;
@@ -285,8 +285,8 @@ namespace WeaverbirdBeakCommon
             {  
                 // Unset behaves like LowerDown, so a component never configured lowers its level
                 // by default.
-                if(this.dynamicPreviewMethods_0 == DynamicPreviewMethods.LowerDown || 
-                        this.dynamicPreviewMethods_0 == DynamicPreviewMethods.Unset)
+                if(this.dynamicPreviewMode == DynamicPreviewMethods.LowerDown || 
+                        this.dynamicPreviewMode == DynamicPreviewMethods.Unset)
                 {
                     // Currently always 2, so for example level 5 becomes 2 with a remark.
                     int suggestLevel = MenuSuggestedSubdivisionLevel(list);
@@ -301,7 +301,7 @@ namespace WeaverbirdBeakCommon
                         level = suggestLevel;
                     }
                 }
-                else if (this.dynamicPreviewMethods_0 == DynamicPreviewMethods.ContinueAnyways)
+                else if (this.dynamicPreviewMode == DynamicPreviewMethods.ContinueAnyways)
                 {
                     // on informe l'utilisateur que le résultat sera vraissemblablement
                     // trop dense, mais déterminé
@@ -310,7 +310,7 @@ namespace WeaverbirdBeakCommon
                             " \"Dynamic preview...\" settings"
                         );
                 }
-                else if (this.dynamicPreviewMethods_0 == DynamicPreviewMethods.BlockAndCancel)
+                else if (this.dynamicPreviewMode == DynamicPreviewMethods.BlockAndCancel)
                 {
                     // Nothing is output; the solve stops here for every level above 3.
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, 

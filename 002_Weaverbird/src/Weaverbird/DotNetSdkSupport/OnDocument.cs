@@ -27,7 +27,7 @@ namespace Weaverbird.DotNetSdkSupport
 				int num;
 				// Counts normal, locked and hidden active objects; the loop body only tallies,
 				// because the iterator exposes no count.
-				using (MRhinoObjectIterator mRhinoObjectIterator = new MRhinoObjectIterator(OnDocument.mrhinoApp_0.ActiveDoc(), IRhinoObjectIterator.object_state.normal_objects | IRhinoObjectIterator.object_state.locked_objects | IRhinoObjectIterator.object_state.hidden_objects, IRhinoObjectIterator.object_category.active_objects))
+				using (MRhinoObjectIterator mRhinoObjectIterator = new MRhinoObjectIterator(OnDocument.rhinoApp.ActiveDoc(), IRhinoObjectIterator.object_state.normal_objects | IRhinoObjectIterator.object_state.locked_objects | IRhinoObjectIterator.object_state.hidden_objects, IRhinoObjectIterator.object_category.active_objects))
 				{
 					int num2 = 0;
 					foreach (object current in mRhinoObjectIterator)
@@ -50,7 +50,7 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return OnDocument.mrhinoApp_0.ActiveDoc().GetPathName();
+				return OnDocument.rhinoApp.ActiveDoc().GetPathName();
 			}
 			set
 			{
@@ -60,18 +60,18 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return OnDocument.mrhinoApp_0.ActiveDoc().GetTitle();
+				return OnDocument.rhinoApp.ActiveDoc().GetTitle();
 			}
 			set
 			{
-				OnDocument.mrhinoApp_0.ActiveDoc().SetTitle(value);
+				OnDocument.rhinoApp.ActiveDoc().SetTitle(value);
 			}
 		}
 		public override AttributedGeometry this[Guid id]
 		{
 			get
 			{
-				MRhinoObject mRhinoObject = OnDocument.mrhinoApp_0.ActiveDoc().LookupObject(id);
+				MRhinoObject mRhinoObject = OnDocument.rhinoApp.ActiveDoc().LookupObject(id);
 				if (mRhinoObject == null)
 				{
 					throw new ArgumentException("Object is impossible to find");
@@ -139,7 +139,7 @@ namespace Weaverbird.DotNetSdkSupport
 		public virtual Guid AddSpecific(ICurve c)
 		{
 			OnCurve onCurve = Support.Export(c);
-			return OnDocument.mrhinoApp_0.ActiveDoc().AddCurveObject(onCurve).ModelObjectId();
+			return OnDocument.rhinoApp.ActiveDoc().AddCurveObject(onCurve).ModelObjectId();
 		}
 		public virtual Guid AddSpecific(Plane plane)
 		{
@@ -147,7 +147,7 @@ namespace Weaverbird.DotNetSdkSupport
 			MRhinoClippingPlaneObject mRhinoClippingPlaneObject = new MRhinoClippingPlaneObject();
 			OnPlaneSurface onPlaneSurface = new OnPlaneSurface(Support.Export(plane));
 			mRhinoClippingPlaneObject.SetPlaneSurface(onPlaneSurface);
-			if (!OnDocument.mrhinoApp_0.ActiveDoc().AddObject(mRhinoClippingPlaneObject))
+			if (!OnDocument.rhinoApp.ActiveDoc().AddObject(mRhinoClippingPlaneObject))
 			{
 				throw new ApplicationException("Cannot add plane");
 			}
@@ -155,23 +155,23 @@ namespace Weaverbird.DotNetSdkSupport
 		}
 		public virtual Guid AddSpecific(Circle circle)
 		{
-			MRhinoCurveObject mRhinoCurveObject = OnDocument.mrhinoApp_0.ActiveDoc().AddCurveObject(Support.Export(circle));
+			MRhinoCurveObject mRhinoCurveObject = OnDocument.rhinoApp.ActiveDoc().AddCurveObject(Support.Export(circle));
 			return mRhinoCurveObject.ModelObjectId();
 		}
 		public virtual Guid AddSpecific(Wb3fPoint pt)
 		{
-			MRhinoPointObject mRhinoPointObject = OnDocument.mrhinoApp_0.ActiveDoc().AddPointObject(Support.Export(pt));
+			MRhinoPointObject mRhinoPointObject = OnDocument.rhinoApp.ActiveDoc().AddPointObject(Support.Export(pt));
 			return mRhinoPointObject.ModelObjectId();
 		}
 		public virtual Guid AddSpecific(Wb3dPoint pt)
 		{
-			MRhinoPointObject mRhinoPointObject = OnDocument.mrhinoApp_0.ActiveDoc().AddPointObject(Support.Export(pt));
+			MRhinoPointObject mRhinoPointObject = OnDocument.rhinoApp.ActiveDoc().AddPointObject(Support.Export(pt));
 			return mRhinoPointObject.ModelObjectId();
 		}
 		public virtual Guid AddSpecific(IReadOnlyWesh<Wb3fPoint> wesh)
 		{
 			OnMesh mesh = Support.Export(wesh);
-			MRhinoMeshObject mRhinoMeshObject = OnDocument.mrhinoApp_0.ActiveDoc().AddMeshObject(mesh);
+			MRhinoMeshObject mRhinoMeshObject = OnDocument.rhinoApp.ActiveDoc().AddMeshObject(mesh);
 			return mRhinoMeshObject.ModelObjectId();
 		}
 		public virtual Guid AddSpecific(TextDot dot)
@@ -181,7 +181,7 @@ namespace Weaverbird.DotNetSdkSupport
 			using (On3dPoint onPoint = Support.Export(dot.Point))
 			{
 				On3dmObjectAttributes on3dmObjectAttributes = new On3dmObjectAttributes();
-				OnDocument.mrhinoApp_0.ActiveDoc().GetDefaultObjectAttributes(ref on3dmObjectAttributes);
+				OnDocument.rhinoApp.ActiveDoc().GetDefaultObjectAttributes(ref on3dmObjectAttributes);
 				MRhinoObjectAttributes mRhinoObjectAttributes = new MRhinoObjectAttributes(on3dmObjectAttributes);
 				if (dot.HasColor)
 				{
@@ -196,20 +196,20 @@ namespace Weaverbird.DotNetSdkSupport
 				MRhinoTextDot mRhinoTextDot = new MRhinoTextDot(mRhinoObjectAttributes);
 				mRhinoTextDot.SetPoint(onPoint);
 				mRhinoTextDot.SetTextString(dot.Text);
-				OnDocument.mrhinoApp_0.ActiveDoc().AddObject(mRhinoTextDot);
+				OnDocument.rhinoApp.ActiveDoc().AddObject(mRhinoTextDot);
 				return mRhinoTextDot.ModelObjectId();
 			}
 		}
 		public override void Clear()
 		{
 			// Runs the New command non-interactively; the "!" cancels any running command first.
-			OnDocument.mrhinoApp_0.RunScript("! _New", 0);
+			OnDocument.rhinoApp.RunScript("! _New", 0);
 		}
 		public override bool Contains(Guid id)
 		{
 			// Reports only presence; unlike the indexer and Remove, it never throws for an unknown
 			// id.
-			return !(OnDocument.mrhinoApp_0.ActiveDoc().LookupObject(id) == null);
+			return !(OnDocument.rhinoApp.ActiveDoc().LookupObject(id) == null);
 		}
 		public override IEnumerable<Guid> GetGuidEnumerable()
 		{
@@ -229,14 +229,14 @@ namespace Weaverbird.DotNetSdkSupport
 		}
 		public override bool Remove(Guid id)
 		{
-			MRhinoObject mRhinoObject = OnDocument.mrhinoApp_0.ActiveDoc().LookupObject(id);
+			MRhinoObject mRhinoObject = OnDocument.rhinoApp.ActiveDoc().LookupObject(id);
 			// Unknown ids throw rather than returning false; false means the document refused the
 			// delete.
 			if (mRhinoObject == null)
 			{
 				throw new ArgumentException("Id is not in document");
 			}
-			return OnDocument.mrhinoApp_0.ActiveDoc().DeleteObject(new MRhinoObjRef(mRhinoObject));
+			return OnDocument.rhinoApp.ActiveDoc().DeleteObject(new MRhinoObjRef(mRhinoObject));
 		}
 		public override void Replace(Guid id, IGeometry geometry)
 		{
@@ -244,9 +244,9 @@ namespace Weaverbird.DotNetSdkSupport
 		}
 		public override void UpdateView()
 		{
-			OnDocument.mrhinoApp_0.ActiveDoc().Regen();
+			OnDocument.rhinoApp.ActiveDoc().Regen();
 			// Lets the host process pending redraw work before the base class runs its own update.
-			OnDocument.mrhinoApp_0.Wait(0u);
+			OnDocument.rhinoApp.Wait(0u);
 			base.UpdateView();
 		}
 		public override string Notes
@@ -279,14 +279,14 @@ namespace Weaverbird.DotNetSdkSupport
 				{
 					inclusion = AlwaysInPredicate<MRhinoObject>.Instance;
 				}
-				this.inclusionPredicate_0 = inclusion;
-				this.mrhinoObjectIterator_0 = new MRhinoObjectIterator(RhUtil.RhinoApp().ActiveDoc(), state, category);
+				this.inclusionPredicate = inclusion;
+				this.objectIterator = new MRhinoObjectIterator(RhUtil.RhinoApp().ActiveDoc(), state, category);
 			}
 			public virtual void Dispose(bool disposing)
 			{
 				if (disposing)
 				{
-					this.mrhinoObjectIterator_0.Dispose();
+					this.objectIterator.Dispose();
 					// Finalizer suppression happens only on explicit Dispose; the finalizer path
 					// leaves the iterator alone.
 					GC.SuppressFinalize(this);
@@ -302,9 +302,9 @@ namespace Weaverbird.DotNetSdkSupport
 			}
 			public IEnumerator<IOnGeometry> GetEnumerator()
 			{
-				foreach (MRhinoObject current in this.mrhinoObjectIterator_0)
+				foreach (MRhinoObject current in this.objectIterator)
 				{
-					if (current != null && this.inclusionPredicate_0.IsIn(current))
+					if (current != null && this.inclusionPredicate.IsIn(current))
 					{
 						yield return current.Geometry();
 					}
@@ -314,21 +314,21 @@ namespace Weaverbird.DotNetSdkSupport
 			{
 				return this.GetEnumerator();
 			}
-			private MRhinoObjectIterator mrhinoObjectIterator_0;
-			private InclusionPredicate<MRhinoObject> inclusionPredicate_0;
+			private MRhinoObjectIterator objectIterator;
+			private InclusionPredicate<MRhinoObject> inclusionPredicate;
 		}
 
 		/// <summary>
 		/// Captured once at type load, so the application must exist before first use of this
 		/// class.
 		/// </summary>
-		private static MRhinoApp mrhinoApp_0 = RhUtil.RhinoApp();
-		private static OnDocument onDocument_0 = new OnDocument();
+		private static MRhinoApp rhinoApp = RhUtil.RhinoApp();
+		private static OnDocument instance = new OnDocument();
 		public static OnDocument Instance
 		{
 			get
 			{
-				return OnDocument.onDocument_0;
+				return OnDocument.instance;
 			}
 		}
 	}

@@ -52,9 +52,9 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return OnFactory.ifullFactory_0;
+				return OnFactory.instance;
 			}
 		}
-		private static IFullFactory<On3dPoint, OnLine, OnPolyline, OnMesh> ifullFactory_0 = new OnFactory();
+		private static IFullFactory<On3dPoint, OnLine, OnPolyline, OnMesh> instance = new OnFactory();
 	}
 }

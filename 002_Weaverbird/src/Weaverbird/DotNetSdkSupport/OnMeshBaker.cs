@@ -12,7 +12,7 @@ namespace Weaverbird.DotNetSdkSupport
 	{
 		public OnMeshBaker(OnMesh mesh)
 		{
-			this.onMesh_0 = mesh;
+			this.meshToBake = mesh;
 		}
 		public IRhinoObject[] AddInDoc(MRhinoDoc doc, IOn3dmObjectAttributes attr)
 		{
@@ -20,12 +20,12 @@ namespace Weaverbird.DotNetSdkSupport
 			{
 				return new IRhinoObject[]
 				{
-					doc.AddMeshObject(this.onMesh_0, attr)
+					doc.AddMeshObject(this.meshToBake, attr)
 				};
 			}
 			return new IRhinoObject[]
 			{
-				doc.AddMeshObject(this.onMesh_0)
+				doc.AddMeshObject(this.meshToBake)
 			};
 		}
 		public IRhinoObject[] ReplaceInDoc(IRhinoObjRef refer, MRhinoDoc doc)
@@ -33,9 +33,9 @@ namespace Weaverbird.DotNetSdkSupport
 			// Replaces the referenced object in place, keeping its identity in the document.
 			return new IRhinoObject[]
 			{
-				doc.ReplaceObject(refer, this.onMesh_0)
+				doc.ReplaceObject(refer, this.meshToBake)
 			};
 		}
-		private OnMesh onMesh_0;
+		private OnMesh meshToBake;
 	}
 }

@@ -35,9 +35,9 @@ namespace Weaverbird.DotNetSdkSupport
 		{
 			get
 			{
-				return OnNgonAwareFactory.onNgonAwareFactory_0;
+				return OnNgonAwareFactory.instance;
 			}
 		}
-		private static OnNgonAwareFactory onNgonAwareFactory_0 = new OnNgonAwareFactory();
+		private static OnNgonAwareFactory instance = new OnNgonAwareFactory();
 	}
 }

@@ -10,27 +10,27 @@ namespace Weaverbird.DotNetSdkSupport
 	{
 		public OnPolylineArray(int length)
 		{
-			this.onPolyline_0 = new OnPolyline[length];
+			this.polylines = new OnPolyline[length];
 		}
 		public override OnPolyline[] Content
 		{
 			get
 			{
-				return this.onPolyline_0;
+				return this.polylines;
 			}
 		}
 		public override int Length
 		{
 			get
 			{
-				return this.onPolyline_0.Length;
+				return this.polylines.Length;
 			}
 		}
 		public override WbPolyline3fClosed this[int index]
 		{
 			get
 			{
-				OnPolyline onPolyline = this.onPolyline_0[index];
+				OnPolyline onPolyline = this.polylines[index];
 				// m_count includes the closing duplicate, which the returned closed polyline leaves
 				// out; a 4-corner face reads back as 4 points.
 				Wb3fPoint[] array = new Wb3fPoint[onPolyline.m_count - 1];
@@ -54,7 +54,7 @@ namespace Weaverbird.DotNetSdkSupport
 				}
 				// Closes the loop; fails on an empty polyline since index 0 does not exist.
 				onPolyline.Append(onPolyline[0]);
-				this.onPolyline_0[index] = onPolyline;
+				this.polylines[index] = onPolyline;
 			}
 		}
 		public IRhinoObject[] AddInDoc(MRhinoDoc doc, IOn3dmObjectAttributes attr)
@@ -66,7 +66,7 @@ namespace Weaverbird.DotNetSdkSupport
 				{
 					// Each polyline is disposed after adding, so the array must not be used again
 					// after baking.
-					using (OnPolyline onPolyline = this.onPolyline_0[i])
+					using (OnPolyline onPolyline = this.polylines[i])
 					{
 						array[i] = doc.AddCurveObject(onPolyline, attr);
 					}
@@ -76,7 +76,7 @@ namespace Weaverbird.DotNetSdkSupport
 			{
 				for (int i = 0; i < this.Length; i++)
 				{
-					using (OnPolyline onPolyline2 = this.onPolyline_0[i])
+					using (OnPolyline onPolyline2 = this.polylines[i])
 					{
 						array[i] = doc.AddCurveObject(onPolyline2);
 					}
@@ -101,12 +101,12 @@ namespace Weaverbird.DotNetSdkSupport
 		}
 		public void SetOnPolyline(int index, OnPolyline pl)
 		{
-			this.onPolyline_0[index] = pl;
+			this.polylines[index] = pl;
 		}
 		public OnPolyline GetOnPolyline(int index)
 		{
-			return this.onPolyline_0[index];
+			return this.polylines[index];
 		}
-		private OnPolyline[] onPolyline_0;
+		private OnPolyline[] polylines;
 	}
 }

@@ -685,27 +685,27 @@ namespace Weaverbird.DotNetSdkSupport
         /// <para id="tagImportToPointArrayInterpreterSupport">Tries to import a polyline, polycurve
         /// or NURBS curve as a Weaverbird polyline.</para>
         /// </summary>
-        /// <param name="ionGeometry_0">The OpenNURBS geometry.</param>
+        /// <param name="onGeometry">The OpenNURBS geometry.</param>
         /// <param name="wb3fpa_Imported">The imported polyline, or null.</param>
         /// <returns>True if the geometry could be imported.</returns>
         internal static bool TryImportPolyline(
-            IOnGeometry ionGeometry_0,
+            IOnGeometry onGeometry,
             out WbPolyline3fClosed wb3fpa_Imported)
         {
             // Polyline curves, polycurves and NURBS curves are tried in that order; the first kind
             // that matches decides the result.
-            if (ionGeometry_0.IsKindOf(RMA.OpenNURBS.OnPolylineCurve.m_ON_PolylineCurve_class_id))
+            if (onGeometry.IsKindOf(RMA.OpenNURBS.OnPolylineCurve.m_ON_PolylineCurve_class_id))
             {
-                wb3fpa_Imported = RMA.OpenNURBS.OnPolylineCurve.ConstCast(ionGeometry_0).m_pline.ImportPolylineVertices();
+                wb3fpa_Imported = RMA.OpenNURBS.OnPolylineCurve.ConstCast(onGeometry).m_pline.ImportPolylineVertices();
                 return true;
             }
 
-            if (ionGeometry_0.IsKindOf(RMA.OpenNURBS.OnPolyCurve.m_ON_PolyCurve_class_id))
+            if (onGeometry.IsKindOf(RMA.OpenNURBS.OnPolyCurve.m_ON_PolyCurve_class_id))
             {
                 // A copy of the polycurve is made, which is disposed at the end of the segment
                 // branch.
                 var polyCurve = new RMA.OpenNURBS.OnPolyCurve(
-                    RMA.OpenNURBS.OnPolyCurve.ConstCast(ionGeometry_0));
+                    RMA.OpenNURBS.OnPolyCurve.ConstCast(onGeometry));
 
                 if (polyCurve.IsPolyline() > 0)
                 {
@@ -746,9 +746,9 @@ namespace Weaverbird.DotNetSdkSupport
                 }
             }
 
-            if (ionGeometry_0.IsKindOf(RMA.OpenNURBS.OnNurbsCurve.m_ON_NurbsCurve_class_id))
+            if (onGeometry.IsKindOf(RMA.OpenNURBS.OnNurbsCurve.m_ON_NurbsCurve_class_id))
             {
-                var nc = RMA.OpenNURBS.OnCurve.ConstCast(ionGeometry_0);
+                var nc = RMA.OpenNURBS.OnCurve.ConstCast(onGeometry);
                 var on = nc.NurbsCurve();
 
                 // loops the controlpoints and stores the casted result

@@ -20,19 +20,19 @@ namespace Weaverbird.CommonSupport
         /// Stays null until PrepareForDocument runs; Content relies on this to detect the
         /// unprepared state.
         /// </summary>
-        private Rhino.Geometry.PolylineCurve[] polylineCurve_0;
-        private IWrapperWesh<Wesh, Wb3fPoint> iwrapperWesh_0;
+        private Rhino.Geometry.PolylineCurve[] preparedCurves;
+        private IWrapperWesh<Wesh, Wb3fPoint> innerWesh;
 
         public RhinoPolylineCurveArrayWrapper(int faceLength, int vertexLength, bool hasTextureCoords)
         {
             // The inner wesh is created with the colour and face-normal options off, and texture
             // coordinates only when requested.
-            iwrapperWesh_0 = WbStatic.CreateWesh(faceLength, vertexLength, false, hasTextureCoords, false);
+            innerWesh = WbStatic.CreateWesh(faceLength, vertexLength, false, hasTextureCoords, false);
         }
 
         public IWesh<WbDeepRgbColor> ColorsWesh
         {
-            get { return iwrapperWesh_0.ColorsWesh; }
+            get { return innerWesh.ColorsWesh; }
         }
 
         public Rhino.Geometry.PolylineCurve[] Content
@@ -41,32 +41,32 @@ namespace Weaverbird.CommonSupport
             {
                 // Content is valid only after PrepareForDocument; later edits to the inner wesh
                 // are not reflected until it is called again.
-                if (polylineCurve_0 == null)
+                if (preparedCurves == null)
                 {
                     throw new ApplicationException("PrepareForDocument must be called prior to retrieving content");
                 }
-                return polylineCurve_0;
+                return preparedCurves;
             }
         }
 
         public IWesh<Wb2fPoint> CoordinatesWesh
         {
-            get { return iwrapperWesh_0.CoordinatesWesh; }
+            get { return innerWesh.CoordinatesWesh; }
         }
 
         public int FaceLength
         {
-            get { return iwrapperWesh_0.FaceLength; }
+            get { return innerWesh.FaceLength; }
         }
 
         public IVertex3fAggregate<Wb3fPoint> FaceNormals
         {
-            get { return iwrapperWesh_0.FaceNormals; }
+            get { return innerWesh.FaceNormals; }
         }
 
         public WeshFacesNgons FaceSupport
         {
-            get { return iwrapperWesh_0.FaceSupport; }
+            get { return innerWesh.FaceSupport; }
         }
 
         /// <summary>
@@ -85,79 +85,79 @@ namespace Weaverbird.CommonSupport
 
         public bool HasFaceNormals
         {
-            get { return iwrapperWesh_0.HasFaceNormals; }
-            set { iwrapperWesh_0.HasFaceNormals = value; }
+            get { return innerWesh.HasFaceNormals; }
+            set { innerWesh.HasFaceNormals = value; }
         }
 
         public bool HasNormals
         {
-            get { return iwrapperWesh_0.HasNormals; }
-            set { iwrapperWesh_0.HasNormals = value; }
+            get { return innerWesh.HasNormals; }
+            set { innerWesh.HasNormals = value; }
         }
 
         public bool InstanceHasImplementation
         {
-            get { return iwrapperWesh_0.InstanceHasImplementation; }
+            get { return innerWesh.InstanceHasImplementation; }
         }
 
         public bool? IsClosed
         {
-            get { return iwrapperWesh_0.IsClosed; }
+            get { return innerWesh.IsClosed; }
         }
 
         public bool IsValid
         {
-            get { return iwrapperWesh_0.IsValid; }
+            get { return innerWesh.IsValid; }
         }
 
         public bool? IsWelded
         {
-            get { return iwrapperWesh_0.IsWelded; }
+            get { return innerWesh.IsWelded; }
         }
 
         public IVertex3fAggregate<Wb3fPoint> Normals
         {
-            get { return iwrapperWesh_0.Normals; }
+            get { return innerWesh.Normals; }
         }
 
         public int VertexLength
         {
-            get { return iwrapperWesh_0.VertexLength; }
+            get { return innerWesh.VertexLength; }
         }
 
         public void Append(IEnumerable<Weaverbird.Geometry.IWeshes.IReadOnlyWesh<Weaverbird.Geometry.IPoints.Wb3fPoint> > wesh)
         {
-            iwrapperWesh_0.Append(wesh);
+            innerWesh.Append(wesh);
         }
 
         public void CommitPrivateVertexArray(Wb3fPoint[] vertices)
         {
-            iwrapperWesh_0.CommitPrivateVertexArray(vertices);
+            innerWesh.CommitPrivateVertexArray(vertices);
         }
 
         public void Compact()
         {
-            iwrapperWesh_0.Compact();
+            innerWesh.Compact();
         }
 
         public bool SetOrComputeIsClosed(bool? whatIsKnown)
         {
-            return iwrapperWesh_0.SetOrComputeIsClosed(whatIsKnown);
+            return innerWesh.SetOrComputeIsClosed(whatIsKnown);
         }
 
         public bool Equals(object other, IPrecision precision)
         {
-            return iwrapperWesh_0.Equals(other, precision);
+            return innerWesh.Equals(other, precision);
         }
 
         public WeshFace FaceAt(int index)
         {
-            return iwrapperWesh_0.FaceAt(index);
+            return innerWesh.FaceAt(index);
         }
 
         public int FacesWithNSides(int n)
         {
-            return iwrapperWesh_0.FacesWithNSides(n);
+            return innerWesh.FacesWithNSides(n);
         }
 
         public IWeshFactory<Rhino.Geometry.PolylineCurve[], Wb3fPoint> GetConstructor()
@@ -170,10 +170,10 @@ namespace Weaverbird.CommonSupport
         /// </summary>
         IWrapperWesh<Rhino.Geometry.PolylineCurve[], Wb3fPoint> IWrapperWesh<PolylineCurve[], Wb3fPoint>.PrepareForDocument()
         {
-            polylineCurve_0 = new Rhino.Geometry.PolylineCurve[this.iwrapperWesh_0.FaceLength];
-            for (var i = 0; i < this.polylineCurve_0.Length; i++)
+            preparedCurves = new Rhino.Geometry.PolylineCurve[this.innerWesh.FaceLength];
+            for (var i = 0; i < this.preparedCurves.Length; i++)
             {
-                WeshFace weshFace = this.iwrapperWesh_0.FaceAt(i);
+                WeshFace weshFace = this.innerWesh.FaceAt(i);
                 // The closed polyline has as many slots as the face has edge vertices, for example
                 // 3 for a triangle and 4 for a quad.
                 var points = new WbPolyline3fClosed( weshFace.EdgesVerticesCount );
@@ -182,7 +182,7 @@ namespace Weaverbird.CommonSupport
                 {
                     // Face entries are vertex indices into the inner wesh; an out-of-range index
                     // fails in VertexAt.
-                    points[index] = this.iwrapperWesh_0.VertexAt((int)weshFace[index]);
+                    points[index] = this.innerWesh.VertexAt((int)weshFace[index]);
 
                 }
 
@@ -190,7 +190,7 @@ namespace Weaverbird.CommonSupport
                 // rather than repeating the first point here.
                 Rhino.Geometry.PolylineCurve polylineCurve = new PolylineCurve( Support.ExportClosed( points ) ) ;
 
-                polylineCurve_0[ i ] = polylineCurve;
+                preparedCurves[ i ] = polylineCurve;
             }
 
             // Returns itself, so callers can chain straight to Content.
@@ -199,7 +199,7 @@ namespace Weaverbird.CommonSupport
 
         public void ReverseFace(int i)
         {
-            iwrapperWesh_0.ReverseFace(i);
+            innerWesh.ReverseFace(i);
         }
 
         /// <summary>
@@ -207,37 +207,37 @@ namespace Weaverbird.CommonSupport
         /// </summary>
         public void SendToDocument(IDocument document)
         {
-            iwrapperWesh_0.SendToDocument(document);
+            innerWesh.SendToDocument(document);
         }
 
         public void SetFace(int i, int A, int B, int C, int D)
         {
-            iwrapperWesh_0.SetFace(i, A, B, C, D);
+            innerWesh.SetFace(i, A, B, C, D);
         }
 
         public void SetFace(int i, int A, int B, int C)
         {
-            iwrapperWesh_0.SetFace(i, A, B, C);
+            innerWesh.SetFace(i, A, B, C);
         }
 
         public void SetFace(int i, WeshFace weshFace)
         {
-            iwrapperWesh_0.SetFace(i, weshFace);
+            innerWesh.SetFace(i, weshFace);
         }
 
         public void SetVertex(int index, Wb3fPoint location)
         {
-            iwrapperWesh_0.SetVertex(index, location);
+            innerWesh.SetVertex(index, location);
         }
 
         public Wb3fPoint[] UncoverPrivateVertexArray()
         {
-            return this.iwrapperWesh_0.UncoverPrivateVertexArray();
+            return this.innerWesh.UncoverPrivateVertexArray();
         }
 
         public Wb3fPoint VertexAt(int index)
         {
-            return this.iwrapperWesh_0.VertexAt(index);
+            return this.innerWesh.VertexAt(index);
         }
 
     }
