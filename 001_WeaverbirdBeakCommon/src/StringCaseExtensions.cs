@@ -19,8 +19,8 @@ internal static string SplitCamelCase(this string str, bool capitalizeLetters)
 return SplitCamelCase(str, capitalizeLetters, false, true);
 }
 /// <summary>
-/// Null or empty input is returned unchanged. A leading run of two capitals keeps its first letter
-/// as is, so "XYPlane" becomes "XY Plane" with spaces.
+/// Null or empty input is returned unchanged. A leading run of two capitals drops its first
+/// letter, the prefix of the enum type names, so "ENakedEdge" becomes "naked Edge" with spaces.
 /// </summary>
 internal static string SplitCamelCase(this string str, bool capitalizeLetters, bool lowerCaseAllButFirst, bool separateWithSpaces)
 {
