@@ -13,19 +13,19 @@ namespace Weaverbird
     public sealed class WbHelpAttribute : Attribute
     {
         // Methods
-        public WbHelpAttribute(bool bool_0) : this(null, null, bool_0)
+        public WbHelpAttribute(bool show) : this(null, null, show)
         {
         }
 
-        public WbHelpAttribute(string string_0) : this(string_0, null, true)
+        public WbHelpAttribute(string description) : this(description, null, true)
         {
         }
 
-        public WbHelpAttribute(string string_0, string string_1, bool bool_0)
+        public WbHelpAttribute(string description, string newTitle, bool show)
         {
-            Description = string_0;
-            NewTitle = string_1;
-            Show = bool_0;
+            Description = description;
+            NewTitle = newTitle;
+            Show = show;
         }
 
         /// <summary>
@@ -33,19 +33,19 @@ namespace Weaverbird
         /// name, dropping a leading "E" before a capital, so "ETessellation" becomes
         /// "Tessellation".
         /// </summary>
-        public static WbHelpAttribute HelpTitle(Type type_0)
+        public static WbHelpAttribute HelpTitle(Type enumType)
         {
-            if (type_0 == null)
+            if (enumType == null)
             {
                 throw new ArgumentNullException();
             }
-            if (!type_0.IsEnum)
+            if (!enumType.IsEnum)
             {
                 // The parameter name given to the exception is "enumerationType", not the real
-                // name type_0.
+                // name enumType.
                 throw new ArgumentException("Must be an enumeration", "enumerationType");
             }
-            object[] objArray = type_0.GetCustomAttributes(typeof (WbHelpAttribute), false);
+            object[] objArray = enumType.GetCustomAttributes(typeof (WbHelpAttribute), false);
             WbHelpAttribute attribute = null;
             if (objArray != null)
             {
@@ -60,7 +60,7 @@ namespace Weaverbird
             }
             if (attribute == null)
             {
-                string name = type_0.Name;
+                string name = enumType.Name;
                 // The length check makes sure name[1] exists before it is read; a type named just
                 // "E" keeps its name.
                 if (name.StartsWith("E") && (name.Length > 1) && char.IsUpper(name[1]))
@@ -73,13 +73,13 @@ namespace Weaverbird
             return attribute;
         }
 
-        public static WbHelpAttribute HelpTitle(Enum enum_0)
+        public static WbHelpAttribute HelpTitle(Enum value)
         {
-            if (enum_0 == null)
+            if (value == null)
             {
                 throw new ArgumentNullException();
             }
-            Type enumType = enum_0.GetType();
+            Type enumType = value.GetType();
             return HelpTitle(enumType);
         }
 
@@ -176,7 +176,7 @@ namespace Weaverbird
         /// Help for a single enum value. Without an attribute, the bare member name serves as both
         /// description and title.
         /// </summary>
-        public static WbHelpAttribute HelpValue<T>(T gparam_0) where T : struct
+        public static WbHelpAttribute HelpValue<T>(T value) where T : struct
         {
             Type enumType = typeof (T);
             if (!enumType.IsEnum)
@@ -185,7 +185,7 @@ namespace Weaverbird
             }
             // A value with no named member gives a null name, and GetField with a null name throws
             // ArgumentNullException.
-            string name = Enum.GetName(enumType, gparam_0);
+            string name = Enum.GetName(enumType, value);
             FieldInfo field = enumType.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.GetField);
             object[] customAttributes = field.GetCustomAttributes(typeof (WbHelpAttribute), false);
             foreach (object obj2 in customAttributes)

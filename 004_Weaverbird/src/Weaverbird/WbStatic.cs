@@ -39,28 +39,28 @@ namespace Weaverbird
         {
         }
 
-        public static IWrapperWesh<T, Wb3fPoint> Clone<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0)
+        public static IWrapperWesh<T, Wb3fPoint> Clone<T>(IReadOnlyWesh<Wb3fPoint> mesh, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice)
         {
             // Subdividing with the unwelded operation is used here as a plain copy into the
             // factory's mesh type.
-            return SubdivisionOperations.SubdivideMesh<T>(ireadOnlyWesh_0, WeldOperation.Unwelded, OperationSettings.Create(iweshFactory_0, threadPolice_0));
+            return SubdivisionOperations.SubdivideMesh<T>(mesh, WeldOperation.Unwelded, OperationSettings.Create(factory, threadPolice));
         }
 
-        public static bool ComputeIsManifold<T>(this IReadOnlyWesh<T> ireadOnlyWesh_0) where T : struct, ICalculable<T>, IPrecisionEquatable<T>
+        public static bool ComputeIsManifold<T>(this IReadOnlyWesh<T> mesh) where T : struct, ICalculable<T>, IPrecisionEquatable<T>
         {
-            return TopologyBuilder.Build(ireadOnlyWesh_0, true).IsManifold();
+            return TopologyBuilder.Build(mesh, true).IsManifold();
         }
 
         /// <summary>
         /// True only when the topology flags equal Valid exactly, with no other flag set.
         /// </summary>
-        public static bool IsValidAndClosed<T>(T gparam_0) where T : IReadOnlyWesh<Wb3fPoint>
+        public static bool IsValidAndClosed<T>(T mesh) where T : IReadOnlyWesh<Wb3fPoint>
         {
             try
             {
                 // Any exception while building the topology is reported as false rather than
                 // passed on.
-                return (TopologyFlagsExtensions.GetTopologyFlags<WeshTopology>(TopologyBuilder.Build<Wb3fPoint>(gparam_0, true))) == TopologyTraits.Valid;
+                return (TopologyFlagsExtensions.GetTopologyFlags<WeshTopology>(TopologyBuilder.Build<Wb3fPoint>(mesh, true))) == TopologyTraits.Valid;
             }
             catch
             {
@@ -68,12 +68,12 @@ namespace Weaverbird
             }
         }
 
-        public static int CountFacesWithNSides(this IReadOnlyFacesAggregate ireadOnlyFacesAggregate_0, int int_0)
+        public static int CountFacesWithNSides(this IReadOnlyFacesAggregate faces, int sides)
         {
             int eularMagic = 0;
-            for (var i = 0; i < ireadOnlyFacesAggregate_0.FaceLength; i++)
+            for (var i = 0; i < faces.FaceLength; i++)
             {
-                if (ireadOnlyFacesAggregate_0.FaceAt(i).EdgesVerticesCount == int_0)
+                if (faces.FaceAt(i).EdgesVerticesCount == sides)
                 {
                     eularMagic++;
                 }
@@ -81,123 +81,123 @@ namespace Weaverbird
             return eularMagic;
         }
 
-        public static void ComputeNormals(this IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, out IPointArrayBase<Wb3fPoint> ipointArrayBase_0, out IPointArrayBase<Wb3fPoint> ipointArrayBase_1)
+        public static void ComputeNormals(this IReadOnlyWesh<Wb3fPoint> mesh, out IPointArrayBase<Wb3fPoint> vertexNormals, out IPointArrayBase<Wb3fPoint> faceNormals)
         {
-            var errorSum = new NormalsArray(ireadOnlyWesh_0);
-            ipointArrayBase_0 = errorSum.AllVertexNormals;
-            ipointArrayBase_1 = errorSum.AllFaceNormals;
+            var errorSum = new NormalsArray(mesh);
+            vertexNormals = errorSum.AllVertexNormals;
+            faceNormals = errorSum.AllFaceNormals;
         }
 
-        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(int int_0, int int_1, bool? nullable_0, bool? nullable_1)
+        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(int faceCount, int vertexCount, bool? isClosed, bool? isWelded)
         {
-            return new Wesh(int_0, int_1, nullable_0, nullable_1);
+            return new Wesh(faceCount, vertexCount, isClosed, isWelded);
         }
 
-        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(int int_0, int int_1, bool bool_0, bool bool_1, bool nullable_0)
+        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(int faceCount, int vertexCount, bool hasNormals, bool hasCoordinates, bool hasColors)
         {
-            return new Wesh(int_0, int_1, bool_0, bool_1, nullable_0, null, null);
+            return new Wesh(faceCount, vertexCount, hasNormals, hasCoordinates, hasColors, null, null);
         }
 
-        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0)
+        public static IWrapperWesh<Wesh, Wb3fPoint> CreateWesh(IReadOnlyWesh<Wb3fPoint> mesh)
         {
-            return new Wesh(ireadOnlyWesh_0);
+            return new Wesh(mesh);
         }
 
-        public static IList<PointArray<Wb3fPoint>> WbNakedBorders(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, out IList<int[]> ilist_0)
+        public static IList<PointArray<Wb3fPoint>> WbNakedBorders(IReadOnlyWesh<Wb3fPoint> mesh, out IList<int[]> indices)
         {
-            if (ireadOnlyWesh_0 == null)
+            if (mesh == null)
             {
                 throw new ArgumentNullException("weshIn");
             }
-            return MeshQueries.SplitComponents(ireadOnlyWesh_0, out ilist_0);
+            return MeshQueries.SplitComponents(mesh, out indices);
         }
 
-        public static PointArray<Wb3fPoint> WbNakedBorders(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, int int_0, out int[] int_1)
+        public static PointArray<Wb3fPoint> WbNakedBorders(IReadOnlyWesh<Wb3fPoint> mesh, int edgeIndex, out int[] indices)
         {
-            if (ireadOnlyWesh_0 == null)
+            if (mesh == null)
             {
                 throw new ArgumentNullException("weshIn");
             }
-            WeshTopology topology = TopologyBuilder.Build<Wb3fPoint>(ireadOnlyWesh_0, true);
+            WeshTopology topology = TopologyBuilder.Build<Wb3fPoint>(mesh, true);
             // A fresh mask with one flag per edge is passed in, so each call walks from the given
             // edge without state from earlier calls.
-            return MeshQueries.BuildComponentPoints<Wb3fPoint, WeshTopology>(topology, topology.GetEdge(int_0), out int_1, new bool[topology.EdgeCount]);
+            return MeshQueries.BuildComponentPoints<Wb3fPoint, WeshTopology>(topology, topology.GetEdge(edgeIndex), out indices, new bool[topology.EdgeCount]);
         }
 
-        public static ETessellation ParseFillStrategy(int int_0)
+        public static ETessellation ParseFillStrategy(int fillMethod)
         {
             // Only values defined in ETessellation are accepted; the cast below would otherwise
             // allow any integer.
-            if (!Enum.IsDefined(typeof (ETessellation), (object) int_0))
+            if (!Enum.IsDefined(typeof (ETessellation), (object) fillMethod))
             {
                 throw new ArgumentException("Error in parameter 'fillMethod', should be an int from 0-7.");
             }
-            return (ETessellation) int_0;
+            return (ETessellation) fillMethod;
         }
 
-        public static T WithUnifiedDirection<T>(IWrapperWesh<T, Wb3fPoint> iwrapperWesh_0, ThreadPolice threadPolice_0)
+        public static T WithUnifiedDirection<T>(IWrapperWesh<T, Wb3fPoint> mesh, ThreadPolice threadPolice)
         {
-            return WithUnifiedDirection(iwrapperWesh_0, iwrapperWesh_0.GetConstructor(), threadPolice_0);
+            return WithUnifiedDirection(mesh, mesh.GetConstructor(), threadPolice);
         }
 
-        public static T WithUnifiedDirection<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0)
+        public static T WithUnifiedDirection<T>(IReadOnlyWesh<Wb3fPoint> mesh, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice)
         {
-            ireadOnlyWesh_0 = WeshExtensions.UnifyFacesWinding(ireadOnlyWesh_0, iweshFactory_0);
-            return SubdivisionOperations.SubdivideForDocument(ireadOnlyWesh_0, WeldOperation.Unwelded, OperationSettings.Create(iweshFactory_0, threadPolice_0));
+            mesh = WeshExtensions.UnifyFacesWinding(mesh, factory);
+            return SubdivisionOperations.SubdivideForDocument(mesh, WeldOperation.Unwelded, OperationSettings.Create(factory, threadPolice));
         }
 
-        public static IWrapperWesh<T, Wb3fPoint> Triangulated<T>(this IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0)
+        public static IWrapperWesh<T, Wb3fPoint> Triangulated<T>(this IReadOnlyWesh<Wb3fPoint> mesh, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice)
         {
-            return Triangulated(ireadOnlyWesh_0, ETessellation.TriangleKnit, iweshFactory_0, threadPolice_0);
+            return Triangulated(mesh, ETessellation.TriangleKnit, factory, threadPolice);
         }
 
-        public static IWrapperWesh<T, Wb3fPoint> Triangulated<T>(this IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, ETessellation etessellation_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0)
+        public static IWrapperWesh<T, Wb3fPoint> Triangulated<T>(this IReadOnlyWesh<Wb3fPoint> mesh, ETessellation tessellation, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice)
         {
-            return SubdivisionOperations.SubdivideMesh(ireadOnlyWesh_0, new TessellationWeaver(etessellation_0, ETessellationApplyTo.QuadsAndMore), OperationSettings.Create(iweshFactory_0, threadPolice_0));
+            return SubdivisionOperations.SubdivideMesh(mesh, new TessellationWeaver(tessellation, ETessellationApplyTo.QuadsAndMore), OperationSettings.Create(factory, threadPolice));
         }
 
         /// <summary>
         /// Makes a triangulator function that is differed (cuts NOT performed immediately!) until the second closure is invoked
         /// </summary>
         public static Func<IWeshFactory<T, Wb3fPoint>, ThreadPolice, IWrapperWesh<T, Wb3fPoint>> Triangulator<T>(
-            IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, 
-            ETessellation etessellation_0, 
-            ETessellationApplyTo etessellationApplyTo_0)
+            IReadOnlyWesh<Wb3fPoint> mesh, 
+            ETessellation tessellation, 
+            ETessellationApplyTo tessellationApplyTo)
         {
             // The arguments are captured now, but no subdivision happens until the returned
             // function is called with a factory and a thread police.
-            var wesh = ireadOnlyWesh_0;
-            var strategy = etessellation_0;
-            var applyTo = etessellationApplyTo_0;
+            var wesh = mesh;
+            var strategy = tessellation;
+            var applyTo = tessellationApplyTo;
             return (a, b) => SubdivisionOperations.SubdivideMesh(wesh,  new TessellationWeaver(strategy, applyTo), OperationSettings.Create(a, b));
         }
 
-        public static ISolid WbAntiprism(Plane plane_0, float float_0, int int_0, Wb3fPoint wb3fPoint_0, bool bool_0)
+        public static ISolid WbAntiprism(Plane plane, float radius, int sides, Wb3fPoint top, bool circumscribed)
         {
-            CheckSidesAndWidth(float_0, int_0);
-            return new PolygonalAntiprismSolid(int_0, new Circle(plane_0, float_0), wb3fPoint_0, bool_0 ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
+            CheckSidesAndWidth(radius, sides);
+            return new PolygonalAntiprismSolid(sides, new Circle(plane, radius), top, circumscribed ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
         }
 
-        public static ISolid WbDipyramid(Plane plane_0, float float_0, int int_0, Wb3fPoint wb3fPoint_0, bool bool_0)
+        public static ISolid WbDipyramid(Plane plane, float radius, int sides, Wb3fPoint apex, bool circumscribed)
         {
-            CheckSidesAndWidth(float_0, int_0);
-            return new PolygonalDomeSolid(int_0, new Circle(plane_0, float_0), wb3fPoint_0, bool_0 ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
+            CheckSidesAndWidth(radius, sides);
+            return new PolygonalDomeSolid(sides, new Circle(plane, radius), apex, circumscribed ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
         }
 
-        public static T[] WbEdges<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, ILineArrayFactory<T> ilineArrayFactory_0)
+        public static T[] WbEdges<T>(IReadOnlyWesh<Wb3fPoint> mesh, ILineArrayFactory<T> factory)
         {
-            return MeshQueries.ToLineArray<T, Wb3fPoint>(ireadOnlyWesh_0, ilineArrayFactory_0);
+            return MeshQueries.ToLineArray<T, Wb3fPoint>(mesh, factory);
         }
 
-        public static void WbExtractMeshAndAntiByPattern<T, U>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, U gparam_0, out IWrapperWesh<T, Wb3fPoint> iwrapperWesh_0, out IWrapperWesh<T, Wb3fPoint> wrapperWesh01) where U : IList<bool>
+        public static void WbExtractMeshAndAntiByPattern<T, U>(IReadOnlyWesh<Wb3fPoint> mesh, IWeshFactory<T, Wb3fPoint> factory, U pattern, out IWrapperWesh<T, Wb3fPoint> matchingMesh, out IWrapperWesh<T, Wb3fPoint> antiMesh) where U : IList<bool>
         {
-            if (gparam_0 == null)
+            if (pattern == null)
             {
                 throw new ArgumentNullException("tests");
             }
             // An empty pattern would make the modulo below divide by zero, so it is rejected up
             // front.
-            if (gparam_0.Count == 0)
+            if (pattern.Count == 0)
             {
                 throw new ArgumentOutOfRangeException("tests", "Tests has 0 patterns");
             }
@@ -205,12 +205,12 @@ namespace Weaverbird
             // First pass only counts faces per side, so each output mesh can be constructed with
             // its exact face count before any face is copied.
             var num2 = 0;
-            for (var i = 0; i < ireadOnlyWesh_0.FaceLength; i++)
+            for (var i = 0; i < mesh.FaceLength; i++)
             {
                 // The pattern repeats over the faces: with a pattern of 3 entries, face 7 uses
                 // entry 7 % 3 = 1. A pattern longer than the face count simply has its tail
                 // ignored.
-                if (gparam_0[i % gparam_0.Count])
+                if (pattern[i % pattern.Count])
                 {
                     num++;
                 }
@@ -219,123 +219,123 @@ namespace Weaverbird
                     num2++;
                 }
             }
-            var wideWesh = iweshFactory_0.Construct(num, ireadOnlyWesh_0.VertexLength, ireadOnlyWesh_0.HasCoordinates, ireadOnlyWesh_0.HasColors, ireadOnlyWesh_0.IsClosed, ireadOnlyWesh_0.IsWelded);
-            var wideWesh2 = iweshFactory_0.Construct(num2, ireadOnlyWesh_0.VertexLength, ireadOnlyWesh_0.HasCoordinates, ireadOnlyWesh_0.HasColors, ireadOnlyWesh_0.IsClosed, ireadOnlyWesh_0.IsWelded);
+            var wideWesh = factory.Construct(num, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, mesh.IsClosed, mesh.IsWelded);
+            var wideWesh2 = factory.Construct(num2, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, mesh.IsClosed, mesh.IsWelded);
             // Both outputs receive every vertex so the copied faces keep their original vertex
             // indices; unused vertices are dropped by Compact afterwards.
-            for (var k = 0; k < ireadOnlyWesh_0.VertexLength; k++)
+            for (var k = 0; k < mesh.VertexLength; k++)
             {
-                wideWesh.SetVertex(k, ireadOnlyWesh_0.VertexAt(k));
-                wideWesh2.SetVertex(k, ireadOnlyWesh_0.VertexAt(k));
+                wideWesh.SetVertex(k, mesh.VertexAt(k));
+                wideWesh2.SetVertex(k, mesh.VertexAt(k));
             }
             var num3 = 0;
             var num4 = 0;
             // This loop must classify faces with the same test as the counting loop, otherwise
             // num3 or num4 would run past the face count chosen at construction.
-            for (var j = 0; j < ireadOnlyWesh_0.FaceLength; j++)
+            for (var j = 0; j < mesh.FaceLength; j++)
             {
-                if (gparam_0[j % gparam_0.Count])
+                if (pattern[j % pattern.Count])
                 {
-                    ((IFacesAggregate)wideWesh).SetFace(num3++, ireadOnlyWesh_0.FaceAt(j));
+                    ((IFacesAggregate)wideWesh).SetFace(num3++, mesh.FaceAt(j));
                     continue;
                 }
-                ((IFacesAggregate)wideWesh2).SetFace(num4++, ireadOnlyWesh_0.FaceAt(j));
+                ((IFacesAggregate)wideWesh2).SetFace(num4++, mesh.FaceAt(j));
             }
             // Compact runs only after all faces are set, since the face indices still refer to the
             // full vertex list until then.
             wideWesh.Compact();
-            iwrapperWesh_0 = wideWesh;
+            matchingMesh = wideWesh;
             wideWesh2.Compact();
-            wrapperWesh01 = wideWesh2;
+            antiMesh = wideWesh2;
         }
 
-        public static void WbExtractMeshAndAntiMesh<T>(IEnumerable<int> ienumerable_0, IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, out IWrapperWesh<T, Wb3fPoint> iwrapperWesh_0, out IWrapperWesh<T, Wb3fPoint> iwrapperWesh_1, IWeshFactory<T, Wb3fPoint> iweshFactory_0)
+        public static void WbExtractMeshAndAntiMesh<T>(IEnumerable<int> faceIndices, IReadOnlyWesh<Wb3fPoint> mesh, out IWrapperWesh<T, Wb3fPoint> matchingMesh, out IWrapperWesh<T, Wb3fPoint> antiMesh, IWeshFactory<T, Wb3fPoint> factory)
         {
             // Indices outside 0..FaceLength-1 are silently skipped, and duplicates just set the
             // same flag again; the resulting mask is as long as the face list, so the pattern
             // never wraps.
-            var array = new bool[ireadOnlyWesh_0.FaceLength];
-            foreach (var current in ienumerable_0)
+            var array = new bool[mesh.FaceLength];
+            foreach (var current in faceIndices)
             {
                 if (current > -1 && current < array.Length)
                 {
                     array[current] = true;
                 }
             }
-            WbExtractMeshAndAntiByPattern(ireadOnlyWesh_0, iweshFactory_0, array, out iwrapperWesh_0, out iwrapperWesh_1);
+            WbExtractMeshAndAntiByPattern(mesh, factory, array, out matchingMesh, out antiMesh);
         }
 
-        public static IPolylineArray<T> WbFaces<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IPolylineArrayFactory<T> ipolylineArrayFactory_0)
+        public static IPolylineArray<T> WbFaces<T>(IReadOnlyWesh<Wb3fPoint> mesh, IPolylineArrayFactory<T> factory)
         {
-            return MeshQueries.ToPolylineArray(ireadOnlyWesh_0, ipolylineArrayFactory_0);
+            return MeshQueries.ToPolylineArray(mesh, factory);
         }
 
-        public static T WbJoinMeshes<T>(IWrapperWesh<T, Wb3fPoint> iwrapperWesh_0, IEnumerable<IReadOnlyWesh<Wb3fPoint>> ienumerable_0, bool bool_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0)
+        public static T WbJoinMeshes<T>(IWrapperWesh<T, Wb3fPoint> mesh, IEnumerable<IReadOnlyWesh<Wb3fPoint>> otherMeshes, bool weld, IWeshFactory<T, Wb3fPoint> factory)
         {
-            // The appended meshes are added into iwrapperWesh_0 itself, so the caller's mesh is
+            // The appended meshes are added into mesh itself, so the caller's mesh is
             // changed as well as returned.
-            iwrapperWesh_0.Append(ienumerable_0);
+            mesh.Append(otherMeshes);
             // Without welding, the appended meshes are only prepared for the document and their
             // vertices stay separate.
-            if (bool_0)
+            if (weld)
             {
                 var welded = WeldOperation.Welded;
-                return SubdivisionOperations.SubdivideForDocument(iwrapperWesh_0, welded, OperationSettings.Create(iweshFactory_0));
+                return SubdivisionOperations.SubdivideForDocument(mesh, welded, OperationSettings.Create(factory));
             }
-            return iwrapperWesh_0.PrepareForDocument().Content;
+            return mesh.PrepareForDocument().Content;
         }
 
-        public static ISolid WbPrism(Plane plane_0, float float_0, int int_0, Wb3fPoint wb3fPoint_0, bool bool_0)
+        public static ISolid WbPrism(Plane plane, float radius, int sides, Wb3fPoint top, bool circumscribed)
         {
-            CheckSidesAndWidth(float_0, int_0);
-            return new PrismSolid(int_0, new Circle(plane_0, float_0), wb3fPoint_0, bool_0 ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
+            CheckSidesAndWidth(radius, sides);
+            return new PrismSolid(sides, new Circle(plane, radius), top, circumscribed ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
         }
 
-        public static ISolid WbPyramid(Plane plane_0, float float_0, int int_0, Wb3fPoint wb3fPoint_0, bool bool_0)
+        public static ISolid WbPyramid(Plane plane, float radius, int sides, Wb3fPoint apex, bool circumscribed)
         {
-            CheckSidesAndWidth(float_0, int_0);
-            return new PyramidBuilder(int_0, new Circle(plane_0, float_0), wb3fPoint_0, bool_0 ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
+            CheckSidesAndWidth(radius, sides);
+            return new PyramidBuilder(sides, new Circle(plane, radius), apex, circumscribed ? EPolygonToCircle.Circumscribed : EPolygonToCircle.Inscribed);
         }
 
-        public static ISolid WbIcosahedron(Plane plane_0, float float_0)
+        public static ISolid WbIcosahedron(Plane plane, float radius)
         {
             // A fixed count of 20 always passes the side test, so only the width is effectively
             // checked here.
-            CheckSidesAndWidth(float_0, 20);
-            return new IcosahedronSolid(plane_0, float_0);
+            CheckSidesAndWidth(radius, 20);
+            return new IcosahedronSolid(plane, radius);
         }
 
-        public static ISolid WbDodecahedron(Plane plane_0, float float_0)
+        public static ISolid WbDodecahedron(Plane plane, float radius)
         {
-            CheckSidesAndWidth(float_0, 20);
-            return new PlaneSphereSolid(plane_0, float_0);
+            CheckSidesAndWidth(radius, 20);
+            return new PlaneSphereSolid(plane, radius);
         }
 
-        public static T[] WbVertices<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, bool bool_0, IPointArrayFactory<Wb3fPoint, T> ipointArrayFactory_0)
+        public static T[] WbVertices<T>(IReadOnlyWesh<Wb3fPoint> mesh, bool weld, IPointArrayFactory<Wb3fPoint, T> factory)
         {
-            return MeshQueries.ToPointArray(ireadOnlyWesh_0, bool_0, ipointArrayFactory_0);
+            return MeshQueries.ToPointArray(mesh, weld, factory);
         }
 
-        static void CheckSidesAndWidth(float float_0, int int_0)
+        static void CheckSidesAndWidth(float width, int sides)
         {
             // Fewer than 3 sides cannot close a polygon, so it is rejected before any solid is
             // built.
-            if (int_0 < 3)
+            if (sides < 3)
             {
-                throw new WbGeometryException(string.Format("This type of geometry cannot have less than 3 sides ({0}).", int_0.ToString()));
+                throw new WbGeometryException(string.Format("This type of geometry cannot have less than 3 sides ({0}).", sides.ToString()));
             }
             // Widths at or below float.Epsilon, including zero and negatives, count as zero.
-            if (float_0 <= float.Epsilon)
+            if (width <= float.Epsilon)
             {
                 throw new WbGeometryException("The width is zero");
             }
         }
 
-        static List<T> CollectGenericDelegates<T, TT>(Type type_0) where T : class
+        static List<T> CollectGenericDelegates<T, TT>(Type type) where T : class
         {
             // Only public static methods of the given type are candidates, and a candidate must
             // have exactly one generic parameter and as many parameters as the delegate's Invoke.
-            var methods = type_0.GetMethods(BindingFlags.Static | BindingFlags.Public);
+            var methods = type.GetMethods(BindingFlags.Static | BindingFlags.Public);
             var typeFromHandle = typeof(T);
             if (typeFromHandle.BaseType != typeof(MulticastDelegate))
             {
@@ -387,38 +387,38 @@ namespace Weaverbird
             return list;
         }
 
-        public static void Difference<T>(T gparam_0, T gparam_1, float float_0, float float_1, out IList<int> ilist_0, out IList<int> ilist_1, out IList<int> ilist_2, out IList<int> ilist_3) where T : IReadOnlyWesh<Wb3fPoint>
+        public static void Difference<T>(T meshA, T meshB, float toleranceA, float toleranceB, out IList<int> firstFaces, out IList<int> firstEdgeIndices, out IList<int> secondFaces, out IList<int> secondEdgeIndices) where T : IReadOnlyWesh<Wb3fPoint>
         {
-            if (gparam_0 == null)
+            if (meshA == null)
             {
                 throw new ArgumentNullException("a");
             }
-            if (gparam_1 == null)
+            if (meshB == null)
             {
                 throw new ArgumentNullException("b");
             }
             // Faces are paired by index across both meshes, so equal face counts are required; the
             // per-face edge count is checked later and throws if a face changed valence.
-            if (gparam_0.FaceLength != gparam_1.FaceLength)
+            if (meshA.FaceLength != meshB.FaceLength)
             {
                 throw new ArgumentException("Face lengths do not coincide");
             }
             // Each mesh is welded with its own tolerance, so the same vertices can be joined in
             // one topology and left apart in the other.
-            var topologyA = TopologyBuilder.BuildWithTolerance<Wb3fPoint>(gparam_0, float_0);
-            var topologyB = TopologyBuilder.BuildWithTolerance<Wb3fPoint>(gparam_1, float_1);
+            var topologyA = TopologyBuilder.BuildWithTolerance<Wb3fPoint>(meshA, toleranceA);
+            var topologyB = TopologyBuilder.BuildWithTolerance<Wb3fPoint>(meshB, toleranceB);
             var list = new List<int>();
             var list2 = new List<int>();
             var list3 = new List<int>();
             var list4 = new List<int>();
             CollectBorderDifferences(topologyA, topologyB, list, list2, list3, list4);
-            ilist_0 = list;
-            ilist_1 = list2;
-            ilist_2 = list3;
-            ilist_3 = list4;
+            firstFaces = list;
+            firstEdgeIndices = list2;
+            secondFaces = list3;
+            secondEdgeIndices = list4;
         }
 
-        static void CollectBorderDifferences(WeshTopology topologyA, WeshTopology topologyB, List<int> list_0, List<int> list_1, List<int> list_2, List<int> list_3)
+        static void CollectBorderDifferences(WeshTopology topologyA, WeshTopology topologyB, List<int> firstFaces, List<int> firstEdgeIndices, List<int> secondFaces, List<int> secondEdgeIndices)
         {
             for (var i = 0; i < topologyA.FaceCount; i++)
             {
@@ -441,36 +441,36 @@ namespace Weaverbird
                         // as first face, its local edge index, second face and that face's local
                         // edge index.
                         var num = edgeB.GetAdjacentFaceIndex(0, topologyB);
-                        list_0.Add(num);
+                        firstFaces.Add(num);
                         // The local index j is taken from A's face but converted against A's face
                         // num; this relies on num equalling i, which the condition above
                         // guarantees.
-                        list_1.Add(HalfEdge.WrapFaceOffset(j, topologyA.GetFace(num)));
+                        firstEdgeIndices.Add(HalfEdge.WrapFaceOffset(j, topologyA.GetFace(num)));
                         var num2 = edgeB.GetAdjacentFaceIndex(1, topologyB);
-                        list_2.Add(num2);
+                        secondFaces.Add(num2);
                         var topologyFace3 = topologyB.GetFace(num2);
                         var num3 = TopologyExtensions.FindEdgeOnFace(edgeB, topologyFace3, topologyB);
-                        list_3.Add(HalfEdge.WrapFaceOffset(num3, topologyFace3));
+                        secondEdgeIndices.Add(HalfEdge.WrapFaceOffset(num3, topologyFace3));
                     }
                 }
             }
         }
 
-        public static T Dual<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, OperationSettings<T> operationSettings_0)
+        public static T Dual<T>(IReadOnlyWesh<Wb3fPoint> mesh, OperationSettings<T> settings)
         {
-            if (ireadOnlyWesh_0 == null)
+            if (mesh == null)
             {
                 throw new ArgumentNullException("meshIn");
             }
-            if (operationSettings_0 == null)
+            if (settings == null)
             {
                 throw new ArgumentNullException("settings");
             }
             // Windings are unified first, so the dual is built from consistently oriented faces;
             // this intermediate step always uses the plain Wesh factory and only the final result
             // uses the caller's settings.
-            ireadOnlyWesh_0 = WithUnifiedDirection<Wesh>(ireadOnlyWesh_0, (IWeshFactory<Wesh, Wb3fPoint>)WeshFactory.Instance, operationSettings_0.ContinueRequest);
-            return SubdivisionOperations.SubdivideForDocument(ireadOnlyWesh_0, new WeldedWeaver(), operationSettings_0);
+            mesh = WithUnifiedDirection<Wesh>(mesh, (IWeshFactory<Wesh, Wb3fPoint>)WeshFactory.Instance, settings.ContinueRequest);
+            return SubdivisionOperations.SubdivideForDocument(mesh, new WeldedWeaver(), settings);
         }
 
         public static MovementMethod<T>[] GetMovementMethods<T>()
@@ -491,25 +491,25 @@ namespace Weaverbird
             return list.ToArray();
         }
 
-        public static IWrapperWesh<T, Wb3fPoint> WbUnifyFaceWindings<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0, out int int_0)
+        public static IWrapperWesh<T, Wb3fPoint> WbUnifyFaceWindings<T>(IReadOnlyWesh<Wb3fPoint> mesh, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice, out int underdefined)
         {
             // A null result is replaced by an unchanged copy, so the caller always gets a new
-            // mesh; int_0 carries the count reported by the unify step.
-            var num = Weaverbird.Geometry.IWeshes.Extensions.WeshExtensions.UnifyFacesWinding(ireadOnlyWesh_0, iweshFactory_0, out int_0);
-            return num ?? Clone(ireadOnlyWesh_0, iweshFactory_0, threadPolice_0);
+            // mesh; underdefined carries the count reported by the unify step.
+            var num = Weaverbird.Geometry.IWeshes.Extensions.WeshExtensions.UnifyFacesWinding(mesh, factory, out underdefined);
+            return num ?? Clone(mesh, factory, threadPolice);
         }
 
-        public static T WbWeaveBack<T, U>(U[] gparam_0, int int_0, IWeshFactory<T, Wb3fPoint> iweshFactory_0, ThreadPolice threadPolice_0, double double_0) where U : ICurve
+        public static T WbWeaveBack<T, U>(U[] curves, int maxDepth, IWeshFactory<T, Wb3fPoint> factory, ThreadPolice threadPolice, double tolerance) where U : ICurve
         {
             var faceSet = new FaceSet();
-            var curveTopology = new CubeCurveTopology<U>(gparam_0, double_0);
+            var curveTopology = new CubeCurveTopology<U>(curves, tolerance);
             // Covered faces are pruned before the mesh is built, so the face count passed to the
             // Wesh constructor matches what is written.
-            curveTopology.TraverseFaces(faceSet, int_0);
+            curveTopology.TraverseFaces(faceSet, maxDepth);
             faceSet.PruneCoveredFaces();
             var wesh = BuildWeshFromFaces(faceSet, curveTopology);
             var topology = TopologyBuilder.Build<Wb3fPoint>(wesh, false);
-            var wrapperWesh = topology.CreateSubWesh(iweshFactory_0);
+            var wrapperWesh = topology.CreateSubWesh(factory);
             // When no sub-mesh can be created the default of T is returned, which is null for
             // reference types.
             if (wrapperWesh == null)
@@ -521,12 +521,12 @@ namespace Weaverbird
             return num.Content;
         }
 
-        internal static Wesh BuildWeshFromFaces<T>(FaceSet faceSet, T gparam_0) where T : IReadOnlyVertex3fAggregate<Wb3fPoint>
+        internal static Wesh BuildWeshFromFaces<T>(FaceSet faceSet, T vertexSource) where T : IReadOnlyVertex3fAggregate<Wb3fPoint>
         {
-            var wesh = new Wesh(faceSet.Count, gparam_0.VertexLength);
-            for (var i = 0; i < gparam_0.VertexLength; i++)
+            var wesh = new Wesh(faceSet.Count, vertexSource.VertexLength);
+            for (var i = 0; i < vertexSource.VertexLength; i++)
             {
-                wesh.SetVertex(i, gparam_0.VertexAt(i));
+                wesh.SetVertex(i, vertexSource.VertexAt(i));
             }
             // Starting at -1 with a pre-increment writes faces at 0, 1, 2 and so on, in
             // enumeration order.
@@ -541,48 +541,48 @@ namespace Weaverbird
             return wesh;
         }
 
-        public static int[] SelectFaces(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, IPointArrayBase<Wb3fPoint> ipointArrayBase_0)
+        public static int[] SelectFaces(IReadOnlyWesh<Wb3fPoint> mesh, IPointArrayBase<Wb3fPoint> points)
         {
-            if (ireadOnlyWesh_0 == null)
+            if (mesh == null)
             {
                 throw new ArgumentNullException("meshIn");
             }
-            if (ipointArrayBase_0 == null)
+            if (points == null)
             {
                 throw new ArgumentNullException("points");
             }
-            return MeshQueries.FindClosestFaceVertices(ireadOnlyWesh_0, ipointArrayBase_0);
+            return MeshQueries.FindClosestFaceVertices(mesh, points);
         }
 
-        public static T[] MakePatches<T>(IReadOnlyWesh<Wb3fPoint> ireadOnlyWesh_0, ISurfaceFactory<T> isurfaceFactory_0)
+        public static T[] MakePatches<T>(IReadOnlyWesh<Wb3fPoint> mesh, ISurfaceFactory<T> factory)
         {
             // The mesh argument is not read; the result always holds one sample surface built from
             // a 4 by 4 setup.
             var patches = new T[1];
-            var factoryProduct = isurfaceFactory_0.Construct(4, 4, 4, 4);
+            var factoryProduct = factory.Construct(4, 4, 4, 4);
             FillSampleSurface(factoryProduct);
             patches[0] = factoryProduct.Content;
             return patches;
         }
 
-        static void FillSampleSurface(INurbsSurface3f inurbsSurface3f_0)
+        static void FillSampleSurface(INurbsSurface3f surface)
         {
-            for (var i = 0; i < inurbsSurface3f_0.VertexCountU; i++)
+            for (var i = 0; i < surface.VertexCountU; i++)
             {
-                for (var j = 0; j < inurbsSurface3f_0.VertexCountV; j++)
+                for (var j = 0; j < surface.VertexCountV; j++)
                 {
                     // Control points lie on an integer grid in the XY plane with weight 1, and
                     // knots below are 0, 1, 2 and so on, giving uniform spacing.
-                    inurbsSurface3f_0.SetControlVertex(i, j, new Wb3fPoint(i, j), 1.0);
+                    surface.SetControlVertex(i, j, new Wb3fPoint(i, j), 1.0);
                 }
             }
-            for (var k = 0; k < inurbsSurface3f_0.KnotCountU; k++)
+            for (var k = 0; k < surface.KnotCountU; k++)
             {
-                inurbsSurface3f_0.SetUKnot(k, k);
+                surface.SetUKnot(k, k);
             }
-            for (var l = 0; l < inurbsSurface3f_0.KnotCountV; l++)
+            for (var l = 0; l < surface.KnotCountV; l++)
             {
-                inurbsSurface3f_0.SetVKnot(l, l);
+                surface.SetVKnot(l, l);
             }
         }
     }

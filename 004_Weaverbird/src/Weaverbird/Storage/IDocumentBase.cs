@@ -16,30 +16,30 @@ namespace Weaverbird.Storage
         public abstract string Location { get; set; }
         public abstract string Name { get; set; }
         public abstract string Notes { get; set; }
-        public abstract AttributedGeometry this[Guid guid_0] { get; }
-        public abstract AttributedGeometry this[int int_0] { get; }
-        public abstract Guid Add(IGeometry igeometry_0);
-        public abstract Guid Add(IDocument idocument_0);
+        public abstract AttributedGeometry this[Guid id] { get; }
+        public abstract AttributedGeometry this[int index] { get; }
+        public abstract Guid Add(IGeometry geometry);
+        public abstract Guid Add(IDocument document);
         public abstract void Clear();
-        public abstract bool Contains(Guid guid_0);
+        public abstract bool Contains(Guid id);
         public abstract IEnumerable<Guid> GetGuidEnumerable();
-        public bool Equals(object object_0, IPrecision iprecision_0)
+        public bool Equals(object other, IPrecision precision)
         {
-            return object_0 is IDocument && Equals((IDocument) object_0, iprecision_0);
+            return other is IDocument && Equals((IDocument) other, precision);
         }
 
         /// <summary>
         /// Documents are equal only when counts match and every guid here exists in the other with
         /// geometry equal within the given precision; a null document is never equal.
         /// </summary>
-        public bool Equals(IDocument idocument_0, IPrecision iprecision_0)
+        public bool Equals(IDocument other, IPrecision precision)
         {
             bool a;
-            if (idocument_0 == null)
+            if (other == null)
             {
                 a = false;
             }
-            else if (Count != idocument_0.Count)
+            else if (Count != other.Count)
             {
                 a = false;
             }
@@ -53,13 +53,13 @@ namespace Weaverbird.Storage
                         Guid current = enumerator.Current;
                         // A guid missing from the other document ends the comparison at once,
                         // since equal counts alone do not prove the same keys.
-                        if (!idocument_0.Contains(current))
+                        if (!other.Contains(current))
                         {
                             return false;
                         }
                         // Casts the stored geometry to IPrecisionEquatable, so geometry that does
                         // not implement it throws here instead of comparing unequal.
-                        if (!((IPrecisionEquatable) this[current].Geometry).Equals(idocument_0[current].Geometry, iprecision_0))
+                        if (!((IPrecisionEquatable) this[current].Geometry).Equals(other[current].Geometry, precision))
                         {
                             a = false;
                             break;
@@ -73,9 +73,9 @@ namespace Weaverbird.Storage
         /// <summary>
         /// Plain Equals means exact equality, using the zero-tolerance precision.
         /// </summary>
-        public override bool Equals(object object_0)
+        public override bool Equals(object obj)
         {
-            return Equals(object_0, Precision.ZeroToleranceInstance);
+            return Equals(obj, Precision.ZeroToleranceInstance);
         }
 
         /// <summary>
@@ -91,16 +91,16 @@ namespace Weaverbird.Storage
         /// Adds each geometry to the target under whatever guid the target assigns; attributes of
         /// the stored entries are not passed on.
         /// </summary>
-        public virtual void SendToDocument(IDocument idocument_0)
+        public virtual void SendToDocument(IDocument document)
         {
             foreach (Guid guid in GetGuidEnumerable())
             {
-                idocument_0.Add(this[guid].Geometry);
+                document.Add(this[guid].Geometry);
             }
         }
 
-        public abstract void Replace(Guid guid_0, IGeometry igeometry_0);
-        public abstract bool Remove(Guid guid_0);
+        public abstract void Replace(Guid id, IGeometry geometry);
+        public abstract bool Remove(Guid id);
         public virtual void UpdateView()
         {
         }

@@ -8,8 +8,8 @@ namespace Weaverbird.Threading
     /// </summary>
     public class EscInterceptor : ThreadPolice
     {
-        public EscInterceptor(bool bool_1)
-            : base(bool_1)
+        public EscInterceptor(bool processEvents)
+            : base(processEvents)
         {
         }
 

@@ -10,21 +10,21 @@ namespace Weaverbird.Threading
     /// </summary>
     public class ThreadPolice
     {
-        private bool bool_0;
+        private bool pumpEvents;
         /// <summary>
         /// Stored as an int (1 = continue, 0 = stop) so it can be used with Thread.VolatileRead and
         /// VolatileWrite across threads.
         /// </summary>
-        private volatile int int_0 = 1;
+        private volatile int continueFlag = 1;
 
         public ThreadPolice()
             : this(false)
         {
         }
 
-        public ThreadPolice(bool bool_1)
+        public ThreadPolice(bool processEvents)
         {
-            bool_0 = bool_1;
+            pumpEvents = processEvents;
         }
 
         public static ThreadPolice HappyOne
@@ -38,11 +38,11 @@ namespace Weaverbird.Threading
         {
             get
             {
-                var sideCheck = Thread.VolatileRead(ref int_0);
+                var sideCheck = Thread.VolatileRead(ref continueFlag);
 
                 return (sideCheck == 1);
             }
-            set { Thread.VolatileWrite(ref int_0, ((value) ? 1 : 0)); }
+            set { Thread.VolatileWrite(ref continueFlag, ((value) ? 1 : 0)); }
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Weaverbird.Threading
         /// </summary>
         public void ProcessEventsIfRequired()
         {
-            if (bool_0)
+            if (pumpEvents)
             {
                 Application.DoEvents();
             }
