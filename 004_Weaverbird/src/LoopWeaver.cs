@@ -36,21 +36,21 @@ internal sealed class LoopWeaver : Weaverbird.Geometry.Weavers.IAbstractIndepend
     /// </summary>
     protected override IParallelTask<T, U>[] GetTasks<T, U, V, W>(WeshContext<U, V, W> context, ThreadPolice police)
     {
-        IParallelTask<T, U>[] tempBox__ = new IParallelTask<T, U>[2];
+        IParallelTask<T, U>[] tasks = new IParallelTask<T, U>[2];
 
-        INumberProvider temp__;
+        INumberProvider vertexWeights;
 
         if (this.formula == ELoopFormula.Loop)
         {
-            temp__ = SmoothLookup.Instance;
+            vertexWeights = SmoothLookup.Instance;
         }
         else if (this.formula == ELoopFormula.Warren)
         {
-            temp__ = ReciprocalNumberProvider.Instance;
+            vertexWeights = ReciprocalNumberProvider.Instance;
         }
         else if (this.formula == ELoopFormula.WarrenWeimer)
         {
-            temp__ = QuadraticLookup.Instance;
+            vertexWeights = QuadraticLookup.Instance;
         }
         else
         {
@@ -60,16 +60,16 @@ internal sealed class LoopWeaver : Weaverbird.Geometry.Weavers.IAbstractIndepend
         // IsClosed must have a value here; BuildTopologyState computes it for new topologies.
         if (context.Topology.IsClosed.Value)
         {
-            tempBox__[0] = new VertexAverageTask<T, U, W>(context.Topology, temp__);
-            tempBox__[1] = new FaceLoopOperation<T, U, W>(context.Topology);
+            tasks[0] = new VertexAverageTask<T, U, W>(context.Topology, vertexWeights);
+            tasks[1] = new FaceLoopOperation<T, U, W>(context.Topology);
         }
         else
         {
-            tempBox__[0] = new CreaseVertexTask<T, U, W>(context.Topology, temp__, context.CreaseDefiner);
-            tempBox__[1] = new BranchingFaceOperation<T, U, W>(context.Topology);
+            tasks[0] = new CreaseVertexTask<T, U, W>(context.Topology, vertexWeights, context.CreaseDefiner);
+            tasks[1] = new BranchingFaceOperation<T, U, W>(context.Topology);
         }
 
-        return tempBox__;
+        return tasks;
     }
 
     protected override IParallelTask<T, U> GetTopologyTask<T, U, V, W>(WeshContext<U, V, W> context, ThreadPolice police)
