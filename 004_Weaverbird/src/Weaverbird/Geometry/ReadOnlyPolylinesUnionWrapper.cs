@@ -26,13 +26,13 @@ namespace Weaverbird.Geometry
             int num = 0;
             for (int j = 0; j < this.Content.Length; j++)
             {
-                int length = this.Content[j].VertexLength;
                 // Each polyline is marked open so its vertex count has no repeated closing point;
                 // note this changes the passed-in polylines themselves.
                 if (this.Content[j].IsClosed.Value)
                 {
                     this.Content[j].IsClosed = false;
                 }
+                int length = this.Content[j].VertexLength;
                 this._vertextowesh_verticesoffsets[j] = num;
                 num += length;
             }
