@@ -198,9 +198,9 @@ namespace Weaverbird.DotNetSdkSupport
         }
         public static OnPolylineCurve Export(this IClosedPolylineCurve lc)
         {
-            // The point array is sized to VertexLength so the appends below fill it without
-            // reallocation.
-            On3dPointArray array = new On3dPointArray(lc.VertexLength);
+            // The point array is sized to VertexLength + 1 so the appends below, with the closing
+            // point, fill it without reallocation.
+            On3dPointArray array = new On3dPointArray(lc.VertexLength + 1);
 
             for (int i = 0; i < lc.VertexLength; i++)
             {
@@ -208,9 +208,8 @@ namespace Weaverbird.DotNetSdkSupport
                 array.Append(vertex.X, vertex.Y, vertex.Z);
             }
 
-            // The points are handed over as stored; no closing point is added here, so a closed
-            // source yields an OnPolylineCurve whose last point is not its first unless the
-            // vertices already repeat it.
+            // Closes the loop, as OnPolylineArray's setter does: the last point is the first.
+            array.Append(lc[0].X, lc[0].Y, lc[0].Z);
             return new OnPolylineCurve(array);
         }
 
@@ -401,9 +400,10 @@ namespace Weaverbird.DotNetSdkSupport
         /// polyline.</para></returns>
         public static WbPolyline3fClosed Import(this OnPolyline polyline)
         {
-            // Every point reported by Count is copied, including a repeated closing point, unlike
+            // A closed source repeats its first point at the end, which is not copied, as in
             // ImportPolylineVertices.
             int count = polyline.Count();
+            if (polyline.IsClosed()) count--;
             WbPolyline3fClosed wb3fpa = new WbPolyline3fClosed(count);
 
             for (int i = 0; i < count; i++)
