@@ -79,12 +79,12 @@ namespace Weaverbird.Storage
         }
 
         /// <summary>
-        /// Mixes in base.GetHashCode, which is reference-based unless overridden, so two documents
-        /// that Equals calls equal can still hash differently.
+        /// Hashes the count, which Equals compares, so two documents that Equals calls equal hash
+        /// alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return ((base.GetHashCode() ^ Count.GetHashCode()) ^ IsValid.GetHashCode());
+            return Count.GetHashCode();
         }
 
         /// <summary>
