@@ -237,9 +237,7 @@ namespace Weaverbird.Geometry.IPoints
 
         public bool Equals(object other, IPrecision precision)
         {
-            // Only another PointArray<T> can compare equal here. The IReadOnlyVertex3fAggregate
-            // overload accepts any aggregate.
-            return (other is PointArray<T>) && this.Equals((PointArray<T>)other, precision);
+            return (other is IReadOnlyVertex3fAggregate<T>) && this.Equals((IReadOnlyVertex3fAggregate<T>)other, precision);
 
         }
         #region IEquatable<IReadOnlyVertex3fAggregate<T>> Members
