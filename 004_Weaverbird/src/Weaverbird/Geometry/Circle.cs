@@ -256,45 +256,48 @@ namespace Weaverbird.Geometry
         /// </summary>
         private static unsafe Wb3fPoint[] ComputeDormanLukeVertices<T>(T points, Plane plane) where T: IList<Wb3fPoint>
         {
-            // Uses the stack with one entry per point, so a very large list can overflow the
-            // stack.
-            Wb2dPoint* pointPtr = stackalloc Wb2dPoint[points.Count];
-            double averageLength = 0.0;
-            for (int i = 0; i < points.Count; i++)
+            // This buffer grows with the point count, so it is taken from the heap and pinned
+            // rather than placed on the stack.
+            Wb2dPoint[] buffer = new Wb2dPoint[points.Count];
+            fixed (Wb2dPoint* pointPtr = buffer)
             {
-                Wb2dPoint clo = plane.ClosestPoint2D((Wb3dPoint) points[i]);
-                double preciseLength = clo.PreciseLength;
-                averageLength += preciseLength;
-                // A point at the origin is scaled by 1/0.0001 rather than divided by zero.
-                clo.Multiply((double) (1.0 / ((preciseLength != 0.0) ? preciseLength : 0.0001)));
-                pointPtr[i] = clo;
+                double averageLength = 0.0;
+                for (int i = 0; i < points.Count; i++)
+                {
+                    Wb2dPoint clo = plane.ClosestPoint2D((Wb3dPoint) points[i]);
+                    double preciseLength = clo.PreciseLength;
+                    averageLength += preciseLength;
+                    // A point at the origin is scaled by 1/0.0001 rather than divided by zero.
+                    clo.Multiply((double) (1.0 / ((preciseLength != 0.0) ? preciseLength : 0.0001)));
+                    pointPtr[i] = clo;
+                }
+                averageLength /= (double) points.Count;
+                Wb2dPoint* endPtr = pointPtr + points.Count;
+                for (Wb2dPoint* current = pointPtr; current < endPtr; current++)
+                {
+                    current->X *= averageLength;
+                    current->Y *= averageLength;
+                }
+                Wb3fPoint[] clocs = new Wb3fPoint[points.Count];
+                int index = 0;
+                // Starting from the last point makes the first vertex the corner between the last and
+                // the first edge, closing the polygon.
+                Wb2dPoint* previous = pointPtr + (points.Count - 1);
+                double squaredLength = NumberUtil.Square(averageLength);
+                for (Wb2dPoint* current = pointPtr; current < endPtr; current++)
+                {
+                    // d is the 2D cross product; it is zero when the two directions are parallel, and
+                    // then the tangents do not meet, so the midpoint is used.
+                    double d = (current->X * previous->Y) - (previous->X * current->Y);
+                    double x = !NumberUtil.Zero(d) ? ((squaredLength * (previous->Y - current->Y)) / d) : (((current->X + previous->X) * 0.5));
+                    // y comes from the previous tangent line x·px + y·py = r²; if py is zero the
+                    // current tangent is used, and if both are zero the midpoint.
+                    double y = !NumberUtil.Zero(previous->Y) ? ((squaredLength - (previous->X * x)) / previous->Y) : (!NumberUtil.Zero(current->Y) ? ((squaredLength - (current->X * x)) / current->Y) : (((current->Y + previous->Y) * 0.5)));
+                    clocs[index++] = (Wb3fPoint) plane.PointAt(x, y);
+                    previous = current;
+                }
+                return clocs;
             }
-            averageLength /= (double) points.Count;
-            Wb2dPoint* endPtr = pointPtr + points.Count;
-            for (Wb2dPoint* current = pointPtr; current < endPtr; current++)
-            {
-                current->X *= averageLength;
-                current->Y *= averageLength;
-            }
-            Wb3fPoint[] clocs = new Wb3fPoint[points.Count];
-            int index = 0;
-            // Starting from the last point makes the first vertex the corner between the last and
-            // the first edge, closing the polygon.
-            Wb2dPoint* previous = pointPtr + (points.Count - 1);
-            double squaredLength = NumberUtil.Square(averageLength);
-            for (Wb2dPoint* current = pointPtr; current < endPtr; current++)
-            {
-                // d is the 2D cross product; it is zero when the two directions are parallel, and
-                // then the tangents do not meet, so the midpoint is used.
-                double d = (current->X * previous->Y) - (previous->X * current->Y);
-                double x = !NumberUtil.Zero(d) ? ((squaredLength * (previous->Y - current->Y)) / d) : (((current->X + previous->X) * 0.5));
-                // y comes from the previous tangent line x·px + y·py = r²; if py is zero the
-                // current tangent is used, and if both are zero the midpoint.
-                double y = !NumberUtil.Zero(previous->Y) ? ((squaredLength - (previous->X * x)) / previous->Y) : (!NumberUtil.Zero(current->Y) ? ((squaredLength - (current->X * x)) / current->Y) : (((current->Y + previous->Y) * 0.5)));
-                clocs[index++] = (Wb3fPoint) plane.PointAt(x, y);
-                previous = current;
-            }
-            return clocs;
         }
 
         private static unsafe void ProjectToPlane(Wb3fPoint[] points, Plane plane, Wb2dPoint* target)
@@ -314,21 +317,26 @@ namespace Weaverbird.Geometry
         public static unsafe Circle ConstructFromSamplesOfCircles(Wb3fPoint[] points)
         {
             Plane plane = Plane.ConstructFromPoints(points);
-            Wb2dPoint* projected = stackalloc Wb2dPoint[points.Length];
-            ProjectToPlane(points, plane, projected);
-            double centreX;
-            double centreY;
-            FitCentre(projected, points.Length, out centreX, out centreY);
-            double radius = 0.0;
-            for (int i = 0; i < points.Length; i++)
+            // This buffer grows with the point count, so it is taken from the heap and pinned
+            // rather than placed on the stack.
+            Wb2dPoint[] buffer = new Wb2dPoint[points.Length];
+            fixed (Wb2dPoint* projected = buffer)
             {
-                radius += NumberUtil.Square(projected[i].X - centreX) + NumberUtil.Square(projected[i].Y - centreY);
+                ProjectToPlane(points, plane, projected);
+                double centreX;
+                double centreY;
+                FitCentre(projected, points.Length, out centreX, out centreY);
+                double radius = 0.0;
+                for (int i = 0; i < points.Length; i++)
+                {
+                    radius += NumberUtil.Square(projected[i].X - centreX) + NumberUtil.Square(projected[i].Y - centreY);
+                }
+                // No check guards an empty array, so zero points divides by zero.
+                radius = Math.Sqrt(radius / ((double) points.Length));
+                Wb3dPoint centre = plane.EvaluateAt(centreX, centreY);
+                plane.Origin = centre;
+                return new Circle(plane, radius);
             }
-            // No check guards an empty array, so zero points divides by zero.
-            radius = Math.Sqrt(radius / ((double) points.Length));
-            Wb3dPoint centre = plane.EvaluateAt(centreX, centreY);
-            plane.Origin = centre;
-            return new Circle(plane, radius);
         }
 
         private static unsafe void FitCentre(Wb2dPoint* points, int totalNumberOfPoints, out double centreX, out double centreY)
