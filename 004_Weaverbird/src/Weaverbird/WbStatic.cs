@@ -219,8 +219,8 @@ namespace Weaverbird
                     num2++;
                 }
             }
-            var wideWesh = factory.Construct(num, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, mesh.IsClosed, mesh.IsWelded);
-            var wideWesh2 = factory.Construct(num2, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, mesh.IsClosed, mesh.IsWelded);
+            var wideWesh = factory.Construct(num, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, null, mesh.IsWelded);
+            var wideWesh2 = factory.Construct(num2, mesh.VertexLength, mesh.HasCoordinates, mesh.HasColors, null, mesh.IsWelded);
             // Both outputs receive every vertex so the copied faces keep their original vertex
             // indices; unused vertices are dropped by Compact afterwards.
             for (var k = 0; k < mesh.VertexLength; k++)
