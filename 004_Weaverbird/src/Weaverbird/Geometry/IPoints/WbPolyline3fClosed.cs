@@ -102,7 +102,7 @@ namespace Weaverbird.Geometry.IPoints
 
         public bool HasCoordinates
         {
-            get { return true; }
+            get { return false; }
         }
 
         public bool HasFaceNormals
