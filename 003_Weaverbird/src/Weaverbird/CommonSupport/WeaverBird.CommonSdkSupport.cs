@@ -152,9 +152,8 @@ namespace Weaverbird.CommonSupport
         {
             get
             {
-                // Face normals are never reported as present, so setting true always recomputes
-                // them, and setting false does nothing because false matches the current value.
-                return false;
+                // Face normals count as present only when there is exactly one per face.
+                return _content.FaceNormals.Count == _meshFaceList.Count;
             }
             set
             {
