@@ -235,13 +235,13 @@ namespace Weaverbird.CommonSupport
 
         /// <summary>
         /// Sets the count first; if the list still holds fewer items than requested, it appends
-        /// count more defaults, not only the shortfall.
+        /// defaults for the shortfall.
         /// </summary>
         public static void Reserve(MeshVertexList coll, int count)
         {
             coll.Count = count;
             if (coll.Count < count)
-                for (int i = 0; i < count; i++)
+                for (int i = coll.Count; i < count; i++)
                     coll.Add(new Point3d());
         }
 
@@ -249,7 +249,7 @@ namespace Weaverbird.CommonSupport
         {
             coll.Count = count;
             if (coll.Count < count)
-                for (int i = 0; i < count; i++)
+                for (int i = coll.Count; i < count; i++)
                     coll.Add(new Color());
         }
 
@@ -258,7 +258,7 @@ namespace Weaverbird.CommonSupport
             coll.Count = count;
 
             if (coll.Count < count)
-                for (int i = 0; i < count; i++)
+                for (int i = coll.Count; i < count; i++)
                     coll.Add(new Point2f(0, 0));
         }
 
@@ -267,7 +267,7 @@ namespace Weaverbird.CommonSupport
             coll.Count = count;
 
             if (coll.Count < count)
-                for (int i = 0; i < count; i++)
+                for (int i = coll.Count; i < count; i++)
                     coll.AddFace(new MeshFace());
         }
 
