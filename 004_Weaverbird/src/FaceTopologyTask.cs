@@ -23,8 +23,8 @@ internal sealed class FaceTopologyTask<T, U, V> : WeaverTaskBase<T, U, V>
     public override void ActOntoInternal(ThreadPolice threadPolice)
     {
         int faceCount = this.topology.FaceCount;
-        // Fill advances vertexIndex by ref. The count starts at 0, not at Progress.
-        int vertexIndex = 0;
+        // Fill advances vertexIndex by ref. The count starts at Progress.
+        int vertexIndex = this.Progress;
         for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             TopologyFace face = this.topology.GetFace(faceIndex);
