@@ -243,7 +243,7 @@ internal static class LoopEdgeRules
             tMp.Add(tess.VertexAt(TopologyEdgeHelper.FindLastThirdPoint(curFace, selfFaceIndex, tess)),.125f);
             for (int j = 0; j < 3; j++) /* Inner condition, the three edges of each face */
             {
-                int index = curFace.GetEdgeIndex<U>(j, tess);
+                int index = curFace.GetEdgeRevIndex<U>(j, tess);
                 if (index != selfFaceIndex)
                 {
                     int endIndex = FindOppositeVertex(curvFace, index, tess);
