@@ -49,9 +49,9 @@ namespace Weaverbird.Experience.Exceptions
             get { return LogTarget.Developer; }
         }
 
-        public static NotImplementedException MakeOne(string msg)
+        public static WbIndeterminedException MakeOne(string msg)
         {
-            return new NotImplementedException(msg);
+            return new WbIndeterminedException(msg);
         }
     }
 }
