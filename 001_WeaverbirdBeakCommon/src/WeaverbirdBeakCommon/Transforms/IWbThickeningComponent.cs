@@ -69,9 +69,9 @@ namespace WeaverbirdBeakCommon.Transforms
 					// An empty distance list falls back to 5.0, the same value as the parameter
 					// default.
 					if( dList.Count == 0) dList.Add(5.0);
-					// Only the first distance is checked. A zero there passes the input through
-					// unchanged and shows a warning, so later nonzero values are ignored.
-					if(dList[0] == 0.0) {
+					// Only when every distance is 0 is the input passed through unchanged, with a
+					// warning.
+					if(dList.TrueForAll(x => x == 0.0)) {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Distance should be different than 0.");
 						DA.SetDataList(0, l);
 						return;
