@@ -104,19 +104,26 @@ namespace Weaverbird.Tests
             Assert.Contains("The update check failed: no answer from", update.Output);
         }
 
-        // Replace on: the result takes the source's place; off: the source stays and the result is added beside it.
+        // Replace on: the result takes the source's place; off: the source stays and the result is added beside it. The
+        // closed curves selected are joined into one shape, so they give one mesh.
         [Theory]
         [InlineData("cube.obj", "wbFrame", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | mesh, 32 vertices, 24 faces (24 quads, 0 triangles), open, selected")]
         [InlineData("cube.obj", "wbEdges", "Replace=No", "mesh, 8 vertices, 6 faces (6 quads, 0 triangles), closed | 12 × curve, 2 points, open")]
         [InlineData("pentagon-curve.obj", "wbInnerPolygons", "", "curve, 6 points, closed, selected")]
         [InlineData("pentagon-curve.obj", "wbInnerPolygons", "Replace=No", "curve, 6 points, closed | curve, 6 points, closed, selected")]
+        [InlineData("three-squares.obj", "wbCatmullClark", "", "mesh, 27 vertices, 12 faces (12 quads, 0 triangles), open, selected", "wbCatmullClark replaced and made one mesh from 3 objects selected.")]
+        [InlineData("cube-tetra.obj", "wbCatmullClark", "", "mesh, 26 vertices, 24 faces (24 quads, 0 triangles), closed, selected | mesh, 14 vertices, 12 faces (12 quads, 0 triangles), closed, selected", "wbCatmullClark replaced and made 2 meshes from 2 objects selected.")]
         [InlineData("brep-pentaprism.obj", "wbLoadBrep", "Replace=No", "brep_object | mesh, 10 vertices, 16 faces (0 quads, 16 triangles), closed")]
-        public void ReplaceOnTakesTheSourcesPlace_OffAddsBesideIt(string model, string command, string answers, string document)
+        public void ReplaceOnTakesTheSourcesPlace_OffAddsBesideIt(string model, string command, string answers, string document, params string[] messages)
         {
             HostRun run = HostRun.Start(model, command, answers);
 
             Assert.True(run.Exit == 0, run.Output + run.Errors);
             Assert.Equal(document, run.Document);
+            foreach (string message in messages)
+            {
+                Assert.Contains(message, run.Output);
+            }
         }
 
         // A prompt cancelled at any step leaves the document as it was read.

@@ -427,8 +427,8 @@ namespace Weaverbird.Commands
                 }
                 context.m_doc.Redraw();
                 IRhinoCommand.result result4;
-                // Both item and ObjectCount count the selected objects, but the curve union counts
-                // as a single baked shape. Three curves that bake well give 1 added from 3
+                // Meshes made are counted per baked shape of list, less the failed ones: the curve
+                // union is a single shape, so three curves that bake well give one mesh from 3
                 // selected.
                 if (item < c.ObjectCount())
                 {
@@ -436,7 +436,7 @@ namespace Weaverbird.Commands
                     {
                         this.EnglishCommandName(),
                         PluginSettings.Instance.Replace ? "replaced and made" : "added",
-                        (c.ObjectCount() - item == 1) ? "one mesh" : (c.ObjectCount() - item + " meshes"),
+                        (list.Count - item == 1) ? "one mesh" : (list.Count - item + " meshes"),
                         (c.ObjectCount() == 1) ? "one object" : (c.ObjectCount() + " objects"),
                         (item != 0) ? ((item == 1) ? "One object failed." : (item + " objects failed.")) : string.Empty
                     }), new string[0]);
