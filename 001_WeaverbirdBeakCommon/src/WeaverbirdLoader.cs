@@ -66,8 +66,8 @@ private static WeaverbirdLocation FindPlugin(string pluginName, out string plugi
 {
 // Search order: user install, machine install, saved setting, then the default folder; the first
 // existing file wins.
-if (RhinoEnvironment.TryGetPluginFileNameByName(pluginName, false, out pluginPath) && File.Exists(pluginPath)) return WeaverbirdLocation.InstalledForUser;
-if (RhinoEnvironment.TryGetPluginFileNameByName(pluginName, true, out pluginPath) && File.Exists(pluginPath)) return WeaverbirdLocation.InstalledForMachine;
+if (RhinoEnvironment.TryGetPluginFileNameByName(pluginName, true, out pluginPath) && File.Exists(pluginPath)) return WeaverbirdLocation.InstalledForUser;
+if (RhinoEnvironment.TryGetPluginFileNameByName(pluginName, false, out pluginPath) && File.Exists(pluginPath)) return WeaverbirdLocation.InstalledForMachine;
 if (!string.IsNullOrEmpty(pluginPath = WeaverbirdBeakCommon.Properties.Settings.Default.WeaverPath) && File.Exists(pluginPath)) return WeaverbirdLocation.SettingsPath;
 if (File.Exists(Path.Combine(DefaultPluginFolder, pluginName + @".rhp")))
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -43,6 +44,50 @@ namespace Weaverbird.Tests
             Assert.Equal(1, next.LoadResult);
             Assert.DoesNotContain("Welcome", next.CommandLine);
             Assert.False(next.DefaultToolbarVisible);
+        }
+
+        // 001 looks for the plug-in in the host's registry records, the user's before the machine's. Mono keeps the
+        // user's records under HOME, which it reads once at start, so the lookup runs in a process of its own (Mono's C#
+        // shell) with HOME and MONO_REGISTRY_PATH in a temporary folder.
+        [Theory]
+        [InlineData(true, "InstalledForUser {0}/user/Weaverbird.rhp")]
+        [InlineData(false, "InstalledForMachine {0}/machine/Weaverbird.rhp")]
+        public void ComponentsFindThePlugInForTheUserFirst(bool forUser, string found)
+        {
+            string temp = RegistratorTests.NewTempFolder(), key = "software/mcneel/rhinoceros/4.0/4.0/plug-ins/ca11e6ca-6160-4322-b4d7-e5019c002ad9/plugin";
+            AddRecord(temp + "/LocalMachine/software/mcneel/rhinoceros/4.0", "MostRecent", "4.0");
+            AddRecord(temp + "/LocalMachine/" + key, "FileName", temp + "/machine/Weaverbird.rhp");
+            if (forUser)
+                AddRecord(temp + "/home/.mono/registry/CurrentUser/" + key, "FileName", temp + "/user/Weaverbird.rhp");
+            File.WriteAllText(temp + "/find.cs", "using System.Reflection;\nvar a = new object[] { \"Weaverbird\", null }; Console.Write(typeof(WeaverbirdBeakCommon.AWbComponent)" +
+                ".Assembly.GetType(\"WeaverbirdLoader\").GetMethod(\"FindPlugin\", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, a) + \" \" + a[1]);");
+            var info = new ProcessStartInfo("csharp", "-r:\"" + AppDomain.CurrentDomain.BaseDirectory + "/WeaverbirdBeakCommon.dll\" \"" + temp + "/find.cs\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            info.EnvironmentVariables["HOME"] = temp + "/home";
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = temp;
+            string output;
+            using (Process p = Process.Start(info))
+            {
+                output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+            }
+            Directory.Delete(temp, true);
+            Assert.Equal(string.Format(found, temp), output);
+        }
+
+        // One value in Mono's registry file format; a FileName value also gets its (empty) file.
+        private static void AddRecord(string folder, string name, string value)
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(folder + "/values.xml", "<values><value name=\"" + name + "\" type=\"string\">" + value + "</value></values>");
+            if (name == "FileName")
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(value));
+                File.WriteAllText(value, "");
+            }
         }
 
         // What one load of the plug-in in a fresh host showed.
