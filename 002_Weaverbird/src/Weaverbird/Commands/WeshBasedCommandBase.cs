@@ -429,8 +429,8 @@ namespace Weaverbird.Commands
                 IRhinoCommand.result result4;
                 // Meshes made are counted per baked shape of list, less the failed ones: the curve
                 // union is a single shape, so three curves that bake well give one mesh from 3
-                // selected.
-                if (item < c.ObjectCount())
+                // selected, and the command fails only when no shape baked.
+                if (item < list.Count)
                 {
                     result4 = WbPrompt.GoodResult(string.Format("{0} {1} {2} from {3} selected.{4}", new object[]
                     {
