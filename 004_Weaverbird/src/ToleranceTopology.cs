@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Weaverbird.Experience.Exceptions;
 using Weaverbird.Geometry.IPoints;
@@ -10,24 +11,30 @@ using Weaverbird.Numbers;
 /// </summary>
 class ToleranceTopology : WeldedTopology
 {
-  private float tolerance;
+  // The base constructor calls Vertices before any constructor body of this class runs, so each
+  // constructor hands its tolerance over here from its base call.
+  [ThreadStatic]
+  private static float tolerance;
 
   public ToleranceTopology(IReadOnlyWesh<Wb3fPoint> wesh, TopologyStep step)
-    : base(wesh, step)
+    : this(wesh, wesh.UncoverPrivateVertexArray(), step, 0f)
   {
   }
 
   public ToleranceTopology(IReadOnlyFacesAggregate faces, Wb3fPoint[] vertices, TopologyStep step, float tolerance)
-    : base(faces, vertices, step)
+    : base(faces, ToleranceTopology.HandOver(vertices, tolerance), step)
   {
-    // Assigned only after the base constructor returns, and that constructor already calls
-    // Vertices, so the weld map is built while tolerance is still its default value.
-    this.tolerance = tolerance;
+  }
+
+  private static Wb3fPoint[] HandOver(Wb3fPoint[] vertices, float tolerance)
+  {
+    ToleranceTopology.tolerance = tolerance;
+    return vertices;
   }
 
   protected override void Vertices(Wb3fPoint[] vertices, bool weld)
   {
-    int length1 = VertexWelder.ComputeWeldMap<PointArray<Wb3fPoint>>(new PointArray<Wb3fPoint>(vertices), this.tolerance, ThresholdKind.High, out this.vertexRemap);
+    int length1 = VertexWelder.ComputeWeldMap<PointArray<Wb3fPoint>>(new PointArray<Wb3fPoint>(vertices), ToleranceTopology.tolerance, ThresholdKind.High, out this.vertexRemap);
     if (length1 < 3)
       throw WbProcessingException.MakeOne("Vertex count is too low (less than 3)!");
     int[] numArray = new int[length1];

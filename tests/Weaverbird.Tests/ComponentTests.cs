@@ -66,6 +66,7 @@ namespace Weaverbird.Tests
         [InlineData("wbLaplace", "M=grid.obj;T=0.5", "mesh 9 4", 0.25, 0.25, 0)]
         [InlineData("wbLaplaceHC", "M=grid.obj", "mesh 9 4", 1, 1, 0)]
         [InlineData("wbDiscover", "O=covering-apart.obj;R=covering-joined.obj;T=covering-joined.obj", "curves 1", 2, 1, 0)]
+        [InlineData("wbDiscover", "O=covering-apart.obj;tO=0.0001;R=covering-near.obj;tR=0.01;T=covering-near.obj", "curves 1", 2, 1, 0)]
         [InlineData("wbCatmullClark", "M=cube.obj", "mesh 26 24", 2 / 9.0, 2 / 9.0, 2 / 9.0)]
         [InlineData("wbDual", "M=cube.obj", "curves 8", 0.5, 0.5, 0)]
         [InlineData("wbInnerPolygons", "M=cube.obj", "mesh 12 6", 0.5, 0, 0)]
