@@ -112,7 +112,7 @@ internal class NormalOffsetOperation<T, U> : VertexTaskBase<T, Wb3fPoint, U> whe
             thirdVector.Unitize();
             // The offset length is the mean distance divided by the mean dot product, so vertices
             // where faces bend sharply move further.
-            int dotIndex = topology.GetVertexVertexIndex(i);
+            int dotIndex = adjacencies.GetVertexIndex<U>(topology);
             thirdVector.Multiply(magnitudeOfThe * MeshFaceCountOfDotProducts[dotIndex] / MeshFaceStorageOfDotProducts[dotIndex]);
 
             for (l = 0; l < adjacencies.VertexCount;)

@@ -83,6 +83,7 @@ namespace Weaverbird.Tests
         [InlineData("wbCarpet", "M=quad.obj", "mesh 16 8", 0.05, 0.05, 0)]
         [InlineData("wbFrame", "M=quad.obj", "mesh 8 4", 0.05, 0.05, 0)]
         [InlineData("wbOffset", "M=quad.obj;D=0.5", "mesh 4 1", 0, 0, 0.5)]
+        [InlineData("wbOffset", "M=cube-duplicate.obj;D=0.5;T=HypotenuseAverage", "mesh 9 6", 1.5, -0.5, -0.5)]
         [InlineData("wbStellate", "M=quad.obj;D=1", "mesh 5 4", 0.5, 0.5, 1)]
         [InlineData("wbThicken", "M=quad.obj;D=1", "mesh 8 6", 0, 0, 1)]
         [InlineData("wbWindow", "M=quad.obj", "mesh 4 1", 0.05, 0.05, 0)]
