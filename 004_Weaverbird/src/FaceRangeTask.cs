@@ -28,14 +28,14 @@ internal sealed class FaceRangeTask<T, U, V> : FaceTaskBase<T, U, V>
     }
 
     /// <summary>
-    /// One face is written per edge with HasSingleFace set, so CountOpenEdges must count exactly those
-    /// edges.
+    /// One face is written per edge with HasSingleFace set, so CountBoundaryEdges must count exactly
+    /// those edges.
     /// </summary>
     public override int StorageSize
     {
         get
         {
-            return TopologyExtensions.CountOpenEdges(this.topology);
+            return TopologyExtensions.CountBoundaryEdges(this.topology);
         }
     }
 

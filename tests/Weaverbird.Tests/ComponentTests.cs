@@ -86,6 +86,7 @@ namespace Weaverbird.Tests
         [InlineData("wbOffset", "M=cube-duplicate.obj;D=0.5;T=HypotenuseAverage", "mesh 9 6", 1.5, -0.5, -0.5)]
         [InlineData("wbStellate", "M=quad.obj;D=1", "mesh 5 4", 0.5, 0.5, 1)]
         [InlineData("wbThicken", "M=quad.obj;D=1", "mesh 8 6", 0, 0, 1)]
+        [InlineData("wbThicken", "M=fin.obj;D=0.1", "mesh 16 15", 0, 0, 0)]
         [InlineData("wbWindow", "M=quad.obj", "mesh 4 1", 0.05, 0.05, 0)]
         public void ComponentGivesItsResult(string name, string answers, string expected, double x, double y, double z)
         {
