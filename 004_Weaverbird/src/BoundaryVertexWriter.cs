@@ -44,7 +44,12 @@ Weaverbird.Geometry.IPrecisionEquatable<U> where V : IWeshTopology, IReadOnlyVer
 	{
         get
         {
-            int count = TopologyExtensions.CountCreaseVertices(this.topology);
+            int count = 0;
+            for (int i = 0; i < ((IWeshTopology)this.topology).VertexLength; i++)
+            {
+                if (!this.creaseDefiner.IsStandardInternalVertex(this.topology, i))
+                    count++;
+            }
             if (this.includeBoundaryEdges)
             {
                 count += TopologyExtensions.CountBoundaryEdges(this.topology);

@@ -72,6 +72,7 @@ namespace Weaverbird.Tests
         [InlineData("wbInnerPolygons", "M=cube.obj", "mesh 12 6", 0.5, 0, 0)]
         [InlineData("wbLoop", "M=tetra.obj", "mesh 10 16", 0.375, 0.125, 0.125)]
         [InlineData("wbMidedge", "M=cube.obj", "curves 14", 0.5, 0, 0)]
+        [InlineData("wbMidedge", "M=cubes-on-edge.obj", "curves 26", 0.5, 0, 0)]
         [InlineData("wbSierpinski", "M=tetra.obj", "mesh 10 12", 0.5, 0, 0)]
         [InlineData("wbSplitPolygons", "M=cube.obj", "mesh 20 30", 0.5, 0, 0)]
         [InlineData("Constant Quads Subdivision", "M=cube.obj", "mesh 26 24", 0.5, 0.5, 0)]
