@@ -43,8 +43,8 @@ internal class PolylineOrClosedFilter : MRhinoGetObject
 			{
 				return true;
 			}
-			// The G1 discontinuities of closed non-polyline curves are counted, but the method
-			// still returns false for them.
+			// The G1 discontinuities of closed non-polyline curves are counted, and a curve with
+			// more than one is accepted.
 			if (onCurve.IsClosed())
 			{
 				int num2 = 0;
@@ -60,6 +60,7 @@ internal class PolylineOrClosedFilter : MRhinoGetObject
 						num2++;
 					}
 				}
+				return num2 > 1;
 			}
 		}
 		return false;
